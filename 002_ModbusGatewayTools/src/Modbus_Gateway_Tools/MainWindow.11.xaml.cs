@@ -1,0 +1,514 @@
+using System;
+using System.Printing;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Xml.Linq;
+using Aspose.Cells;
+using Microsoft.Win32;
+using Modbus_Gateway_Tools.enums;
+using Modbus_Gateway_Tools.Nodes;
+using Modbus_Gateway_Tools.User_control;
+using Modbus_Gateway_Tools.Utilities;
+using System.Windows.Automation.Provider;
+using System.Windows.Interop;
+using Aspose.Words;
+
+namespace Modbus_Gateway_Tools
+{
+    public partial class MainWindow : Window
+    {
+        /// <summary>
+        /// Builds the whole gateway configuration as an in-memory XDocument from what is currently
+        /// on screen. It writes nothing to disk; the caller saves or uses the result. On any
+        /// failure it shows a localized message, logs the exception, and returns null instead of
+        /// throwing, so every caller must check the result for null.
+        /// </summary>
+        private XDocument CreatePAXMLFile()
+        {
+            // 根节点
+            XDocument xDoc = null;
+            // The try covers the entire construction. Out-of-range indices, a null source object,
+            // and exceptions thrown by property getters all end up in the same catch. Callers
+            // cannot tell these apart; they only see a null result and the help text.
+            try
+            {
+                // The whole tree is one nested expression. C# evaluates every argument, including
+                // each data source indexer and property getter, before the assignment to xDoc
+                // runs. An exception anywhere below therefore leaves xDoc untouched.
+                xDoc = new XDocument(
+                    new XElement("Root",
+                        new XAttribute("ProtocolCode", "0x0307"),
+
+                        new XElement("DevInfo",
+                        new XElement("MftID", mftID.Text.ToString()),
+                        new XElement("DevType", devType.Text.ToString()),
+                        new XElement("ProtocolType", protocolType.Text.ToString())),
+
+                        new XElement("PublicInfo",
+
+                        // 公共参数列表
+                        new XElement("DataCfgFlag", PublicDataSource[0].SelectedID),
+                        new XElement("SN", PublicDataSource[1].Values),
+                        new XElement("AnalogInputNum", PublicDataSource[2].SelectedID),
+                        new XElement("AnalogOutputNum", PublicDataSource[3].SelectedID),
+                        new XElement("DigitalInputNum", PublicDataSource[4].SelectedID),
+                        new XElement("DigitalOutputNum", PublicDataSource[5].SelectedID),
+                        new XElement("FloatNum", PublicDataSource[6].SelectedID),
+                        new XElement("UNSIGN32Num", PublicDataSource[7].SelectedID),
+                        new XElement("UNSIGN16Num", PublicDataSource[8].SelectedID),
+                        new XElement("UNSIGN8Num", PublicDataSource[9].SelectedID),
+                        new XElement("OctetNum", PublicDataSource[10].SelectedID),
+                        new XElement("BautRate", PublicDataSource[11].SelectedID),
+                        new XElement("DataBits", PublicDataSource[12].SelectedID),
+                        new XElement("Parity", PublicDataSource[13].SelectedID),
+                        new XElement("PhysicalStandard", PublicDataSource[14].SelectedID),
+                        new XElement("StopBits", PublicDataSource[15].SelectedID),
+                        new XElement("Address", PublicDataSource[16].Values),
+                        new XElement("CRC", PublicDataSource[17].SelectedID),
+                        new XElement("TimeOut", PublicDataSource[18].Values),
+                        new XElement("RetryNum", PublicDataSource[19].SelectedID)),
+
+                        /* 模拟量 */
+                        new XElement("AnalogInputInfo",
+                            new XElement("AnalogInput0",
+                                new XElement("IsChecked", AnalogInputDataSource[0].IsChecked),
+                                new XElement("RwFlag", AnalogInputDataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", AnalogInputDataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", AnalogInputDataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", AnalogInputDataSource[0].SelectDataFormatID),
+                                new XElement("Address", AnalogInputDataSource[0].Address)),
+                            new XElement("AnalogInput1",
+                                new XElement("RwFlag", AnalogInputDataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", AnalogInputDataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", AnalogInputDataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", AnalogInputDataSource[1].SelectDataFormatID),
+                                new XElement("Address", AnalogInputDataSource[1].Address)),
+                            new XElement("AnalogInput2",
+                                new XElement("RwFlag", AnalogInputDataSource[2].SelectModeIndex),
+                                new XElement("ReadFunCode", AnalogInputDataSource[2].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", AnalogInputDataSource[2].SelectWriteFunCodeID),
+                                new XElement("DataFormat", AnalogInputDataSource[2].SelectDataFormatID),
+                                new XElement("Address", AnalogInputDataSource[2].Address)),
+                            new XElement("AnalogInput3",
+                                new XElement("RwFlag", AnalogInputDataSource[3].SelectModeIndex),
+                                new XElement("ReadFunCode", AnalogInputDataSource[3].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", AnalogInputDataSource[3].SelectWriteFunCodeID),
+                                new XElement("DataFormat", AnalogInputDataSource[3].SelectDataFormatID),
+                                new XElement("Address", AnalogInputDataSource[3].Address))
+                        ),
+
+                        new XElement("AnalogOutputInfo",
+                            new XElement("AnalogOutput0",
+                                new XElement("IsChecked", AnalogOutputDataSource[0].IsChecked),
+                                new XElement("RwFlag", AnalogOutputDataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", AnalogOutputDataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", AnalogOutputDataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", AnalogOutputDataSource[0].SelectDataFormatID),
+                                new XElement("Address", AnalogOutputDataSource[0].Address)),
+                            new XElement("AnalogOutput1",
+                                new XElement("RwFlag", AnalogOutputDataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", AnalogOutputDataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", AnalogOutputDataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", AnalogOutputDataSource[1].SelectDataFormatID),
+                                new XElement("Address", AnalogOutputDataSource[1].Address)),
+                            new XElement("AnalogOutput2",
+                                new XElement("RwFlag", AnalogOutputDataSource[2].SelectModeIndex),
+                                new XElement("ReadFunCode", AnalogOutputDataSource[2].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", AnalogOutputDataSource[2].SelectWriteFunCodeID),
+                                new XElement("DataFormat", AnalogOutputDataSource[2].SelectDataFormatID),
+                                new XElement("Address", AnalogOutputDataSource[2].Address)),
+                            new XElement("AnalogOutput3",
+                                new XElement("RwFlag", AnalogOutputDataSource[3].SelectModeIndex),
+                                new XElement("ReadFunCode", AnalogOutputDataSource[3].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", AnalogOutputDataSource[3].SelectWriteFunCodeID),
+                                new XElement("DataFormat", AnalogOutputDataSource[3].SelectDataFormatID),
+                                new XElement("Address", AnalogOutputDataSource[3].Address))
+                        ),
+                        /* 开关量 */
+                        new XElement("DigitalInputInfo",
+                            new XElement("DigitalInput0",
+                                new XElement("IsChecked", DigitalInputDataSource[0].IsChecked),
+                                new XElement("RwFlag", DigitalInputDataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", DigitalInputDataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", DigitalInputDataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", DigitalInputDataSource[0].SelectDataFormatID),
+                                new XElement("Address", DigitalInputDataSource[0].Address)),
+                            new XElement("DigitalInput1",
+                                new XElement("RwFlag", DigitalInputDataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", DigitalInputDataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", DigitalInputDataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", DigitalInputDataSource[1].SelectDataFormatID),
+                                new XElement("Address", DigitalInputDataSource[1].Address)),
+                            new XElement("DigitalInput2",
+                                new XElement("RwFlag", DigitalInputDataSource[2].SelectModeIndex),
+                                new XElement("ReadFunCode", DigitalInputDataSource[2].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", DigitalInputDataSource[2].SelectWriteFunCodeID),
+                                new XElement("DataFormat", DigitalInputDataSource[2].SelectDataFormatID),
+                                new XElement("Address", DigitalInputDataSource[2].Address)),
+                            new XElement("DigitalInput3",
+                                new XElement("RwFlag", DigitalInputDataSource[3].SelectModeIndex),
+                                new XElement("ReadFunCode", DigitalInputDataSource[3].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", DigitalInputDataSource[3].SelectWriteFunCodeID),
+                                new XElement("DataFormat", DigitalInputDataSource[3].SelectDataFormatID),
+                                new XElement("Address", DigitalInputDataSource[3].Address))
+                        ),
+
+                        new XElement("DigitalOutputInfo",
+                            new XElement("DigitalOutput0",
+                                new XElement("IsChecked", DigitalOutputDataSource[0].IsChecked),
+                                new XElement("RwFlag", DigitalOutputDataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", DigitalOutputDataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", DigitalOutputDataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", DigitalOutputDataSource[0].SelectDataFormatID),
+                                new XElement("Address", DigitalOutputDataSource[0].Address)),
+                            new XElement("DigitalOutput1",
+                                new XElement("RwFlag", DigitalOutputDataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", DigitalOutputDataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", DigitalOutputDataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", DigitalOutputDataSource[1].SelectDataFormatID),
+                                new XElement("Address", DigitalOutputDataSource[1].Address)),
+                            new XElement("DigitalOutput2",
+                                new XElement("RwFlag", DigitalOutputDataSource[2].SelectModeIndex),
+                                new XElement("ReadFunCode", DigitalOutputDataSource[2].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", DigitalOutputDataSource[2].SelectWriteFunCodeID),
+                                new XElement("DataFormat", DigitalOutputDataSource[2].SelectDataFormatID),
+                                new XElement("Address", DigitalOutputDataSource[2].Address)),
+                            new XElement("DigitalOutput3",
+                                new XElement("RwFlag", DigitalOutputDataSource[3].SelectModeIndex),
+                                new XElement("ReadFunCode", DigitalOutputDataSource[3].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", DigitalOutputDataSource[3].SelectWriteFunCodeID),
+                                new XElement("DataFormat", DigitalOutputDataSource[3].SelectDataFormatID),
+                                new XElement("Address", DigitalOutputDataSource[3].Address))
+                        ),
+
+                        // float type parameters
+                        new XElement("FloatInfo",
+                            new XElement("Float0",
+                                new XElement("IsChecked", FloatDataSource[0].IsChecked),
+                                new XElement("RwFlag", FloatDataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[0].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[0].Address)),
+                            new XElement("Float1",
+                                new XElement("RwFlag", FloatDataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[1].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[1].Address)),
+                            new XElement("Float2",
+                                new XElement("RwFlag", FloatDataSource[2].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[2].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[2].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[2].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[2].Address)),
+                            new XElement("Float3",
+                                new XElement("RwFlag", FloatDataSource[3].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[3].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[3].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[3].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[3].Address)),
+                            new XElement("Float4",
+                                new XElement("RwFlag", FloatDataSource[4].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[4].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[4].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[4].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[4].Address)),
+                            new XElement("Float5",
+                                new XElement("RwFlag", FloatDataSource[5].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[5].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[5].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[5].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[5].Address)),
+                            new XElement("Float6",
+                                new XElement("RwFlag", FloatDataSource[6].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[6].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[6].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[6].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[6].Address)),
+                            new XElement("Float7",
+                                new XElement("RwFlag", FloatDataSource[7].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[7].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[7].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[7].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[7].Address)),
+                            new XElement("Float8",
+                                new XElement("RwFlag", FloatDataSource[8].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[8].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[8].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[8].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[8].Address)),
+                            new XElement("Float9",
+                                new XElement("RwFlag", FloatDataSource[9].SelectModeIndex),
+                                new XElement("ReadFunCode", FloatDataSource[9].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", FloatDataSource[9].SelectWriteFunCodeID),
+                                new XElement("DataFormat", FloatDataSource[9].SelectDataFormatID),
+                                new XElement("Address", FloatDataSource[9].Address))
+                        ),
+
+                        // USING32 type parameters
+                        new XElement("USING32Info",
+
+                            new XElement("USING32_0",
+                                new XElement("IsChecked", UNSIGN32DataSource[0].IsChecked),
+                                new XElement("RwFlag", UNSIGN32DataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[0].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[0].Address)),
+                            new XElement("USING32_1",
+                                new XElement("RwFlag", UNSIGN32DataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[1].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[1].Address)),
+                            new XElement("USING32_2",
+                                new XElement("RwFlag", UNSIGN32DataSource[2].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[2].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[2].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[2].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[2].Address)),
+                            new XElement("USING32_3",
+                                new XElement("RwFlag", UNSIGN32DataSource[3].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[3].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[3].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[3].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[3].Address)),
+                            new XElement("USING32_4",
+                                new XElement("RwFlag", UNSIGN32DataSource[4].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[4].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[4].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[4].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[4].Address)),
+                            new XElement("USING32_5",
+                                new XElement("RwFlag", UNSIGN32DataSource[5].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[5].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[5].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[5].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[5].Address)),
+                            new XElement("USING32_6",
+                                new XElement("RwFlag", UNSIGN32DataSource[6].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[6].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[6].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[6].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[6].Address)),
+                            new XElement("USING32_7",
+                                new XElement("RwFlag", UNSIGN32DataSource[7].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[7].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[7].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[7].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[7].Address)),
+                            new XElement("USING32_8",
+                                new XElement("RwFlag", UNSIGN32DataSource[8].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[8].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[8].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[8].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[8].Address)),
+                            new XElement("USING32_9",
+                                new XElement("RwFlag", UNSIGN32DataSource[9].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN32DataSource[9].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN32DataSource[9].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN32DataSource[9].SelectDataFormatID),
+                                new XElement("Address", UNSIGN32DataSource[9].Address))
+                        ),
+
+                        // USING16 type parameters
+                        new XElement("USING16Info",
+                            new XElement("USING16_0",
+                                new XElement("IsChecked", UNSIGN16DataSource[0].IsChecked),
+                                new XElement("RwFlag", UNSIGN16DataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[0].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[0].Address)),
+                            new XElement("USING16_1",
+                                new XElement("RwFlag", UNSIGN16DataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[1].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[1].Address)),
+                            new XElement("USING16_2",
+                                new XElement("RwFlag", UNSIGN16DataSource[2].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[2].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[2].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[2].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[2].Address)),
+                            new XElement("USING16_3",
+                                new XElement("RwFlag", UNSIGN16DataSource[3].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[3].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[3].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[3].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[3].Address)),
+                            new XElement("USING16_4",
+                                new XElement("RwFlag", UNSIGN16DataSource[4].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[4].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[4].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[4].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[4].Address)),
+                            new XElement("USING16_5",
+                                new XElement("RwFlag", UNSIGN16DataSource[5].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[5].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[5].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[5].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[5].Address)),
+                            new XElement("USING16_6",
+                                new XElement("RwFlag", UNSIGN16DataSource[6].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[6].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[6].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[6].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[6].Address)),
+                            new XElement("USING16_7",
+                                new XElement("RwFlag", UNSIGN16DataSource[7].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[7].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[7].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[7].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[7].Address)),
+                            new XElement("USING16_8",
+                                new XElement("RwFlag", UNSIGN16DataSource[8].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[8].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[8].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[8].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[8].Address)),
+                            new XElement("USING16_9",
+                                new XElement("RwFlag", UNSIGN16DataSource[9].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN16DataSource[9].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN16DataSource[9].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN16DataSource[9].SelectDataFormatID),
+                                new XElement("Address", UNSIGN16DataSource[9].Address))
+                        ),
+
+                        // USING8 type parameters
+                        new XElement("USING8Info",
+                            new XElement("USING8_0",
+                                new XElement("IsChecked", UNSIGN8DataSource[0].IsChecked),
+                                new XElement("RwFlag", UNSIGN8DataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[0].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[0].Address)),
+                            new XElement("USING8_1",
+                                new XElement("RwFlag", UNSIGN8DataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[1].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[1].Address)),
+                            new XElement("USING8_2",
+                                new XElement("RwFlag", UNSIGN8DataSource[2].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[2].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[2].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[2].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[2].Address)),
+                            new XElement("USING8_3",
+                                new XElement("RwFlag", UNSIGN8DataSource[3].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[3].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[3].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[3].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[3].Address)),
+                            new XElement("USING8_4",
+                                new XElement("RwFlag", UNSIGN8DataSource[4].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[4].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[4].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[4].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[4].Address)),
+                            new XElement("USING8_5",
+                                new XElement("RwFlag", UNSIGN8DataSource[5].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[5].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[5].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[5].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[5].Address)),
+                            new XElement("USING8_6",
+                                new XElement("RwFlag", UNSIGN8DataSource[6].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[6].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[6].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[6].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[6].Address)),
+                            new XElement("USING8_7",
+                                new XElement("RwFlag", UNSIGN8DataSource[7].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[7].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[7].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[7].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[7].Address)),
+                            new XElement("USING8_8",
+                                new XElement("RwFlag", UNSIGN8DataSource[8].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[8].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[8].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[8].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[8].Address)),
+                            new XElement("USING8_9",
+                                new XElement("RwFlag", UNSIGN8DataSource[9].SelectModeIndex),
+                                new XElement("ReadFunCode", UNSIGN8DataSource[9].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", UNSIGN8DataSource[9].SelectWriteFunCodeID),
+                                new XElement("DataFormat", UNSIGN8DataSource[9].SelectDataFormatID),
+                                new XElement("Address", UNSIGN8DataSource[9].Address))
+                        ),
+
+                        // OCTET type parameters
+                        new XElement("OctetInfo",
+                            new XElement("Octet_0",
+                                new XElement("IsChecked", OctetStrDataSource[0].IsChecked),
+                                new XElement("RwFlag", OctetStrDataSource[0].SelectModeIndex),
+                                new XElement("ReadFunCode", OctetStrDataSource[0].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", OctetStrDataSource[0].SelectWriteFunCodeID),
+                                new XElement("DataFormat", OctetStrDataSource[0].SelectDataFormatID),
+                                new XElement("Address", OctetStrDataSource[0].Address)),
+                            new XElement("Octet_1",
+                                new XElement("RwFlag", OctetStrDataSource[1].SelectModeIndex),
+                                new XElement("ReadFunCode", OctetStrDataSource[1].SelectReadFunCodeID),
+                                new XElement("WriteFunCode", OctetStrDataSource[1].SelectWriteFunCodeID),
+                                new XElement("DataFormat", OctetStrDataSource[1].SelectDataFormatID),
+                                new XElement("Address", OctetStrDataSource[1].Address))
+                        ),
+
+                        // PA Exclusive
+                        new XElement("ExclusiveInfo",
+                            new XElement("VendorID", PA_ExclusiveParamsSource.ManufacturerID),
+                            new XElement("DeviceID", PA_ExclusiveParamsSource.DevID),
+                            new XElement("ProfileID", PA_ExclusiveParamsSource.Profile),
+                            new XElement("DeviceType", PA_ExclusiveParamsSource.DevType),
+                            new XElement("DeviceSN", PA_ExclusiveParamsSource.DevSN),
+                            new XElement("Certification", PA_ExclusiveParamsSource.DeviceAuthentication),
+                            new XElement("InstallationDate", PA_ExclusiveParamsSource.InstallationTime),
+                            new XElement("EnableAddr", PA_ExclusiveParamsSource.IsEnabled),
+                            new XElement("IsEnabled", PA_ExclusiveParamsSource.IsEnableSet),
+                            new XElement("FunCode", PA_ExclusiveParamsSource.SelectedFunCodeID),
+                            new XElement("DataType", PA_ExclusiveParamsSource.SelectedDataTypeID),
+                            new XElement("RegAddr", PA_ExclusiveParamsSource.Addr))
+                    ));
+
+
+
+                // A fresh document is built on every call from the current values; nothing is
+                // cached between calls. Two calls with unchanged screen data produce equal content
+                // but separate objects.
+                return xDoc;
+            }
+            catch (Exception ex)
+            {
+                // This is a binding path, not display text. LangText[...] is resolved through the
+                // indexer of LanguageSource, with Msg_CreateFileFail as the key. The key must
+                // match an entry that the language source provides, or the help line will not show
+                // the intended failure message.
+                string txt = "LangText[Msg_CreateFileFail]";
+                // The message is bound to the language source rather than assigned once. The text
+                // shown comes from LanguageSource and can follow it when it raises change
+                // notifications. SetBinding replaces any binding already on HelpInfo's Text, so
+                // later status messages must set their own binding to take over this line.
+                HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(txt)
+                {
+                    Source = LanguageSource
+                });
+                // Logging runs after the message is set, so the user already sees the failure even
+                // if writing the log goes wrong. An exception thrown by WriteExceptionLog is not
+                // caught here. It leaves this catch and reaches the caller instead of the null
+                // return below.
+                WriteExceptionLog(ex);
+                // xDoc is always null here. Its only assignment is the single constructor
+                // expression, and that expression threw before it could be assigned. So a failed
+                // build never hands back a partial document. A caller that saves or reads the
+                // result without a null check will fail at that point instead.
+                return xDoc;
+            }
+        }
+    }
+}

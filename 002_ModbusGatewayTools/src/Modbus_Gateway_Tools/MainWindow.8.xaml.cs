@@ -1,0 +1,431 @@
+using global::System;
+using global::System.CodeDom.Compiler;
+using global::System.Collections.Generic;
+using global::System.ComponentModel;
+using global::System.Data;
+using global::System.Diagnostics;
+using global::System.Drawing;
+using global::System.Drawing.Printing;
+using global::System.IO;
+using global::System.IO.Ports;
+using global::System.Linq;
+using global::System.Printing;
+using global::System.Runtime.CompilerServices;
+using global::System.Threading;
+using global::System.Threading.Tasks;
+using global::System.Windows;
+using global::System.Windows.Controls;
+using global::System.Windows.Data;
+using global::System.Windows.Documents;
+using global::System.Windows.Input;
+using global::System.Windows.Interop;
+using global::System.Windows.Markup;
+using global::System.Windows.Media;
+using global::System.Windows.Media.Imaging;
+using global::System.Windows.Threading;
+using global::Aspose.Words;
+using global::Aspose.Words.Reporting;
+using global::Aspose.Words.Rendering;
+using global::Aspose.Words.Replacing;
+using global::Aspose.Words.Tables;
+using global::Microsoft.Win32;
+using global::Modbus_Gateway_Tools;
+using global::Modbus_Gateway_Tools.Data;
+using global::Modbus_Gateway_Tools.Models;
+using global::Modbus_Gateway_Tools.Resources.Lang;
+using global::Modbus_Gateway_Tools.Utils;
+
+namespace Modbus_Gateway_Tools
+{
+	public partial class MainWindow : Window, IComponentConnector, IStyleConnector
+	{
+		/// <summary>
+		/// Builds the configuration report from Templates\HT.docx, asks for a printer and shows a
+		/// print preview. Every failure inside is logged, and then no preview appears.
+		/// </summary>
+		private void PrintHARTToModbusDatas()
+		{
+			try
+			{
+				// This must run first, because every value and list read below comes from
+				// _HT_PrintTableData.
+				this.MappingHTTableDatas();
+				// The path is relative to the application's base directory, not the working
+				// directory. A missing file throws an IOException subclass, which is caught and
+				// logged below.
+				Document doc = new Document(AppDomain.CurrentDomain.BaseDirectory + "Templates\\HT.docx");
+				DocumentBuilder doc_Builder = new DocumentBuilder(doc);
+				Bookmark Bookmark_1 = null;
+				Bookmark_1 = doc.Range.Bookmarks["Title"];
+				// A label bookmark missing from the template is skipped, so a trimmed template
+				// still prints. This differs from the table bookmarks further down, which must
+				// exist.
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_Title"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["MftIDTab"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["Info_MftID"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["MftID"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = this._HT_PrintTableData.MfgID;
+				}
+				Bookmark_1 = doc.Range.Bookmarks["DevIDTab"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["Info_DevType"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["DevID"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = this._HT_PrintTableData.DevTypeID;
+				}
+				Bookmark_1 = doc.Range.Bookmarks["ProtocolTab"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["Info_ProType"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["Protocol"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = this._HT_PrintTableData.ProtocolType;
+				}
+				Bookmark_1 = doc.Range.Bookmarks["MdCfgTableTitle"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_MdCfgTableTile"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["MdCfgInfoName"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["DG1_Name"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["MdCfgInfoValue"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["DG1_Value"];
+				}
+				// A null list leaves the whole table out, but its title and header labels are
+				// still filled in.
+				if (this._HT_PrintTableData.ModbusCfgDatasTableList != null)
+				{
+					DataTable ModbusCfgTable = new DataTable();
+					// These column names are only keys inside the DataTable and never reach the
+					// page. The printed headers come from the localized bookmark texts.
+					DataColumn ModbusCfgName = new DataColumn("名称", Type.GetType("System.String"));
+					DataColumn ModbusCfgValue = new DataColumn("值", Type.GetType("System.String"));
+					int ModbusCfgTableLength = this._HT_PrintTableData.ModbusCfgDatasTableList.Count;
+					ModbusCfgTable.Columns.Add(ModbusCfgName);
+					ModbusCfgTable.Columns.Add(ModbusCfgValue);
+					DataRow tr = null;
+					HTModbusCfgInfo HTModbusCfgInfo_Item = null;
+					for (int rowIdx = 0; rowIdx < ModbusCfgTableLength; rowIdx++)
+					{
+						HTModbusCfgInfo_Item = new HTModbusCfgInfo();
+						HTModbusCfgInfo_Item = this._HT_PrintTableData.ModbusCfgDatasTableList[rowIdx];
+						tr = ModbusCfgTable.NewRow();
+						tr["名称"] = HTModbusCfgInfo_Item.Name;
+						tr["值"] = HTModbusCfgInfo_Item.Value;
+						ModbusCfgTable.Rows.Add(tr);
+					}
+
+					List<double> ModbusCfgTableList_ColumnsWidth = new List<double>();
+					for (int colIdx2 = 0; colIdx2 < ModbusCfgTable.Columns.Count; colIdx2++)
+					{
+						// The cursor reads row 0 of table 0 in section 0 to copy the template's
+						// column widths. Width 0 is used for the name column and width 1 for the
+						// value column. This has to happen before MoveToBookmark, because
+						// MoveToCell moves the builder's cursor.
+						doc_Builder.MoveToCell(0, 0, colIdx2, 0);
+						double ColsW = doc_Builder.CellFormat.Width;
+						ModbusCfgTableList_ColumnsWidth.Add(ColsW);
+					}
+
+					doc_Builder.MoveToBookmark("MdCfgTable");
+					doc_Builder.StartTable();
+					for (int rowIdx2 = 0; rowIdx2 < ModbusCfgTableLength; rowIdx2++)
+					{
+						for (int colIdx3 = 0; colIdx3 < ModbusCfgTable.Columns.Count; colIdx3++)
+						{
+							doc_Builder.InsertCell();
+							// The builder applies its current CellFormat to each new cell, so the
+							// formatting is set again for every cell inserted. The width is taken
+							// from the template column at the same index.
+							doc_Builder.CellFormat.Borders.LineStyle = LineStyle.Single;
+							doc_Builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
+							doc_Builder.CellFormat.Width = ModbusCfgTableList_ColumnsWidth[colIdx3];
+							doc_Builder.CellFormat.VerticalMerge = CellMerge.None;
+							doc_Builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
+							doc_Builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
+							doc_Builder.Write(ModbusCfgTable.Rows[rowIdx2][colIdx3].ToString());
+						}
+						doc_Builder.EndRow();
+					}
+					// The bookmark is indexed without a null check, so the template must contain
+					// "MdCfgTable". Clearing its text removes the template's placeholder content.
+					doc.Range.Bookmarks["MdCfgTable"].Text = "";
+					doc_Builder.EndTable();
+					doc_Builder.EndBookmark("MdCfgTable");
+				}
+
+				Bookmark_1 = doc.Range.Bookmarks["HTCfgTableTitle"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_HTCfgTableTile"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["HTCfgTInfoName"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["DG1_Name"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["HTCfgTInfoValue"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["DG1_Value"];
+				}
+				if (this._HT_PrintTableData.HARTCfgParamTableList != null)
+				{
+					DataTable HTCfgTable = new DataTable();
+					DataColumn HTCfgName = new DataColumn("名称", Type.GetType("System.String"));
+					DataColumn HTCfgValue = new DataColumn("值", Type.GetType("System.String"));
+					int HTCfgTableLength = this._HT_PrintTableData.HARTCfgParamTableList.Count;
+					HTCfgTable.Columns.Add(HTCfgName);
+					HTCfgTable.Columns.Add(HTCfgValue);
+					DataRow tr2 = null;
+					HTHARTCfgInfo HTHARTCfgInfo_Item = null;
+					for (int rowIdx3 = 0; rowIdx3 < HTCfgTableLength; rowIdx3++)
+					{
+						HTHARTCfgInfo_Item = new HTHARTCfgInfo();
+						HTHARTCfgInfo_Item = this._HT_PrintTableData.HARTCfgParamTableList[rowIdx3];
+						tr2 = HTCfgTable.NewRow();
+						tr2["名称"] = HTHARTCfgInfo_Item.Name;
+						tr2["值"] = HTHARTCfgInfo_Item.Value;
+						HTCfgTable.Rows.Add(tr2);
+					}
+					List<double> HTCfgTableList_ColumnsWidth = new List<double>();
+					for (int colIdx4 = 0; colIdx4 < HTCfgTable.Columns.Count; colIdx4++)
+					{
+						// This reads the same template table (index 0) as the Modbus settings
+						// table did. Both two-column tables therefore get identical column widths.
+						doc_Builder.MoveToCell(0, 0, colIdx4, 0);
+						double ColsW2 = doc_Builder.CellFormat.Width;
+						HTCfgTableList_ColumnsWidth.Add(ColsW2);
+					}
+
+					doc_Builder.MoveToBookmark("HARTCfgTable");
+					doc_Builder.StartTable();
+					for (int rowIdx4 = 0; rowIdx4 < HTCfgTableLength; rowIdx4++)
+					{
+						for (int colIdx5 = 0; colIdx5 < HTCfgTable.Columns.Count; colIdx5++)
+						{
+							doc_Builder.InsertCell();
+							doc_Builder.CellFormat.Borders.LineStyle = LineStyle.Single;
+							doc_Builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
+							doc_Builder.CellFormat.Width = HTCfgTableList_ColumnsWidth[colIdx5];
+							doc_Builder.CellFormat.VerticalMerge = CellMerge.None;
+							doc_Builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
+							doc_Builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
+							doc_Builder.Write(HTCfgTable.Rows[rowIdx4][colIdx5].ToString());
+						}
+						doc_Builder.EndRow();
+					}
+					// The template must contain the "HARTCfgTable" bookmark, because this lookup
+					// has no null check either.
+					doc.Range.Bookmarks["HARTCfgTable"].Text = "";
+					doc_Builder.EndTable();
+					doc_Builder.EndBookmark("HARTCfgTable");
+				}
+
+				Bookmark_1 = doc.Range.Bookmarks["CmdCfgTableTitle"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_CMDCfgTableTile"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["Index"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_Index"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["ShortAddr"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_ShortAddr"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["CMDNumber"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_CMDNumber"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["CMDModeName"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_CMDModeName"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["SBAStart"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_SendBufferStartAddr"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["SBALength"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_SendBufferAddrLength"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["RBAStart"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_RcvBufferStartAddr"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["RBALength"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_RcvBufferAddrLength"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["SMdRAStart"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_SendModbusRegStartAddr"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["SMdbRALength"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_SendModbusRegAddrLength"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["RMdRaStart"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_RcvModbusRegStartAddr"];
+				}
+				Bookmark_1 = doc.Range.Bookmarks["RMdRAlength"];
+				if (Bookmark_1 != null)
+				{
+					Bookmark_1.Text = App.Source.LangText["HT_RcvModbusRegAddrLength"];
+				}
+				if (this._HT_PrintTableData.CMDDataTableList != null)
+				{
+					DataTable CmdTable = new DataTable("CmdTable");
+					// The column order here fixes the printed column order. It has to line up with
+					// the template's header cells and with the widths read below.
+					DataColumn CmdIndex = new DataColumn("Index", Type.GetType("System.String"));
+					DataColumn CmdShortAddr = new DataColumn("ShortAddr", Type.GetType("System.String"));
+					DataColumn CmdNumber = new DataColumn("CMDNumber", Type.GetType("System.String"));
+					DataColumn CmdModeName = new DataColumn("CMDModeName", Type.GetType("System.String"));
+					DataColumn CmdSBAStart = new DataColumn("SBAStart", Type.GetType("System.String"));
+					DataColumn CmdSBALen = new DataColumn("SBALength", Type.GetType("System.String"));
+					DataColumn CmdRBAStart = new DataColumn("RBAStart", Type.GetType("System.String"));
+					DataColumn CmdRBALen = new DataColumn("RBALength", Type.GetType("System.String"));
+					DataColumn CmdSMdRAStart = new DataColumn("SMdRAStart", Type.GetType("System.String"));
+					DataColumn CmdSMdRALen = new DataColumn("SMdbRALength", Type.GetType("System.String"));
+					DataColumn CmdRMdRAStart = new DataColumn("RMdRAStart", Type.GetType("System.String"));
+					DataColumn CmdRMdbRALen = new DataColumn("RMdRAlength", Type.GetType("System.String"));
+					int CmdTableLength = this._HT_PrintTableData.CMDDataTableList.Count;
+					CmdTable.Columns.Add(CmdIndex);
+					CmdTable.Columns.Add(CmdShortAddr);
+					CmdTable.Columns.Add(CmdNumber);
+					CmdTable.Columns.Add(CmdModeName);
+					CmdTable.Columns.Add(CmdSBAStart);
+					CmdTable.Columns.Add(CmdSBALen);
+					CmdTable.Columns.Add(CmdRBAStart);
+					CmdTable.Columns.Add(CmdRBALen);
+					CmdTable.Columns.Add(CmdSMdRAStart);
+					CmdTable.Columns.Add(CmdSMdRALen);
+					CmdTable.Columns.Add(CmdRMdRAStart);
+					CmdTable.Columns.Add(CmdRMdbRALen);
+					DataRow tr3 = null;
+					CMDCfgInfo CMDCfgInfo_Item = null;
+					for (int rowIdx5 = 0; rowIdx5 < CmdTableLength; rowIdx5++)
+					{
+						CMDCfgInfo_Item = new CMDCfgInfo();
+						CMDCfgInfo_Item = this._HT_PrintTableData.CMDDataTableList[rowIdx5];
+						tr3 = CmdTable.NewRow();
+						// DataColumn.ToString() returns the column name when no expression is set,
+						// so this indexes the row by name.
+						tr3[CmdIndex.ToString()] = CMDCfgInfo_Item.Index;
+						tr3[CmdShortAddr.ToString()] = CMDCfgInfo_Item.ShortAddrID;
+						tr3[CmdNumber.ToString()] = CMDCfgInfo_Item.CMDNumber;
+						tr3[CmdModeName.ToString()] = CMDCfgInfo_Item.CMDModeName;
+						tr3[CmdSBAStart.ToString()] = CMDCfgInfo_Item.SBAStart;
+						tr3[CmdSBALen.ToString()] = CMDCfgInfo_Item.SBALength;
+						tr3[CmdRBAStart.ToString()] = CMDCfgInfo_Item.RBAStart;
+						tr3[CmdRBALen.ToString()] = CMDCfgInfo_Item.RBALength;
+						tr3[CmdSMdRAStart.ToString()] = CMDCfgInfo_Item.SMdRAStart;
+						tr3[CmdSMdRALen.ToString()] = CMDCfgInfo_Item.SMdbRALength;
+						tr3[CmdRMdRAStart.ToString()] = CMDCfgInfo_Item.RMdRaStart;
+						tr3[CmdRMdbRALen.ToString()] = CMDCfgInfo_Item.RMdRALength;
+						CmdTable.Rows.Add(tr3);
+					}
+
+					List<double> CmdTableList_ColumnsWidth = new List<double>();
+					for (int colIdx6 = 0; colIdx6 < CmdTable.Columns.Count; colIdx6++)
+					{
+						// The command table takes its widths from the first row of the fifth table
+						// (index 4) in section 0. That row needs at least twelve cells, one per
+						// column below. Otherwise MoveToCell throws and the report is abandoned.
+						doc_Builder.MoveToCell(4, 0, colIdx6, 0);
+						double ColsW3 = doc_Builder.CellFormat.Width;
+						CmdTableList_ColumnsWidth.Add(ColsW3);
+					}
+
+					doc_Builder.MoveToBookmark("CmdTable");
+					doc_Builder.StartTable();
+					for (int rowIdx6 = 0; rowIdx6 < CmdTableLength; rowIdx6++)
+					{
+						for (int colIdx7 = 0; colIdx7 < CmdTable.Columns.Count; colIdx7++)
+						{
+							doc_Builder.InsertCell();
+							doc_Builder.CellFormat.Borders.LineStyle = LineStyle.Single;
+							doc_Builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
+							doc_Builder.CellFormat.Width = CmdTableList_ColumnsWidth[colIdx7];
+							doc_Builder.CellFormat.VerticalMerge = CellMerge.None;
+							doc_Builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
+							doc_Builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
+							doc_Builder.Write(CmdTable.Rows[rowIdx6][colIdx7].ToString());
+						}
+						doc_Builder.EndRow();
+					}
+					doc_Builder.EndTable();
+					// The template must contain the "CmdTable" bookmark. Here the placeholder is
+					// cleared after EndTable, unlike the two tables above.
+					doc.Range.Bookmarks["CmdTable"].Text = "";
+				}
+				System.Windows.Controls.PrintDialog pdg = new System.Windows.Controls.PrintDialog();
+				bool? dialogResult = pdg.ShowDialog();
+				// Cancelling the dialog ends the method without printing or previewing.
+				if (dialogResult == false)
+				{
+					return;
+				}
+				// The WPF print queue is handed to the Windows Forms print document only by its
+				// full name. No other settings chosen in the dialog are carried over.
+				PrinterSettings pdgSettings = new PrinterSettings();
+				pdgSettings.PrinterName = pdg.PrintQueue.FullName;
+				PrintQueue pdgPrintQueue = pdg.PrintQueue;
+				// The Aspose print document renders the built document's pages for the preview and
+				// for printing.
+				AsposeWordsPrintDocument printDocument = new AsposeWordsPrintDocument(doc);
+				ActivePrintPreviewDialog aaa = new ActivePrintPreviewDialog();
+				aaa.Hide();
+				aaa.PrintPreviewControl.InvalidatePreview();
+				printDocument.PrinterSettings = pdgSettings;
+				aaa.Document = printDocument;
+				aaa.ShowInTaskbar = true;
+				aaa.MinimizeBox = true;
+				// A zoom of 1.0 shows the preview at 100%.
+				aaa.PrintPreviewControl.Zoom = 1.0;
+				// This name identifies the job in the print queue. No file is written.
+				aaa.Document.DocumentName = "Modbus Parameters.docx";
+				aaa.ShowDialog();
+			}
+			catch (SystemException ex)
+			{
+				// Only SystemException and its subclasses are logged. Any other exception
+				// propagates to the caller.
+				this.WriteExceptionLog(ex);
+			}
+		}
+	}
+}
