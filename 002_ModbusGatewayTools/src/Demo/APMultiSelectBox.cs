@@ -5,9 +5,7 @@ using System.Windows.Controls;
 using System.Windows;
 using System.ComponentModel;
 using System.Windows.Controls.Primitives;
-using System.Windows.Interactivity;
 using CheckComboBox.DalvoZa;
-using CheckComboBox.APDebugPub;
 using System.Windows.Input;
 using LogToFile;
 

@@ -4,15 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Xml.Linq;
-using Aspose.Cells;
 using Microsoft.Win32;
-using Modbus_Gateway_Tools.enums;
-using Modbus_Gateway_Tools.Nodes;
-using Modbus_Gateway_Tools.User_control;
-using Modbus_Gateway_Tools.Utilities;
 using System.Windows.Automation.Provider;
 using System.Windows.Interop;
-using Aspose.Words;
 
 namespace Modbus_Gateway_Tools
 {

@@ -8,15 +8,9 @@ using Microsoft.Win32;
 using System.Windows.Data;
 using Modbus_Gateway_Tools.Data;
 using Modbus_Gateway_Tools.Views;
-using CrossCutting;
-using Aspose.Words;
 using System.Windows.Threading;
-using Aspose.Cells;
 using System.Xml.Linq;
 using MultiLang;
-using MessageBoxManager;
-using Modbus_Gateway_Tools.Extensions;
-using Modbus_Gateway_Tools.Extension;
 
 namespace Modbus_Gateway_Tools
 {

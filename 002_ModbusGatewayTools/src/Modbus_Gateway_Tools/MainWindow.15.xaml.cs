@@ -17,8 +17,6 @@ using Aspose.Words;
 using System.Printing;
 using System.Windows.Xps;
 using Aspose.Cells;
-using RadioSelectWindow;
-using MessageBoxManagerWindow;
 
 namespace Modbus_Gateway_Tools
 {

@@ -15,9 +15,6 @@ using System.Windows.Data;
 using Modbus_Gateway_Tools.Models;
 using System.Windows.Shapes;
 using Modbus_Gateway_Tools.ViewModels;
-using Aspose.Words.Lists;
-using Modbus_Gateway_Tools.WordDocumentHandler;
-using Modbus_Gateway_Tools.ProcessDatas;
 
 namespace Modbus_Gateway_Tools
 {

@@ -12,8 +12,6 @@ using System.Windows.Data;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Modbus_Gateway_Tools.Models;
-using Modbus_Gateway_Tools.Service;
-using MessageBoxManager = MessageBoxManaging.MessageBoxManager;
 
 namespace Modbus_Gateway_Tools
 {

@@ -10,17 +10,10 @@ using Microsoft.Win32;
 
 using System.Security.Principal;
 
-using LogToFileLib;
 using System.Windows.Controls.Primitives;
 
-using System.Windows.Interactivity;
-using XmlDataFileAccessor;
 using System.Printing;
-using Aspose.Cells;
 
-using MessageBoxManagerDemo;
-using Modbus_StatusMonitor;
-using Modbus_MemoryDisp;
 
 namespace Modbus_Gateway_Tools
 {

@@ -13,7 +13,6 @@ using System.Windows.Xps.Packaging;
 using System.Windows.Documents.Serialization;
 using System.Windows.Xps;
 using System.Windows.Controls.Primitives;
-using System.Windows.Interactivity;
 using System.Windows.Markup;
 using System.Windows.Resources;
 using Modbus_Gateway_Tools.ViewModels;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Xml.XPath;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using System.Windows.Interactivity;
 using System.Windows.Media.Animation;
 using System.Windows;
 using System.Windows.Forms;
@@ -11,24 +10,15 @@ using System.Printing;
 using System.Data;
 using System.Windows.Media;
 
-using Comm;
 using LogToFile;
-using MessageBoxEx;
-using ModbusSerial;
-using ModbusCommand;
-using CommStrParsing;
 
 using Aspose.Words;
 using Aspose.Words.Tables;
 using Aspose.Words.Rendering;
-using Comm.Common;
 using Modbus_Gateway_Tools.Utils;
 using Modbus_Gateway_Tools.Models;
 
 using _Color = System.Drawing.Color;
-using _MessageBox = MessageBoxEx.MessageBox;
-using CommProtocol = ModbusSerial.ModbusSerialPort;
-using PublicData = Modbus_Gateway_Tools.Utils.PublicData;
 
 namespace Modbus_Gateway_Tools
 {

@@ -24,15 +24,12 @@ using global::System.Windows.Media;
 using global::System.Windows.Media.Imaging;
 using global::System.Windows.Threading;
 using global::Aspose.Words;
-using global::Aspose.Words.Reporting;
 using global::Aspose.Words.Rendering;
-using global::Aspose.Words.Replacing;
 using global::Aspose.Words.Tables;
 using global::Microsoft.Win32;
 using global::Modbus_Gateway_Tools;
 using global::Modbus_Gateway_Tools.Data;
 using global::Modbus_Gateway_Tools.Models;
-using global::Modbus_Gateway_Tools.Resources.Lang;
 using global::Modbus_Gateway_Tools.Utils;
 
 namespace Modbus_Gateway_Tools

@@ -1,7 +1,5 @@
 using Microsoft.Win32;
 using Modbus_Gateway_Tools.Models;
-using Modbus_Gateway_Tools.Protocols;
-using Modbus_Gateway_Tools.Services;
 using Modbus_Gateway_Tools.ViewModels;
 using Modbus_Gateway_Tools.Views;
 using MultiLang;

@@ -5,31 +5,21 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using LogToFile;
 using Modbus_Gateway_Tools.Models;
-using Modbus_Gateway_Tools.Response;
-using Modbus_Gateway_Tools.util;
-using Modbus_Gateway_Tools.Validations;
 using System.IO.Ports;
 using LoadingMask_Demo;
 using Button = System.Windows.Controls.Button;
 using ComboBox = System.Windows.Controls.ComboBox;
 using TextBox = System.Windows.Controls.TextBox;
 using TabControl = System.Windows.Controls.TabControl;
-using Modbus_Gateway_Tools.ListPanels;
 using Modbus_Gateway_Tools.Data;
 using MultiLang;
 using Grid = System.Windows.Controls.Grid;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading;
-using Accordion;
 
 namespace Modbus_Gateway_Tools
 {
-    public delegate void UpdatePASwitchCallback(ushort switchMode);
-    public delegate void UpdateGWSCallback();
-    public delegate bool UpdateMDInputDataCallback(int CurrentRow, int pageIndex);
-    public delegate void UpdateMDOutputDataCallback(BindingList<ZiDaunInmodConfig> models);
-    public delegate void UpdateSetOutputDatasStatusCallback(int modelsCount, int pageSize);
 
     /// <summary>
     /// MainWindow.xaml 的交互逻辑

@@ -12,16 +12,13 @@ using System.Windows.Media.Animation;
 using System.Threading;
 using System.Media;
 using Modbus_Gateway_Tools;
-using Modbus_Gateway_Tools.Data.Models;
 using Modbus_Gateway_Tools.Data;
 using Modbus_Gateway_Tools.ViewModels;
 using Modbus_Gateway_Tools.Models;
 using System.Security.Cryptography;
-using Modbus_Gateway_Tools.Data.ViewModels;
 using System.Windows.Interop;
 using Microsoft.Win32;
 using System.Windows.Xps.Packaging;
-using Aspose.Words;
 using System.Windows.Documents.Serialization;
 using System.Timers;
 using System.Windows.Xps;
@@ -29,11 +26,7 @@ using System.Windows.Markup;
 using System.IO.Ports;
 using System.Linq;
 
-using Data;
-using Data.Entity;
-using System.Windows.Interactivity;
 using Modbus_Gateway_Tools.Views;
-using DiscountProject;
 using Modbus_Gateway_Tools.Models;
 namespace Modbus_Gateway_Tools
 {

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Interactivity;
 using System.Linq;
 using System.Windows;
 using System;

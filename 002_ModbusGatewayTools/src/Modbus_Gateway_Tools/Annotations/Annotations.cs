@@ -79,4 +79,12 @@ namespace Modbus_Gateway_Tools.Annotations
         public ImplicitUseKindFlags UseKindFlags { get; private set; }
         public ImplicitUseTargetFlags TargetFlags { get; private set; }
     }
+
+    /// <summary>
+    /// Marks a parameter that must not be null; read only by static analysis.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.All)]
+    public sealed class NotNullAttribute : Attribute
+    {
+    }
 }

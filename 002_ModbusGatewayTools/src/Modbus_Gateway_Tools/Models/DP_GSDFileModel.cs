@@ -1,8 +1,4 @@
-using Aspose.Cells;
-using Aspose.Words;
 using LogToFile;
-using Modbus_Gateway_Tools.Modules.PAParams;
-using Modbus_Gateway_Tools.Modules.ProfibusDP;
 using MultiLang;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Modbus_Gateway_Tools.Modules.ProfibusDP;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

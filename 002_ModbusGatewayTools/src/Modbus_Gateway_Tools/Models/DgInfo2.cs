@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using Modbus_Gateway_Tools.Resources;
 using MultiLang;
 
 namespace Modbus_Gateway_Tools.Models

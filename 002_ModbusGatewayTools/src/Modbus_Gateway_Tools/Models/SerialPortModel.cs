@@ -1,4 +1,3 @@
-using Modbus_Gateway_Tools.Definitions;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
