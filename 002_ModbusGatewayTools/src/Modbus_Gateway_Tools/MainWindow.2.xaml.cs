@@ -574,7 +574,7 @@ namespace Modbus_Gateway_Tools
                             _ProgressStart = true;
                             _SerialPortManageDic[selectedName].GetAllDeviceDatas();
                             _loading.Visibility = Visibility.Visible;
-                            _WorkMode = (ushort)WorkMode.UPLOAD;
+                            _WorkMode = (ushort)WorkMode.Online;
                         }
                         else
                         {

@@ -8,4 +8,12 @@ namespace Modbus_Gateway_Tools
         Online,
         Offline
     }
+
+    /// <summary>
+    /// MainWindow._WorkMode: UI (1) means the tables hold data loaded from a library file.
+    /// </summary>
+    public enum WorkModeEnum
+    {
+        UI = 1
+    }
 }
