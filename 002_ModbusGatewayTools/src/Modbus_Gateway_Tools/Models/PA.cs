@@ -904,7 +904,7 @@ namespace Modbus_Gateway_Tools.Models
                         _WriteIndex = _WriteAllDatasDelegate.Length;
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback((int)_FuncCode, _StatusCode, _CommSerial.PortName);
+                    _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                     m_LogToFile.Writelog("接收数组为空\t\n");
                 }
                 else
@@ -981,7 +981,7 @@ namespace Modbus_Gateway_Tools.Models
                             _WriteIndex = _WriteAllDatasDelegate.Length;
                             m_WriteAllThreadPause.Set();
                         }
-                        _StateInfoleCallback((int)_FuncCode, _StatusCode, _CommSerial.PortName);
+                        _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
 
                         return false;
                     }
@@ -994,7 +994,7 @@ namespace Modbus_Gateway_Tools.Models
                         _StatusCode = datas[2];
                         m_LogToFile.Writelog(String.Format("异常：异常码为：{0}", _StatusCode));
 
-                        _StateInfoleCallback((int)_FuncCode, _StatusCode, _CommSerial.PortName);
+                        _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                         
                         if (_ReadAllFlagStart)
                         {
@@ -1006,7 +1006,7 @@ namespace Modbus_Gateway_Tools.Models
                             _WriteIndex = _WriteAllDatasDelegate.Length;
                             m_WriteAllThreadPause.Set();
                         }
-                        _StateInfoleCallback((int)_FuncCode, _StatusCode, _CommSerial.PortName);
+                        _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                         return false;
                     }
                     else
@@ -3305,7 +3305,7 @@ namespace Modbus_Gateway_Tools.Models
                         // it with that status.
                         _TimeOutCount = 0;
                         _StatusCode = (byte)return_Code._TimeOut;
-                        _StateInfoleCallback((int)_FuncCode, (byte)return_Code._TimeOut, _CommSerial.PortName);
+                        _StateInfoleCallback(_FuncCode, (byte)return_Code._TimeOut, _CommSerial.PortName);
 
                         if (_ReadAllFlagStart)
                         {
@@ -3452,7 +3452,7 @@ namespace Modbus_Gateway_Tools.Models
                 // other senders, there is no 100 ms pause before sending.
                 byte[] packet = EncodingModbusReadDatas(0x0000, 0x0001);
 
-                if (_CommSerial.SendSerialDatas(packet, (int)_FuncCode))
+                if (_CommSerial.SendSerialDatas(packet, _FuncCode))
                 {
                     StartTimer();
                 }

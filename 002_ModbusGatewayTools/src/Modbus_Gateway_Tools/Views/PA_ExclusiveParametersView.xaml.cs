@@ -81,6 +81,15 @@ namespace Modbus_Gateway_Tools.Views
         /// <param name="data"></param>
         public void UpdateSwitchData(bool data)
         {
+            // Called from the reply thread, so the view model is set on the view's own thread.
+            Dispatcher.Invoke(new Action(() =>
+            {
+                var paramsViewModel = DataContext as Modbus_Gateway_Tools.ViewModels.PA_ExclusiveParamsViewModel;
+                if (paramsViewModel != null)
+                {
+                    paramsViewModel.IsEnableSet = data;
+                }
+            }));
         }
 
         #region Events
