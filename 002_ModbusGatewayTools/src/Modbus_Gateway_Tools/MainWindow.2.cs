@@ -91,10 +91,9 @@ namespace Modbus_Gateway_Tools
                                 switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                                 {
                                     case (ushort)Models.Protocol.FF:
-                                        // The total equals the number of tables handed to the
-                                        // handle: ten for FF, eleven for PA, and three (1 + 2) for
-                                        // HART To Modbus and DP. Keep each total in step with the
-                                        // list assignments below it.
+                                        // The total is the number of steps the download
+                                        // reports: ten for FF, 21 for PA (see below), and three
+                                        // (1 + 2) for HART To Modbus and DP.
                                         _TotalProgressCount = 10;
                                         _CurrentProgressCount = 0;
                                         // The FF handle takes the grids' current sources before
@@ -111,10 +110,11 @@ namespace Modbus_Gateway_Tools
                                         _SerialPortManageDic[portName]._FFH1DataHandle._OctetInfoList = OctetStrDataSource;
                                         break;
                                     case (ushort)Models.Protocol.PA:
-                                        _TotalProgressCount = 11;
+                                        // PA reports 21 steps: the public write, a flag and a
+                                        // table reply for each of the nine tables, the exclusive
+                                        // write and the end of the batch.
+                                        _TotalProgressCount = 21;
                                         _CurrentProgressCount = 0;
-                                        // PA takes the same ten tables as FF plus its exclusive
-                                        // parameters, hence a total of 11.
                                         _SerialPortManageDic[portName]._PADataHandle._PublicInfoList = PublicDataSource;
                                         _SerialPortManageDic[portName]._PADataHandle._AnalogInputInfoList = AnalogInputDataSource;
                                         _SerialPortManageDic[portName]._PADataHandle._AnalogOutputInfoList = AnalogOutputDataSource;
@@ -324,7 +324,7 @@ namespace Modbus_Gateway_Tools
                                 // order, so PublicDataSource needs at least 11 rows when any of
                                 // these views is rebuilt.
                                 var exceptAIDatasSource = AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptAIDatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptAIDatasSource, "", AnalogInputDataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;
@@ -342,7 +342,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 GrdContent.Children.Clear();
                                 var exceptAODatasSource = AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptAODatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptAODatasSource, "", AnalogOutputDataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;
@@ -360,7 +360,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 GrdContent.Children.Clear();
                                 var exceptDIDatasSource = DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptDIDatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptDIDatasSource, "", DigitalInputDataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;
@@ -378,7 +378,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 GrdContent.Children.Clear();
                                 var exceptDODatasSource = DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptDODatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptDODatasSource, "", DigitalOutputDataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;
@@ -396,7 +396,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 GrdContent.Children.Clear();
                                 var exceptFloatDatasSource = FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptFloatDatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptFloatDatasSource, "", FloatDataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;
@@ -414,7 +414,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 GrdContent.Children.Clear();
                                 var exceptU32DatasSource = UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptU32DatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptU32DatasSource, "", UNSIGN32DataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;
@@ -431,7 +431,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 GrdContent.Children.Clear();
                                 var exceptU16DatasSource = UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptU16DatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptU16DatasSource, "", UNSIGN16DataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;
@@ -448,7 +448,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 GrdContent.Children.Clear();
                                 var exceptU8DatasSource = UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptU8DatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptU8DatasSource, "", UNSIGN8DataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;
@@ -465,7 +465,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 GrdContent.Children.Clear();
                                 var exceptOctetDatasSource = OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList();
-                                Dg2 dg2 = CreateD2(exceptOctetDatasSource, "", false);
+                                Dg2 dg2 = CreateD2(exceptOctetDatasSource, "", OctetStrDataSource[0].IsChecked);
                                 this.GrdContent.Children.Add(dg2);
                             }
                             break;

@@ -658,7 +658,7 @@ namespace Modbus_Gateway_Tools
                                 if (_SerialPortManageDic.ContainsKey(selectedName))
                                 {
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("LangText[Msg_StartDownloadOLData]") { Source = LanguageSource });
-                                    this._TotalProgressCount = 13;
+                                    this._TotalProgressCount = 21;
                                     this._CurrentProgressCount = 0;
                                     _ProgressStart = true;
                                     _SerialPortManageDic[selectedName].SetAllDeviceDatas();

@@ -479,7 +479,7 @@ namespace Modbus_Gateway_Tools
                     lock (_BulkDownloadCountLock)
                     {
                         // Progress total is the sum of a weight per port by protocol: FF 10, PA
-                        // 11, HM 3, DP 3. For example, two FF ports and one HM port give 10 + 10 +
+                        // 21, HM 3, DP 3. For example, two FF ports and one HM port give 10 + 10 +
                         // 3 = 23. A port with any other protocol code adds 0. A port name missing
                         // from _SerialPortManageDic throws, and the catch below reports a failed
                         // bulk download.
@@ -498,7 +498,7 @@ namespace Modbus_Gateway_Tools
 
                                         break;
                                     case (ushort)Protocol.PA:
-                                        _TotalProgressCount += 11;
+                                        _TotalProgressCount += 21;
                                         break;
                                     case (ushort)Protocol.HM:
                                         _TotalProgressCount += 3;
@@ -587,7 +587,7 @@ namespace Modbus_Gateway_Tools
                                         _TotalProgressCount -= 10;
                                         break;
                                     case "PA":
-                                        _TotalProgressCount -= 11;
+                                        _TotalProgressCount -= 21;
                                         break;
                                     case "G1003":
                                         _TotalProgressCount -= 3;
@@ -639,7 +639,7 @@ namespace Modbus_Gateway_Tools
                                             _TotalProgressCount -= 10;
                                             break;
                                         case "PA":
-                                            _TotalProgressCount -= 11;
+                                            _TotalProgressCount -= 21;
                                             break;
                                         case "G1003":
                                             _TotalProgressCount -= 3;
@@ -709,7 +709,7 @@ namespace Modbus_Gateway_Tools
                                     _TotalProgressCount -= 10;
                                     break;
                                 case "PA":
-                                    _TotalProgressCount -= 11;
+                                    _TotalProgressCount -= 21;
                                     break;
                                 case "G1003":
                                     _TotalProgressCount -= 3;

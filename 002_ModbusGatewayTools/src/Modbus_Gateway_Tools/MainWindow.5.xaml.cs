@@ -449,7 +449,7 @@ namespace Modbus_Gateway_Tools
                                 case "FF":
                                     var dg2 = CreateD2(
                                         AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "",
-                                        AnalogInputDataSource[0].IsChecked);
+                                        AnalogOutputDataSource[0].IsChecked);
                                     GrdContent.Children.Add(dg2);
                                     break;
                                 case "PA":
@@ -457,7 +457,7 @@ namespace Modbus_Gateway_Tools
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(str) { Source = LanguageSource });
                                     var dg3 = CreateD2(
                                         AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(),
-                                        "Msg_PA_AOTipInfo", AnalogInputDataSource[0].IsChecked);
+                                        "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked);
                                     GrdContent.Children.Add(dg3);
                                     break;
                                 case "HART To Modbus":
@@ -826,8 +826,6 @@ namespace Modbus_Gateway_Tools
                         break;
                     case 5:
                         GrdContent.Children.Clear();
-                        // Pages 5 to 9 have no offline branch, so without a matched channel the
-                        // grid stays cleared.
                         if (!string.IsNullOrEmpty(channelHeader) && _SerialPortManageDic.ContainsKey(channelHeader))
                         {
                             switch (_SerialPortManageDic[channelHeader]._ProtocolTypeCode)
@@ -861,6 +859,26 @@ namespace Modbus_Gateway_Tools
                                             FloatDataSource[0].IsChecked);
                                         GrdContent.Children.Add(dg2);
                                     }
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "PA":
+                                    string str = "LangText[Msg_PA_FloatTableInfo]";
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(str) { Source = LanguageSource });
+                                    var dg3 = CreateD2(
+                                        FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(),
+                                        "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg3);
+                                    break;
+                                case "FF":
+                                    var dg2 = CreateD2(
+                                        FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "",
+                                        FloatDataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg2);
                                     break;
                             }
                         }
@@ -903,6 +921,26 @@ namespace Modbus_Gateway_Tools
                                     break;
                             }
                         }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "PA":
+                                    string str = "LangText[Msg_PA_UNSIGN32TableInfo]";
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(str) { Source = LanguageSource });
+                                    var dg3 = CreateD2(
+                                        UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(),
+                                        "Msg_PA_UNSIGN32TipInfo", UNSIGN32DataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg3);
+                                    break;
+                                case "FF":
+                                    var dg2 = CreateD2(
+                                        UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "",
+                                        UNSIGN32DataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg2);
+                                    break;
+                            }
+                        }
                         break;
                     case 7:
                         GrdContent.Children.Clear();
@@ -939,6 +977,26 @@ namespace Modbus_Gateway_Tools
                                             UNSIGN16DataSource[0].IsChecked);
                                         GrdContent.Children.Add(dg2);
                                     }
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "PA":
+                                    string str = "LangText[Msg_PA_UNSIGN16TableInfo]";
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(str) { Source = LanguageSource });
+                                    var dg3 = CreateD2(
+                                        UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(),
+                                        "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg3);
+                                    break;
+                                case "FF":
+                                    var dg2 = CreateD2(
+                                        UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "",
+                                        UNSIGN16DataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg2);
                                     break;
                             }
                         }
@@ -981,6 +1039,26 @@ namespace Modbus_Gateway_Tools
                                     break;
                             }
                         }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "PA":
+                                    string str = "LangText[Msg_PA_UNSIGN8TableInfo]";
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(str) { Source = LanguageSource });
+                                    var dg3 = CreateD2(
+                                        UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(),
+                                        "Msg_PA_UNSIGN8TipInfo", UNSIGN8DataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg3);
+                                    break;
+                                case "FF":
+                                    var dg2 = CreateD2(
+                                        UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "",
+                                        UNSIGN8DataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg2);
+                                    break;
+                            }
+                        }
                         break;
                     case 9:
                         GrdContent.Children.Clear();
@@ -1017,6 +1095,26 @@ namespace Modbus_Gateway_Tools
                                             OctetStrDataSource[0].IsChecked);
                                         GrdContent.Children.Add(dg2);
                                     }
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "PA":
+                                    string str = "LangText[Msg_PA_OctetTableInfo]";
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(str) { Source = LanguageSource });
+                                    var dg3 = CreateD2(
+                                        OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(),
+                                        "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg3);
+                                    break;
+                                case "FF":
+                                    var dg2 = CreateD2(
+                                        OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "",
+                                        OctetStrDataSource[0].IsChecked);
+                                    GrdContent.Children.Add(dg2);
                                     break;
                             }
                         }
@@ -1126,9 +1224,9 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "PA":
-                                    // The offline path passes devType.Text as it stands, with no
-                                    // characters removed.
-                                    string devID = devType.Text;
+                                    // devType.Text holds "0x" plus the ID, as online: drop the
+                                    // prefix the same way.
+                                    string devID = devType.Text.Substring(2);
                                     _GSDFileViewModel = new PA_GSDFileViewModel();
                                     _GSDFileViewModel.DevID = devID;
                                     PA_GSDFileView pa_GSDFileView = new PA_GSDFileView(_GSDFileViewModel)

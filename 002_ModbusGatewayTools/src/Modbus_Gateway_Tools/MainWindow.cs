@@ -360,7 +360,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         AnalogOutputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetAnalogOutputInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -368,7 +368,7 @@ namespace Modbus_Gateway_Tools
                                         AnalogOutputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetAnalogOutputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AOTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case 4099:
                                     if (_WorkMode != 1)
@@ -403,11 +403,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AOTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case "HART":
                                     GrdContent.Children.Add(new Views.HMHARTParamView() { DataContext = HT_HARTCfgDatasSource });
@@ -809,9 +809,8 @@ namespace Modbus_Gateway_Tools
                             }
                         }
                         break;
-                    // FloatDatas to OctetStrDatas are handled only for a connected FF or PA port.
-                    // With no port, or another protocol code, these cases leave GrdContent empty
-                    // after the Clear.
+                    // FloatDatas to OctetStrDatas exist only for FF and PA. Another protocol code
+                    // leaves GrdContent empty after the Clear.
                     case (byte)SendCommand.AnxDataType.FloatDatas:
                         GrdContent.Children.Clear();
                         if (!string.IsNullOrEmpty(portName) && _SerialPortManageDic.ContainsKey(portName))
@@ -830,6 +829,19 @@ namespace Modbus_Gateway_Tools
                                     {
                                         FloatDataSource = _SerialPortManageDic[portName]._PADataHandle.GetFloatDatasInfoList();
                                     }
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_FloatTableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "", FloatDataSource[0].IsChecked));
+                                    break;
+                                case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_FloatTableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked));
                                     break;
@@ -859,6 +871,19 @@ namespace Modbus_Gateway_Tools
                                     break;
                             }
                         }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "", UNSIGN32DataSource[0].IsChecked));
+                                    break;
+                                case "PA":
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN32TableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "Msg_PA_UNSIGN32TipInfo", UNSIGN32DataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
                         break;
                     case (byte)SendCommand.AnxDataType.UNSIGN16Datas:
                         GrdContent.Children.Clear();
@@ -878,6 +903,19 @@ namespace Modbus_Gateway_Tools
                                     {
                                         UNSIGN16DataSource = _SerialPortManageDic[portName]._PADataHandle.GetUNSIGN16DatasInfoList();
                                     }
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN16TableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "", UNSIGN16DataSource[0].IsChecked));
+                                    break;
+                                case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN16TableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked));
                                     break;
@@ -907,6 +945,19 @@ namespace Modbus_Gateway_Tools
                                     break;
                             }
                         }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "", UNSIGN8DataSource[0].IsChecked));
+                                    break;
+                                case "PA":
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN8TableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "Msg_PA_UNSIGN8TipInfo", UNSIGN8DataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
                         break;
                     case (byte)SendCommand.AnxDataType.OctetStrDatas:  //Octet String数据组
                         GrdContent.Children.Clear();
@@ -926,6 +977,19 @@ namespace Modbus_Gateway_Tools
                                     {
                                         OctetStrDataSource = _SerialPortManageDic[portName]._PADataHandle.GetOctetDatasInfoList();
                                     }
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_OctetTableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "", OctetStrDataSource[0].IsChecked));
+                                    break;
+                                case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_OctetTableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked));
                                     break;

@@ -2218,7 +2218,7 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                MessageBox.Show(App.Source.LangText["Msg_WriteDIDataError"]);
+                MessageBox.Show(App.Source.LangText["Msg_WriteAIDataError"]);
                 WriteExceptionLog(e);
                 return;
             }

@@ -2622,7 +2622,7 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException se)
             {
-                MessageBox.Show(App.Source.LangText["Msg_WriteDIDataError"]);
+                MessageBox.Show(App.Source.LangText["Msg_WriteAIDataError"]);
 
                 WriteExceptionLog(se);
                 return;
@@ -3215,10 +3215,10 @@ namespace Modbus_Gateway_Tools.Models
             UInt16 funCode = 0;
             try
             {
-                // If either code is -1 the result is 0. Otherwise the write code goes in the high
+                // If both codes are -1 the result is 0. Otherwise the write code goes in the high
                 // nibble and the read code in the low one, so EncodeFunCode(1, 3) = 0x31, the
                 // inverse of FunCodeDecode. Both codes are masked to 4 bits.
-                if ((-1 != readFunCode) && (-1 != writeFunCode))
+                if ((-1 != readFunCode) || (-1 != writeFunCode))
                 {
                     if (-1 == readFunCode)
                     {
