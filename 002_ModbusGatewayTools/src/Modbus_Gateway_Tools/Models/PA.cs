@@ -994,8 +994,6 @@ namespace Modbus_Gateway_Tools.Models
                         _StatusCode = datas[2];
                         m_LogToFile.Writelog(String.Format("异常：异常码为：{0}", _StatusCode));
 
-                        _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
-                        
                         if (_ReadAllFlagStart)
                         {
                             _ReadIndex = _ReadFunctionsDelegate.Length;
