@@ -134,7 +134,7 @@ namespace Aspose.Words
         /// </summary>
         public void Write(string text)
         {
-            Insert(new Run(new Text(text ?? "") { Space = SpaceProcessingModeValues.Preserve }));
+            Insert(new Run(new Text(text) { Space = SpaceProcessingModeValues.Preserve }));
         }
 
         /// <summary>

@@ -17,6 +17,8 @@ using Aspose.Words;
 using System.Printing;
 using System.Windows.Xps;
 using Aspose.Cells;
+using Aspose.Words.Tables;
+using Aspose.Words.Rendering;
 
 namespace Modbus_Gateway_Tools
 {
@@ -326,6 +328,210 @@ namespace Modbus_Gateway_Tools
             // True only when every table was rebuilt without a SystemException. On false, the
             // lists may be partly filled.
             return true;
+        }
+
+        /// <summary>
+        /// Fills Templates\DP.docx with the identification fields and the nine tables that
+        /// MappingDPTableDatas prepares (public, exclusive, serial address setting, the four loop
+        /// command grids, IO configuration, parametric commands). It then asks for print
+        /// confirmation and opens a print preview. In the template, each section is a header table
+        /// followed by a bookmark where the data rows go, and tables are counted from 0 in document
+        /// order: every section inserts one table after its header, so the header of section n is
+        /// table 2n.
+        /// </summary>
+        private void PrintModbusToDPDatas()
+        {
+            try
+            {
+                // Must run first. It fills _DP_PrintTableDatas, and every section below reads it.
+                MappingDPTableDatas();
+                Document doc = new Document(AppDomain.CurrentDomain.BaseDirectory + "Templates\\DP.docx");
+                DocumentBuilder builder = new DocumentBuilder(doc);
+
+                //标题
+                DP_SetBookmarkText(doc, "Title", App.Source.LangText["P_Title"]);
+                DP_SetBookmarkText(doc, "MftIDTab", App.Source.LangText["Info_MftID"]);
+                DP_SetBookmarkText(doc, "MftID", _DP_PrintTableDatas.MfgID);
+                DP_SetBookmarkText(doc, "DevIDTab", App.Source.LangText["Info_DevType"]);
+                DP_SetBookmarkText(doc, "DevID", _DP_PrintTableDatas.DevTypeID);
+                DP_SetBookmarkText(doc, "ProtocolTab", App.Source.LangText["Info_ProType"]);
+                DP_SetBookmarkText(doc, "Protocol", _DP_PrintTableDatas.ProtocolType);
+
+                //公共参数表
+                DP_SetBookmarkText(doc, "PublicTableTitle", App.Source.LangText["DP_PublicParamTable"]);
+                DP_SetBookmarkText(doc, "PublicTableName", App.Source.LangText["DG1_Name"]);
+                DP_SetBookmarkText(doc, "PublicTableValue", App.Source.LangText["DG1_Value"]);
+                List<string[]> publicRows = new List<string[]>();
+                foreach (DPPublicPrintInfo item in _DP_PrintTableDatas.DPPublicInfoTableList)
+                {
+                    publicRows.Add(new string[] { item.Name, item.Value });
+                }
+                DP_InsertTableRows(doc, builder, 0, "PublicTable", 2, publicRows);
+
+                //专有参数表
+                DP_SetBookmarkText(doc, "ExclusiveTableTitle", App.Source.LangText["DP_ExclusiveParamTable"]);
+                DP_SetBookmarkText(doc, "ExclusiveName", App.Source.LangText["DG1_Name"]);
+                DP_SetBookmarkText(doc, "ExclusiveValue", App.Source.LangText["DG1_Value"]);
+                List<string[]> exclusiveRows = new List<string[]>();
+                foreach (DPExclusiveInfo item in _DP_PrintTableDatas.DPExclusiveInfoTableList)
+                {
+                    exclusiveRows.Add(new string[] { item.Name, item.Value });
+                }
+                DP_InsertTableRows(doc, builder, 2, "ExclusiveTable", 2, exclusiveRows);
+
+                //串口设置地址表
+                DP_SetBookmarkText(doc, "SerialAddrTableTitle", App.Source.LangText["DP_P_SerialAddrTitle"]);
+                DP_SetBookmarkText(doc, "SerialAddrEnable", App.Source.LangText["DP_P_SetAddrEnable"]);
+                DP_SetBookmarkText(doc, "SerialAddrFuncCode", App.Source.LangText["DP_P_FuncCode"]);
+                DP_SetBookmarkText(doc, "SerialAddrAddr", App.Source.LangText["DG2_RegAddress"]);
+                DP_SetBookmarkText(doc, "SerialAddrByte", App.Source.LangText["DP_P_EffectiveByte"]);
+                List<string[]> serialAddrRows = new List<string[]>();
+                foreach (DPSetSerialAddrInfo item in _DP_PrintTableDatas.DPSetSerialAddrTableList)
+                {
+                    serialAddrRows.Add(new string[] { item.IsEnabled, item.FuncCode, item.Address, item.IsValid });
+                }
+                DP_InsertTableRows(doc, builder, 4, "SerialAddrTable", 4, serialAddrRows);
+
+                // The four loop command grids share the column captions; the write grids add the
+                // update mode before the byte display.
+                DP_PrintLoopCMDTable(doc, builder, 6, "ReadCoils", App.Source.LangText["DP_P_ReadCoilsTitle"], _DP_PrintTableDatas.DPReadCoilsInfoTableList, false);
+                DP_PrintLoopCMDTable(doc, builder, 8, "ReadReg", App.Source.LangText["DP_P_ReadRegTitle"], _DP_PrintTableDatas.DPReadRegInfoTableList, false);
+                DP_PrintLoopCMDTable(doc, builder, 10, "WriteCoils", App.Source.LangText["DP_P_WriteCoilsTitle"], _DP_PrintTableDatas.DPWriteCoilsInfoTableList, true);
+                DP_PrintLoopCMDTable(doc, builder, 12, "WriteReg", App.Source.LangText["DP_P_WriteRegTitle"], _DP_PrintTableDatas.DPWriteRegInfoTableList, true);
+
+                //IO配置表
+                DP_SetBookmarkText(doc, "IOCfgTableTitle", App.Source.LangText["DP_P_IOCfgTitle"]);
+                DP_SetBookmarkText(doc, "IOCfgIndex", App.Source.LangText["HT_Index"]);
+                DP_SetBookmarkText(doc, "IOCfgData", App.Source.LangText["DP_P_IOCfgData"]);
+                DP_SetBookmarkText(doc, "IOCfgMode", App.Source.LangText["DP_P_Continuity"]);
+                List<string[]> ioCfgRows = new List<string[]>();
+                foreach (DPIOCfgInfo item in _DP_PrintTableDatas.DPIOCfgInfoTableList)
+                {
+                    ioCfgRows.Add(new string[] { item.Index, item.Data, item.Mode });
+                }
+                DP_InsertTableRows(doc, builder, 14, "IOCfgTable", 3, ioCfgRows);
+
+                //参数化命令表
+                DP_SetBookmarkText(doc, "ParametricTableTitle", App.Source.LangText["DP_ParametricModbusParamTable"]);
+                DP_SetBookmarkText(doc, "ParametricIndex", App.Source.LangText["HT_Index"]);
+                DP_SetBookmarkText(doc, "ParametricFuncCode", App.Source.LangText["DP_P_FuncCode"]);
+                DP_SetBookmarkText(doc, "ParametricAddr", App.Source.LangText["DG2_RegAddress"]);
+                DP_SetBookmarkText(doc, "ParametricCount", App.Source.LangText["DP_P_Count"]);
+                DP_SetBookmarkText(doc, "ParametricGSDValue", App.Source.LangText["DP_P_GSDValue"]);
+                List<string[]> parametricRows = new List<string[]>();
+                foreach (DPParametricInfo item in _DP_PrintTableDatas.DPParametricInfoTableList)
+                {
+                    parametricRows.Add(new string[] { item.Index, item.FuncCode, item.Address, item.ByteCount, item.GSDValue });
+                }
+                DP_InsertTableRows(doc, builder, 16, "ParametricTable", 5, parametricRows);
+
+                // Shown only after the whole document is built; cancel drops it without a preview.
+                System.Windows.Controls.PrintDialog printDlg = new System.Windows.Controls.PrintDialog();
+                if (printDlg.ShowDialog() == false)
+                {
+                    return;
+                }
+
+                // The printer chosen in the dialog is handed to the print document by its name.
+                System.Drawing.Printing.PrinterSettings printSettings = new System.Drawing.Printing.PrinterSettings();
+                printSettings.PrinterName = printDlg.PrintQueue.FullName;
+                AsposeWordsPrintDocument printDocument = new AsposeWordsPrintDocument(doc);
+                printDocument.PrinterSettings = printSettings;
+
+                ActivePrintPreviewDialog printPreviewDialog = new ActivePrintPreviewDialog();
+                printPreviewDialog.Hide();
+                printPreviewDialog.PrintPreviewControl.InvalidatePreview();
+                printPreviewDialog.Document = printDocument;
+                printPreviewDialog.ShowInTaskbar = true;
+                printPreviewDialog.MinimizeBox = true;
+                printPreviewDialog.PrintPreviewControl.Zoom = 1;
+                printPreviewDialog.Document.DocumentName = "Modbus Parameters.docx";
+                printPreviewDialog.ShowDialog();
+            }
+            catch (SystemException ex)
+            {
+                // A missing template, bookmark or header table ends here: logged, no preview.
+                WriteExceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// One loop command section of the DP report: its title, its column captions and its rows.
+        /// The bookmarks are named from the prefix (ReadCoilsTableTitle, ReadCoilsIndex, ...,
+        /// ReadCoilsTable).
+        /// </summary>
+        private void DP_PrintLoopCMDTable(Document doc, DocumentBuilder builder, int headerTableIndex, string prefix, string title, List<DPLoopCMDInfo> list, bool isWrite)
+        {
+            DP_SetBookmarkText(doc, prefix + "TableTitle", title);
+            DP_SetBookmarkText(doc, prefix + "Index", App.Source.LangText["HT_Index"]);
+            DP_SetBookmarkText(doc, prefix + "FuncCode", App.Source.LangText["DP_P_FuncCode"]);
+            DP_SetBookmarkText(doc, prefix + "Addr", App.Source.LangText["DG2_RegAddress"]);
+            DP_SetBookmarkText(doc, prefix + "Count", App.Source.LangText["DP_P_Count"]);
+            DP_SetBookmarkText(doc, prefix + "Mode", App.Source.LangText["DP_P_UpdateMode"]);
+            DP_SetBookmarkText(doc, prefix + "Bytes", App.Source.LangText["DP_P_BytesDisp"]);
+            List<string[]> rows = new List<string[]>();
+            foreach (DPLoopCMDInfo item in list)
+            {
+                if (isWrite)
+                {
+                    rows.Add(new string[] { item.Index, item.FuncCode, item.Address, item.ByteCount, item.Mode, item.BytesDisp });
+                }
+                else
+                {
+                    rows.Add(new string[] { item.Index, item.FuncCode, item.Address, item.ByteCount, item.BytesDisp });
+                }
+            }
+            DP_InsertTableRows(doc, builder, headerTableIndex, prefix + "Table", isWrite ? 6 : 5, rows);
+        }
+
+        /// <summary>
+        /// Label bookmarks are optional: one the template lacks is skipped.
+        /// </summary>
+        private void DP_SetBookmarkText(Document doc, string name, string text)
+        {
+            Bookmark bookmark = doc.Range.Bookmarks[name];
+            if (bookmark != null)
+            {
+                bookmark.Text = text;
+            }
+        }
+
+        /// <summary>
+        /// Writes the rows as a new table at the named bookmark, each column as wide as its cell in
+        /// the first row of the header table, with single black borders and centred text, then
+        /// clears the bookmark's placeholder. The table is inserted even without rows, so the header
+        /// indices of the later sections hold. The bookmark must exist: a missing one throws.
+        /// </summary>
+        private void DP_InsertTableRows(Document doc, DocumentBuilder builder, int headerTableIndex, string bookmarkName, int columnsCount, List<string[]> rows)
+        {
+            // Read before MoveToBookmark, because MoveToCell moves the builder.
+            List<double> cellWidths = new List<double>();
+            for (int i = 0; i < columnsCount; i++)
+            {
+                builder.MoveToCell(headerTableIndex, 0, i, 0);
+                cellWidths.Add(builder.CellFormat.Width);
+            }
+
+            builder.MoveToBookmark(bookmarkName);
+            builder.StartTable();
+            foreach (string[] row in rows)
+            {
+                for (int j = 0; j < columnsCount; j++)
+                {
+                    builder.InsertCell();
+                    builder.CellFormat.Borders.LineStyle = LineStyle.Single;
+                    builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
+                    builder.CellFormat.Width = cellWidths[j];
+                    builder.CellFormat.VerticalMerge = CellMerge.None;
+                    builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
+                    builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
+                    // A value not found (null) prints as an empty cell.
+                    builder.Write(row[j] ?? "");
+                }
+                builder.EndRow();
+            }
+            builder.EndTable();
+            doc.Range.Bookmarks[bookmarkName].Text = "";
         }
 
         private void HT_ExcelOutput()
