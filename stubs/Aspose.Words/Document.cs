@@ -32,14 +32,5 @@ namespace Aspose.Words
         {
             get { return _Package.MainDocumentPart.Document.Body; }
         }
-
-        internal Styles Styles
-        {
-            get
-            {
-                StyleDefinitionsPart part = _Package.MainDocumentPart.StyleDefinitionsPart;
-                return part == null ? null : part.Styles;
-            }
-        }
     }
 }
