@@ -993,11 +993,11 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         StartTimer();
                     }                      
-                    // CollectCount is the register offset of the next chunk; 131 equals
-                    // LoopModbusCMDRegCount.
+                    // CollectCount is the register offset of the next chunk; after the last
+                    // chunk it reaches the 4 registers of each command.
                     CollectCount += ReadCount;
 
-                    if (CollectCount >= 131)
+                    if (CollectCount >= TotalCount * 4)
                     {
                         _GetLoopModbusCMDFinish = true;
                     }
@@ -1435,7 +1435,7 @@ namespace Modbus_Gateway_Tools.Models
 
                 SetAddrModel.EffectiveByte = (byte)ReverseBytes(BitConverter.ToUInt16(datas, 50));
 
-                _LoopModbusVM.SerialSetAddrDGSource.Add(SetAddrModel);
+                System.Windows.Application.Current.Dispatcher.Invoke(new Action(() => _LoopModbusVM.SerialSetAddrDGSource.Add(SetAddrModel)));
 
                 if(_UpdateDatasDispCallback != null)
                 {
@@ -2298,7 +2298,7 @@ namespace Modbus_Gateway_Tools.Models
                         }
 
                         //状态回调                
-                        _StateInfoleCallback(0x7A, (byte)EnumStatusCode.CHECK_DATAS_ERROR, this._CommSerial.PortName);
+                        _StateInfoleCallback(0x7B, (byte)EnumStatusCode.CHECK_DATAS_ERROR, this._CommSerial.PortName);
 
                         return;
                     }
