@@ -413,7 +413,7 @@ namespace Modbus_Gateway_Tools
                                 EnableHMButtonVisible(false);
 
 
-                                _TotalProgressCount = 4;
+                                _TotalProgressCount = 6;
                                 _CurrentProgressCount = 0;
 
                                 btnRestoreFactory.Visibility = Visibility.Visible;

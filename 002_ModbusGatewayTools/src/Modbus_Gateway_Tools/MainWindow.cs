@@ -315,7 +315,7 @@ namespace Modbus_Gateway_Tools
                                     }
                                     this.Dispatcher.Invoke(new Action(delegate {
                                         mftID.Text = App.Source.LangText["DP_None"];
-                                        devType.Text = "0x" + DP_ExclusiveParametersDataSource[0].Values;
+                                        devType.Text = "0x" + DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[0].Values;
                                         protocolType.Text = App.Source.LangText["DP_MDToDP"];
                                     }));
                                     GrdContent.Children.Add(new Views.DP_LoopModbusCMD() { DataContext = DP_LoopModbusVMDataSource });
