@@ -425,8 +425,8 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     // The download button is enabled for this position whatever the protocol. Only
-                    // the DP description views under DigitalOutput turn it off again, so its state
-                    // follows the last table shown.
+                    // the DP description views turn it off again, so its state follows the last
+                    // table shown.
                     case (byte)SendCommand.AnxDataType.DigitalInput:
                         btnDownLoadDGParam.IsEnabled = true;
                         GrdContent.Children.Clear();
@@ -545,6 +545,7 @@ namespace Modbus_Gateway_Tools
                                     new StringBuilder().Clear();
                                     sb1 = null;
                                     GrdContent.Children.Add(new Views.DP_GSDFileView() { DataContext = dp_gsdFileModel0 });
+                                    btnDownLoadDGParam.IsEnabled = false;
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[DP_H_GSDFileTable]") { Source = LanguageSource });
                                     this.Dispatcher.Invoke(new Action(delegate {
                                         mftID.Text = App.Source.LangText["DP_None"];
@@ -629,6 +630,7 @@ namespace Modbus_Gateway_Tools
                                     sb2.Clear();
                                     sb2 = null;
                                     GrdContent.Children.Add(new Views.DP_GSDFileView() { DataContext = dp_gsdFileModel1 });
+                                    btnDownLoadDGParam.IsEnabled = false;
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[DP_H_GSDFileTable]") { Source = LanguageSource });
                                     this.Dispatcher.Invoke(new Action(delegate {
                                         mftID.Text = App.Source.LangText["DP_None"];
