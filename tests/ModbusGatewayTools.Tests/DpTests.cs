@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Linq;
+using Modbus_Gateway_Tools.Models;
+using Modbus_Gateway_Tools.Utils;
+using Modbus_Gateway_Tools.ViewModels;
+using Xunit;
+
+namespace ModbusGatewayTools.Tests
+{
+    public class DpTests
+    {
+        static byte[] Identifiers(ushort len, byte[] cfg)
+        {
+            return cfg.Take(len).ToArray();
+        }
+
+        // A register row's count change recomputes its bytes, its place in the block and the
+        // identifiers, as the loop command page does through DP_LoopReadRegVM.
+        [Fact]
+        public void ReadRegisterRow_UpdatesBytesAndIdentifiers()
+        {
+            var row = new DP_LoopReadRegVM { ReadRegPreCfgTotalCount = 10 };
+
+            row.UpdateBytesDisp("5");
+
+            Assert.Equal(30, row.ReadRegBytesCount);
+            Assert.Equal("20~29", row.ReadRegByteDisp);
+            Assert.Equal(new byte[] { 0x5E }, Identifiers(row.ReadRegIOCfglLen, row.ReadRegCoilsIOCfgData));
+        }
+
+        // Coil rows pack eight to a byte; each row's count is cumulative to the end of the row.
+        [Theory]
+        [InlineData(0, 10, 2, "0~1")]
+        [InlineData(10, 6, 2, "1~1")]
+        [InlineData(16, 1, 3, "2~2")]
+        [InlineData(0, 1952, 244, "0~243")]
+        public void CoilRow_BytesAreCumulativeToTheRow(int pre, int count, int bytes, string disp)
+        {
+            var row = new DP_LoopWriteCoilsVM { WCPreCfgTotalCount = (ushort)pre };
+
+            row.UpdateBytesDisp(count.ToString());
+
+            Assert.Equal(bytes, row.WCBytesCount);
+            Assert.Equal(disp, row.WCByteDisp);
+        }
+
+        [Theory]
+        [InlineData(0, 1, 2, "0~1", 0x60)]
+        [InlineData(1, 3, 8, "2~7", 0x63)]
+        [InlineData(0, 122, 244, "0~243", 0x69)]
+        public void WriteRegisterRow_BytesAreCumulativeToTheRow(int pre, int count, int bytes, string disp, int lastIdentifier)
+        {
+            var row = new DP_LoopWriteRegVM { WRegPreCfgTotalCount = (ushort)pre };
+
+            row.UpdateBytesDisp(count.ToString());
+
+            Assert.Equal(bytes, row.WRegBytesCount);
+            Assert.Equal(disp, row.WRegByteDisp);
+            Assert.Equal(lastIdentifier, row.WRegCoilsIOCfgData[row.WRegIOCfglLen - 1]);
+        }
+
+        // Identifier byte: bits 0-3 units - 1, bits 4-5 direction (01 in, 10 out), bit 6 words.
+        [Theory]
+        [InlineData("RC", 4, new byte[] { 0x13 })]
+        [InlineData("WC", 4, new byte[] { 0x23 })]
+        [InlineData("RC", 16, new byte[] { 0x1F })]
+        [InlineData("RC", 20, new byte[] { 0x1F, 0x13 })]
+        [InlineData("RR", 2, new byte[] { 0x50 })]
+        [InlineData("RR", 40, new byte[] { 0x5F, 0x53 })]
+        [InlineData("WR", 244, new byte[] { 0x6F, 0x6F, 0x6F, 0x6F, 0x6F, 0x6F, 0x6F, 0x69 })]
+        [InlineData("WC", 0, new byte[0])]
+        public void TableIdentifiers_FollowTheByteCount(string table, int bytes, byte[] expected)
+        {
+            ushort len = 99;
+            byte[] cfg = new byte[16];
+            switch (table)
+            {
+                case "RC": DP_CalParametersHelper.CalReadCoilsIOCfgParams((ushort)bytes, ref len, ref cfg); break;
+                case "RR": DP_CalParametersHelper.CalReadRegIOCfgParam((ushort)bytes, ref len, ref cfg); break;
+                case "WC": DP_CalParametersHelper.CalWriteCoilsIOCfgParam((ushort)bytes, ref len, ref cfg); break;
+                case "WR": DP_CalParametersHelper.CalWriteRegIOCfgParam((ushort)bytes, ref len, ref cfg); break;
+            }
+
+            Assert.Equal(expected, Identifiers(len, cfg));
+        }
+
+        // 244 coil bytes fill the 16 identifier slots a table has; a larger block (which the
+        // page rejects by its byte limit) stops at the slots instead of overrunning them.
+        [Theory]
+        [InlineData(244, 0x13)]
+        [InlineData(400, 0x1F)]
+        public void TableIdentifiers_StayWithinTheSixteenSlots(int bytes, int lastIdentifier)
+        {
+            ushort len = 0;
+            byte[] cfg = new byte[16];
+
+            DP_CalParametersHelper.CalReadCoilsIOCfgParams((ushort)bytes, ref len, ref cfg);
+
+            Assert.Equal(16, len);
+            Assert.Equal(lastIdentifier, cfg[15]);
+        }
+
+        // DP_GSDFileModel reads the template that ships beside the program. It builds the path
+        // with a backslash (the Windows convention); elsewhere the template is put at that name.
+        static DP_GSDFileModel LoadShippedTemplate()
+        {
+            string shipped = Path.Combine(AppContext.BaseDirectory, "Conf", "MCYB_DP");
+            string read = AppDomain.CurrentDomain.BaseDirectory + "Conf\\MCYB_DP";
+            if (read != shipped)
+            {
+                File.Copy(shipped, read, true);
+            }
+            return new DP_GSDFileModel();
+        }
+
+        [Fact]
+        public void GSDFileModel_ReadsTheShippedTemplate()
+        {
+            DP_GSDFileModel gsd = LoadShippedTemplate();
+
+            Assert.False(string.IsNullOrEmpty(gsd.GSDFileDsc));
+            Assert.False(string.IsNullOrEmpty(gsd.Date));
+            Assert.Equal("MCYB", gsd.ManufacturerAbbreviation);
+            Assert.False(string.IsNullOrEmpty(gsd.AuthorInfo));
+            Assert.False(string.IsNullOrEmpty(gsd.Vendor_Name));
+            Assert.DoesNotContain("\"", gsd.Vendor_Name);
+            Assert.False(string.IsNullOrEmpty(gsd.Model_Name));
+            Assert.Equal("0000", gsd.Ident_Number);
+            Assert.NotNull(gsd.Bitmap_Device);
+        }
+
+        // The lines GenerateGSD_Clicked rewrites must be in the template, each once, with the
+        // values it adds to (a number) or appends to (a constant byte list).
+        [Fact]
+        public void ShippedTemplate_HoldsTheLinesTheGeneratorRewrites()
+        {
+            string[] lines = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Conf", "MCYB_DP"));
+
+            foreach (string key in new[] { "Vendor_Name", "Model_Name", "Ident_Number", "Bitmap_Device", "Module" })
+            {
+                Assert.Single(lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, "^" + key + @"[\s]*="));
+            }
+            string maxLen = lines.Single(l => l.StartsWith("Max_User_Prm_Data_Len")).Split('=')[1];
+            string consts = lines.Single(l => l.StartsWith("Ext_User_Prm_Data_Const(0)")).Split('=')[1];
+            Assert.Equal(ushort.Parse(maxLen), consts.Split(',').Length);
+            Assert.All(lines.Skip(1).Take(4), l => Assert.True(l.StartsWith(";") && l.Length > 2));
+        }
+    }
+}
