@@ -904,7 +904,7 @@ namespace Modbus_Gateway_Tools.Models
                         _WriteIndex = _WriteAllDatasDelegate.Length;
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback((int)_FuncCode, _StatusCode, _CommSerial.PortName);
+                    _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                     m_LogToFile.Writelog("接收数组为空\t\n");
                 }
                 else
@@ -981,7 +981,7 @@ namespace Modbus_Gateway_Tools.Models
                             _WriteIndex = _WriteAllDatasDelegate.Length;
                             m_WriteAllThreadPause.Set();
                         }
-                        _StateInfoleCallback((int)_FuncCode, _StatusCode, _CommSerial.PortName);
+                        _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
 
                         return false;
                     }
@@ -994,8 +994,6 @@ namespace Modbus_Gateway_Tools.Models
                         _StatusCode = datas[2];
                         m_LogToFile.Writelog(String.Format("异常：异常码为：{0}", _StatusCode));
 
-                        _StateInfoleCallback((int)_FuncCode, _StatusCode, _CommSerial.PortName);
-                        
                         if (_ReadAllFlagStart)
                         {
                             _ReadIndex = _ReadFunctionsDelegate.Length;
@@ -1006,7 +1004,7 @@ namespace Modbus_Gateway_Tools.Models
                             _WriteIndex = _WriteAllDatasDelegate.Length;
                             m_WriteAllThreadPause.Set();
                         }
-                        _StateInfoleCallback((int)_FuncCode, _StatusCode, _CommSerial.PortName);
+                        _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                         return false;
                     }
                     else
@@ -2622,7 +2620,7 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException se)
             {
-                MessageBox.Show(App.Source.LangText["Msg_WriteDIDataError"]);
+                MessageBox.Show(App.Source.LangText["Msg_WriteAIDataError"]);
 
                 WriteExceptionLog(se);
                 return;
@@ -3215,10 +3213,10 @@ namespace Modbus_Gateway_Tools.Models
             UInt16 funCode = 0;
             try
             {
-                // If either code is -1 the result is 0. Otherwise the write code goes in the high
+                // If both codes are -1 the result is 0. Otherwise the write code goes in the high
                 // nibble and the read code in the low one, so EncodeFunCode(1, 3) = 0x31, the
                 // inverse of FunCodeDecode. Both codes are masked to 4 bits.
-                if ((-1 != readFunCode) && (-1 != writeFunCode))
+                if ((-1 != readFunCode) || (-1 != writeFunCode))
                 {
                     if (-1 == readFunCode)
                     {
@@ -3305,7 +3303,7 @@ namespace Modbus_Gateway_Tools.Models
                         // it with that status.
                         _TimeOutCount = 0;
                         _StatusCode = (byte)return_Code._TimeOut;
-                        _StateInfoleCallback((int)_FuncCode, (byte)return_Code._TimeOut, _CommSerial.PortName);
+                        _StateInfoleCallback(_FuncCode, (byte)return_Code._TimeOut, _CommSerial.PortName);
 
                         if (_ReadAllFlagStart)
                         {
@@ -3452,7 +3450,7 @@ namespace Modbus_Gateway_Tools.Models
                 // other senders, there is no 100 ms pause before sending.
                 byte[] packet = EncodingModbusReadDatas(0x0000, 0x0001);
 
-                if (_CommSerial.SendSerialDatas(packet, (int)_FuncCode))
+                if (_CommSerial.SendSerialDatas(packet, _FuncCode))
                 {
                     StartTimer();
                 }
