@@ -18,6 +18,7 @@ namespace Modbus_Gateway_Tools
         {
             // Setting DialogResult closes the window and makes ShowDialog return true. Cancel only
             // closes, so ShowDialog returns false.
+            SelectedLanguage = cbLanguage.SelectedValue as string;
             this.DialogResult = true;
         }
 

@@ -127,7 +127,7 @@ namespace Modbus_Gateway_Tools
                                         _SerialPortManageDic[portName]._PADataHandle._OctetInfoList = OctetStrDataSource;
                                         _SerialPortManageDic[portName]._PADataHandle._ExclusiveParamsInfoList = PA_ExclusiveParamsSource;
                                         break;
-                                    case (ushort)Models.Protocol.HTMD:
+                                    case (ushort)Models.Protocol.G1003:
                                         _TotalProgressCount = 1 + 2;
                                         _CurrentProgressCount = 0;
                                         _SerialPortManageDic[portName]._HARTToModbusDataHandle._ModbusCfgList = HT_ModbusCfgDatasSource;
@@ -476,7 +476,7 @@ namespace Modbus_Gateway_Tools
                             }
                             break;
                         case (byte)Models.HARTToModbusDataHandle.DispTypecode.DevInfo:
-                            if (_SerialPortManageDic[portName]._ProtocolTypeCode == (ushort)Models.Protocol.HTMD)
+                            if (_SerialPortManageDic[portName]._ProtocolTypeCode == (ushort)Models.Protocol.G1003)
                             {
                                 this.Dispatcher.Invoke(new Action(() =>
                                 {
@@ -494,7 +494,7 @@ namespace Modbus_Gateway_Tools
                             }
                             break;
                         case (byte)Models.HARTToModbusDataHandle.DispTypecode.HARTCfg:
-                            if (_SerialPortManageDic[portName]._ProtocolTypeCode == (ushort)Models.Protocol.HTMD)
+                            if (_SerialPortManageDic[portName]._ProtocolTypeCode == (ushort)Models.Protocol.G1003)
                             {
                                 HT_HARTCfgDatasSource = _SerialPortManageDic[portName]._HARTToModbusDataHandle.GetHARTCfgInfoList();
                             }
@@ -508,7 +508,7 @@ namespace Modbus_Gateway_Tools
                             }
                             break;
                         case (byte)Models.HARTToModbusDataHandle.DispTypecode.CustomCMD:
-                            if (_SerialPortManageDic[portName]._ProtocolTypeCode == (ushort)Models.Protocol.HTMD)
+                            if (_SerialPortManageDic[portName]._ProtocolTypeCode == (ushort)Models.Protocol.G1003)
                             {
                                 HMCustomCMDSource = _SerialPortManageDic[portName]._HARTToModbusDataHandle.GetCustomCMDCfgInfoList();
                             }
@@ -672,7 +672,7 @@ namespace Modbus_Gateway_Tools
                                         _SerialPortManageDic[treeItem.Header.ToString()]._PADataHandle.UpdateDatasDispCallbackFunc(UpdateTableDatasDis);
                                         btnRestoreFactory.Visibility = Visibility.Hidden;
                                         break;
-                                    case (ushort)Models.Protocol.HTMD:
+                                    case (ushort)Models.Protocol.G1003:
                                         _SerialPortManageDic[treeItem.Header.ToString()]._HARTToModbusDataHandle.StateInfoleCallbackFunc(ReplyStatusDatasHandleFunc);
                                         _SerialPortManageDic[treeItem.Header.ToString()]._HARTToModbusDataHandle.GetDeviceInfoDatasCallbackFunc(UpdateDevInfoDisp);
                                         _SerialPortManageDic[treeItem.Header.ToString()]._HARTToModbusDataHandle.UpdateDatasDispCallbackFunc(UpdateTableDatasDis);

@@ -24,7 +24,6 @@ namespace Modbus_Gateway_Tools
     public partial class MainWindow
     {
         #region 成员变量
-        public ObservableCollection<FileCatalog> FileCatalogOc { get; set; }
         private void Eixt_Clicked(object sender, RoutedEventArgs e)
         {
             this.Close();
@@ -500,7 +499,7 @@ namespace Modbus_Gateway_Tools
                                     case (ushort)Protocol.PA:
                                         _TotalProgressCount += 21;
                                         break;
-                                    case (ushort)Protocol.HM:
+                                    case (ushort)Protocol.G1003:
                                         _TotalProgressCount += 3;
                                         break;
                                     case (ushort)Protocol.DP:
@@ -581,7 +580,9 @@ namespace Modbus_Gateway_Tools
                                 MessageBox.Show(LanguageSource.LangText["Msg_UnidentifyParam"]);
                                 _BulkDownloadAutoReset.Set();
                                 _BulkDownloadCount--;
-                                switch (protocolType.Text.ToString())
+                                // The port leaves the total with the weight it was added with,
+                                // taken from its own protocol code.
+                                switch (((Protocol)_SerialPortManageDic[serName]._ProtocolTypeCode).ToString())
                                 {
                                     case "FF":
                                         _TotalProgressCount -= 10;
@@ -605,7 +606,7 @@ namespace Modbus_Gateway_Tools
                             ushort protocolCode = 0;
                             // The selected text is mapped to a protocol code. "FF" and "PA" match
                             // the enum names and are parsed. "HART To Modbus" differs from its
-                            // enum name, so it is mapped to HM directly. Any other text leaves the
+                            // enum name, so it is mapped to G1003 directly. Any other text leaves the
                             // code at 0.
                             switch (this.protocolType.Text.ToString())
                             {
@@ -616,7 +617,7 @@ namespace Modbus_Gateway_Tools
                                     protocolCode = ((UInt16)(Models.Protocol)Enum.Parse(typeof(Models.Protocol), this.protocolType.Text.ToString()));
                                     break;
                                 case "HART To Modbus":
-                                    protocolCode = (ushort)Protocol.HM;
+                                    protocolCode = (ushort)Protocol.G1003;
                                     break;
                                 case "DP":
                                     protocolCode = (ushort)Protocol.DP;
@@ -633,7 +634,7 @@ namespace Modbus_Gateway_Tools
                                     MessageBox.Show(LanguageSource.LangText["Msg_ProtocolMismatch"]);
                                     _BulkDownloadAutoReset.Set();
                                     _BulkDownloadCount--;
-                                    switch (serName)
+                                    switch (((Protocol)_SerialPortManageDic[serName]._ProtocolTypeCode).ToString())
                                     {
                                         case "FF":
                                             _TotalProgressCount -= 10;
@@ -684,7 +685,7 @@ namespace Modbus_Gateway_Tools
                                         _SerialPortManageDic[serName]._PADataHandle._OctetInfoList = OctetStrDataSource;
                                         _SerialPortManageDic[serName]._PADataHandle._ExclusiveParamsInfoList = PA_ExclusiveParamsSource;
                                         break;
-                                    case (ushort)Protocol.HM:
+                                    case (ushort)Protocol.G1003:
                                         _SerialPortManageDic[serName]._HARTToModbusDataHandle._ModbusCfgList = HT_ModbusCfgDatasSource;
                                         _SerialPortManageDic[serName]._HARTToModbusDataHandle._HARTCfgList = HT_HARTCfgDatasSource;
                                         _SerialPortManageDic[serName]._HARTToModbusDataHandle._CustomCMDCfg = HMCustomCMDSource;
@@ -703,7 +704,7 @@ namespace Modbus_Gateway_Tools
                             MessageBox.Show($"{serName}" + LanguageSource.LangText["Msg_DevDisconnect"]);
                             _BulkDownloadAutoReset.Set();
                             _BulkDownloadCount--;
-                            switch (serName)
+                            switch (((Protocol)_SerialPortManageDic[serName]._ProtocolTypeCode).ToString())
                             {
                                 case "FF":
                                     _TotalProgressCount -= 10;

@@ -97,7 +97,12 @@ namespace Modbus_Gateway_Tools
         private void Languge_Click(Object sender, RoutedEventArgs e)
         {
             Language dlg = new Language();
-            dlg.ShowDialog();
+            // Setting LangId reloads the texts, refreshes every binding, saves the choice and
+            // relabels the message box buttons.
+            if (dlg.ShowDialog() == true)
+            {
+                App.Source.LangId = dlg.SelectedLanguage;
+            }
             e.Handled = true;
         }
 

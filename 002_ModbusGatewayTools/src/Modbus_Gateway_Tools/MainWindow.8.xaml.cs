@@ -34,7 +34,7 @@ using global::Modbus_Gateway_Tools.Utils;
 
 namespace Modbus_Gateway_Tools
 {
-	public partial class MainWindow : Window, IComponentConnector, IStyleConnector
+	public partial class MainWindow : Window, IComponentConnector
 	{
 		/// <summary>
 		/// Builds the configuration report from Templates\HT.docx, asks for a printer and shows a

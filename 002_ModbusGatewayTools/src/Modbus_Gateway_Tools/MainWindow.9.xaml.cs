@@ -618,6 +618,7 @@ namespace Modbus_Gateway_Tools
                 else
                 {
                     string protocolTypeStr = this.protocolType.Text;
+                    string savePath = FileLibsSavePath;
                     // The displayed protocol name picks both the XML builder and the folder
                     // suffix. The HART case must match the full label "HART To Modbus", but it
                     // appends only "HART".
@@ -625,21 +626,21 @@ namespace Modbus_Gateway_Tools
                     {
                         case "FF":
                             DeviceFileXDoc = CreateFFXMLFile();
-                            // The suffix is appended to the FileLibsSavePath field itself, not to
-                            // a local copy of the path.
-                            FileLibsSavePath += "FF";
+                            // The suffix goes on a local copy, so the library root in
+                            // FileLibsSavePath stays as it is when the save is cancelled.
+                            savePath += "FF";
                             break;
                         case "PA":
                             DeviceFileXDoc = CreatePAXMLFile();
-                            FileLibsSavePath += "PA";
+                            savePath += "PA";
                             break;
                         case "HART To Modbus":
                             DeviceFileXDoc = CreateHARTToModbusXMLFile();
-                            FileLibsSavePath += "HART";
+                            savePath += "HART";
                             break;
                         case "DP":
                             DeviceFileXDoc = CreateDPXMLFile();
-                            FileLibsSavePath += "DP";
+                            savePath += "DP";
                             break;
                         default:
                             // An unrecognised protocol name returns without a message and without
@@ -647,7 +648,7 @@ namespace Modbus_Gateway_Tools
                             return;
                     }
 
-                    FileLib f = new FileLib(FileLibsSavePath, DeviceFileXDoc);
+                    FileLib f = new FileLib(savePath, DeviceFileXDoc);
 
                     // The tree is rebuilt only when ShowDialog returns true. False or null leaves
                     // it unchanged.

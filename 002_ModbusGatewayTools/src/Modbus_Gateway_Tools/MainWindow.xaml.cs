@@ -72,7 +72,7 @@ namespace Modbus_Gateway_Tools
         public MyDataService Data = new MyDataService();
 
         // 串口下拉列表框的数据源
-        public ObservableCollection<PortInfo> _SelectedPortsList = new ObservableCollection<PortInfo>();
+        public ObservableCollection<Modbus_Gateway_Tools.PortInfo> _SelectedPortsList = new ObservableCollection<Modbus_Gateway_Tools.PortInfo>();
         private object _LockObj = new object();
 
 

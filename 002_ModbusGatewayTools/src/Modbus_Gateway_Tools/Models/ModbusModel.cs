@@ -92,16 +92,16 @@ namespace Modbus_Gateway_Tools.Models
                     IsOnline = false;
                     switch (_ProtocolTypeCode)
                     {
-                        case (int)Protocol.FF_H1:
+                        case (int)Protocol.FF:
                             _FFH1DataHandle = null;
                             break;
                         case (int)Protocol.PA:
                             _PADataHandle = null;
                             break;
-                        case (int)Protocol.HART:
+                        case (int)Protocol.G1003:
                             _HARTToModbusDataHandle = null;
                             break;
-                        case (int)Protocol.PROFIBUS_DP:
+                        case (int)Protocol.DP:
                             _DPDataHandle = null;
                             break;
                     }
@@ -391,7 +391,7 @@ namespace Modbus_Gateway_Tools.Models
                 // switches on this same code.
                 switch (_ProtocolTypeCode)
                 {
-                    case (int)Protocol.FF_H1:
+                    case (int)Protocol.FF:
                         _FFH1DataHandle = new FFH1(_CommSerial);
                         IsOnline = true;
                         break;
@@ -399,11 +399,11 @@ namespace Modbus_Gateway_Tools.Models
                         _PADataHandle = new PA(_CommSerial);
                         IsOnline = true;
                         break;
-                    case (int)Protocol.HART:
+                    case (int)Protocol.G1003:
                         _HARTToModbusDataHandle = new HARTToModbus(_CommSerial);
                         IsOnline = true;
                         break;
-                    case (int)Protocol.PROFIBUS_DP:
+                    case (int)Protocol.DP:
                         _DPDataHandle = new DP(_CommSerial);
                         IsOnline = true;
                         break;
@@ -432,16 +432,16 @@ namespace Modbus_Gateway_Tools.Models
                 // nothing is sent.
                 switch (_ProtocolTypeCode)
                 {
-                    case (int)Protocol.FF_H1:
+                    case (int)Protocol.FF:
                         _FFH1DataHandle.SetCurrentPageDatas(index);
                         break;
                     case (int)Protocol.PA:
                         _PADataHandle.SetCurrentPageDatas(index);
                         break;
-                    case (int)Protocol.HART:
+                    case (int)Protocol.G1003:
                         _HARTToModbusDataHandle.SetCurrentPageDatas(index);
                         break;
-                    case (int)Protocol.PROFIBUS_DP:
+                    case (int)Protocol.DP:
                         _DPDataHandle.SetCurrentPageDatas(index);
                         break;
                 }
@@ -458,16 +458,16 @@ namespace Modbus_Gateway_Tools.Models
             {
                 switch (_ProtocolTypeCode)
                 {
-                    case (int)Protocol.FF_H1:
+                    case (int)Protocol.FF:
                         _FFH1DataHandle.GetAllDeviceDatas();
                         break;
                     case (int)Protocol.PA:
                         _PADataHandle.GetAllDeviceDatas();
                         break;
-                    case (int)Protocol.HART:
+                    case (int)Protocol.G1003:
                         _HARTToModbusDataHandle.GetAllDeviceDatas();
                         break;
-                    case (int)Protocol.PROFIBUS_DP:
+                    case (int)Protocol.DP:
                         _DPDataHandle.GetAllDeviceDatas();
                         break;
                 }
@@ -488,16 +488,16 @@ namespace Modbus_Gateway_Tools.Models
             {
                 switch (_ProtocolTypeCode)
                 {
-                    case (int)Protocol.FF_H1:
+                    case (int)Protocol.FF:
                         _FFH1DataHandle.SetAllDeviceDatas();
                         break;
                     case (int)Protocol.PA:
                         _PADataHandle.SetAllDeviceDatas();
                         break;
-                    case (int)Protocol.HART:
+                    case (int)Protocol.G1003:
                         _HARTToModbusDataHandle.SetAllDeviceDatas();
                         break;
-                    case (int)Protocol.PROFIBUS_DP:
+                    case (int)Protocol.DP:
                         _DPDataHandle.SetAllDeviceDatas();
                         break;
                 }

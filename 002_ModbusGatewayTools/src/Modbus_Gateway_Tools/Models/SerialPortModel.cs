@@ -25,10 +25,11 @@ namespace Modbus_Gateway_Tools.Models
             }
         }
         #region configura param
-         public static int _BaudRate;
-         public static int _DataBits;
-         public static Parity _Parity;
-         public static StopBits _StopBits;
+         // Written by the serial settings dialog and read by InitPort when a port is added.
+         public static int _BaudRate = 19200;
+         public static int _DataBits = 8;
+         public static Parity _Parity = Parity.Even;
+         public static StopBits _StopBits = StopBits.One;
          #endregion
          public State _State;
          protected RcvDatasHandleCallback _RcvDatasHandleCallback;
@@ -124,10 +125,10 @@ namespace Modbus_Gateway_Tools.Models
                 // Uses the PortName property rather than the parameter. They are equal when called
                 // from the constructor.
                 _Comm.PortName = PortName;               
-                _Comm.BaudRate = (int)19200;
-                _Comm.DataBits = (int)8;
-                _Comm.Parity = Parity.Even;
-                _Comm.StopBits = StopBits.One;
+                _Comm.BaudRate = _BaudRate;
+                _Comm.DataBits = _DataBits;
+                _Comm.Parity = _Parity;
+                _Comm.StopBits = _StopBits;
                 // Every call adds another handler. Calling InitPort twice on one port would
                 // process each arrival twice.
                 _Comm.DataReceived += new SerialDataReceivedEventHandler(serialPort_DataReceived);

@@ -7,7 +7,7 @@ namespace Modbus_Gateway_Tools.ViewModels
     /// View model for choosing a saved configuration to import. Every property reads and writes
     /// straight through to one FileSave instance.
     /// </summary>
-    class ImportFileVM
+    class ImportFileVM : INotifyPropertyChanged
     {
         private Models.FileSave fileSave;
         public ImportFileVM()
