@@ -439,7 +439,7 @@ namespace Modbus_Gateway_Tools.Models
                         case (byte)ModbusFunCode.GetStatusDatas:
                             if (_UpdateDatasDispCallback != null)
                             {
-                                _UpdateDatasDispCallback((byte)ModbusFunCode.RqtInputDatas, _CommSerial.PortName);
+                                _UpdateDatasDispCallback((byte)ModbusFunCode.GetStatusDatas, _CommSerial.PortName);
                             }
                             break;
                         case (byte)ModbusFunCode.RqtInputDatas:
@@ -1080,7 +1080,7 @@ namespace Modbus_Gateway_Tools.Models
                         byte[] data = new byte[PerFrameRegCount * 2];
                         for (int k = 0; k < (PerFrameRegCount * 2); k++)
                         {
-                            data[k] = byte.Parse(_SetOutputDataList[index+k].Data, System.Globalization.NumberStyles.HexNumber);
+                            data[k] = byte.Parse(_SetOutputDataList[index * 2 + k].Data, System.Globalization.NumberStyles.HexNumber);
                         }
                         _FuncCode = (byte)ModbusFunCode.SetOutputDatas;
                         SendFrameLen = (ushort)(OutputDatasStartAddr+ index);
@@ -1338,10 +1338,10 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
                     {
-                        // A read with a bad CRC still updates the display, with one zero byte per
+                        // A read with a bad CRC still updates the display, with two zero bytes per
                         // requested register.
-                        byte[] data = new byte[CurrentInputDatasRegCount];
-                        for (int i = 0; i < CurrentInputDatasRegCount; i++)
+                        byte[] data = new byte[CurrentInputDatasRegCount * 2];
+                        for (int i = 0; i < CurrentInputDatasRegCount * 2; i++)
                         {
                             data[i] = 0x00;
                         }
@@ -1349,8 +1349,8 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtOutputDatas)
                     {
-                        byte[] data = new byte[CurrentOutputDatasRegCount];
-                        for (int i = 0; i < CurrentOutputDatasRegCount; i++)
+                        byte[] data = new byte[CurrentOutputDatasRegCount * 2];
+                        for (int i = 0; i < CurrentOutputDatasRegCount * 2; i++)
                         {
                             data[i] = 0x00;
                         }
@@ -1810,7 +1810,7 @@ namespace Modbus_Gateway_Tools.Models
         /// <summary>
         /// Timeout retry for output writes. It rebuilds the last frame from _SetOutputDataList,
         /// mapping the register address back to a list position by subtracting
-        /// OutputDatasStartAddr.
+        /// OutputDatasStartAddr; the list holds two bytes per register.
         /// </summary>
         private void WriteCurrentOutputDatas()
         {
@@ -1821,7 +1821,7 @@ namespace Modbus_Gateway_Tools.Models
                     var data = new Byte[CurrentOutputDatasRegCount * 2];
                     for (int i = 0; i < CurrentOutputDatasRegCount * 2; i++)
                     {
-                        data[i] = Byte.Parse(_SetOutputDataList[CurrentOutputDatasStartAddr- OutputDatasStartAddr+ i].Data, System.Globalization.NumberStyles.HexNumber);
+                        data[i] = Byte.Parse(_SetOutputDataList[(CurrentOutputDatasStartAddr - OutputDatasStartAddr) * 2 + i].Data, System.Globalization.NumberStyles.HexNumber);
                     }
                     _FuncCode = (byte)ModbusFunCode.SetOutputDatas;
                     var datasframe = EncodingModbusWriteDatas(CurrentOutputDatasStartAddr, CurrentOutputDatasRegCount, data);
