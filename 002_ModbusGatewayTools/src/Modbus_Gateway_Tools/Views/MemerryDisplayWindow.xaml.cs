@@ -144,7 +144,9 @@ namespace Modbus_Gateway_Tools.Views
                 _ReadIODatasDelegate = new ReadIODatasDelegate[2];
                 _ReadIODatasDelegate[0] = new ReadIODatasDelegate(GetInputDatas);
                 _ReadIODatasDelegate[1] = new ReadIODatasDelegate(GetOutputDatas);
-                GetIOInitDatas();
+                // Reading starts when the window is shown, after the opener has registered the
+                // request delegates; a request made before that is lost and its reply never comes.
+                this.Loaded += (s, e) => GetIOInitDatas();
             }
             catch (SystemException ex)
             {
