@@ -92,9 +92,10 @@ namespace Modbus_Gateway_Tools
                                 {
                                     case (ushort)Models.Protocol.FF:
                                         // The total is the number of steps the download
-                                        // reports: ten for FF, 21 for PA (see below), and three
-                                        // (1 + 2) for HART To Modbus and DP.
-                                        _TotalProgressCount = 10;
+                                        // reports: 21 for FF and PA (see below), three (1 + 2)
+                                        // for HART To Modbus, and for DP three, or four when
+                                        // there are parametric commands.
+                                        _TotalProgressCount = 21;
                                         _CurrentProgressCount = 0;
                                         // The FF handle takes the grids' current sources before
                                         // SetAllDeviceDatas is called at the end of this branch.
@@ -135,7 +136,7 @@ namespace Modbus_Gateway_Tools
                                         _SerialPortManageDic[portName]._HARTToModbusDataHandle._CustomCMDCfg = HMCustomCMDSource;
                                         break;
                                     case (ushort)Models.Protocol.DP:
-                                        _TotalProgressCount = 1 + 2;
+                                        _TotalProgressCount = DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                         _CurrentProgressCount = 0;
                                         _SerialPortManageDic[portName]._DPDataHandle._PublicInfoList = DP_PublicDataSource;
                                         _SerialPortManageDic[portName]._DPDataHandle._LoopModbusVM = DP_LoopModbusVMDataSource;

@@ -529,7 +529,7 @@ namespace Modbus_Gateway_Tools
                             {
                                 // Each protocol sets how many progress steps its transfer reports,
                                 // and the count restarts at 0. For example, an FF_H1 upload shows
-                                // as 0/10 and finishes at 10/10, PA at 13 and HART at 3. The
+                                // as 0/11 and finishes at 11/11, PA at 13 and HART at 3. The
                                 // default case leaves both counters as they were.
                                 case (ushort)ProtocolVersion.ProtocolType.FF_H1:
                                     // Clearing ItemsSource first makes the ComboBox rebuild its
@@ -537,7 +537,7 @@ namespace Modbus_Gateway_Tools
                                     CbSelectModel.ItemsSource = null;
                                     CbSelectModel.ItemsSource = _FFH1ToModbusCbList;
                                     EnableHMButtonVisible(false);
-                                    _TotalProgressCount = 10;
+                                    _TotalProgressCount = 11;
                                     _CurrentProgressCount = 0;
                                     break;
                                 case (ushort)ProtocolVersion.ProtocolType.PA:
@@ -639,7 +639,7 @@ namespace Modbus_Gateway_Tools
                                 if (_SerialPortManageDic.ContainsKey(selectedName))
                                 {
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("LangText[Msg_StartDownloadOLData]") { Source = LanguageSource });
-                                    this._TotalProgressCount = 10;
+                                    this._TotalProgressCount = 21;
                                     this._CurrentProgressCount = 0;
                                     _ProgressStart = true;
                                     _SerialPortManageDic[selectedName].SetAllDeviceDatas();
@@ -698,7 +698,7 @@ namespace Modbus_Gateway_Tools
                                 if (_SerialPortManageDic.ContainsKey(selectedName))
                                 {
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("LangText[Msg_StartDownloadOLData]") { Source = LanguageSource });
-                                    this._TotalProgressCount = 3;
+                                    this._TotalProgressCount = _SerialPortManageDic[selectedName]._DPDataHandle._ParametricModbusSource.CMDCount == 0 ? 3 : 4;
                                     this._CurrentProgressCount = 0;
                                     _ProgressStart = true;
                                     _SerialPortManageDic[selectedName].SetAllDeviceDatas();

@@ -478,11 +478,11 @@ namespace Modbus_Gateway_Tools
                     _loading.SetValue(_CurrentProgressCount, _TotalProgressCount);
                     lock (_BulkDownloadCountLock)
                     {
-                        // Progress total is the sum of a weight per port by protocol: FF 10, PA
-                        // 21, HM 3, DP 3. For example, two FF ports and one HM port give 10 + 10 +
-                        // 3 = 23. A port with any other protocol code adds 0. A port name missing
-                        // from _SerialPortManageDic throws, and the catch below reports a failed
-                        // bulk download.
+                        // Progress total is the sum of a weight per port by protocol: FF 21, PA
+                        // 21, HM 3, DP 3 (4 with parametric commands). For example, two FF ports
+                        // and one HM port give 21 + 21 + 3 = 45. A port with any other protocol
+                        // code adds 0. A port name missing from _SerialPortManageDic throws, and
+                        // the catch below reports a failed bulk download.
                         for (int i = 0; i < serialCount; i++)
                         {
                             // This runs on the UI thread, where Invoke on the window's own
@@ -494,7 +494,7 @@ namespace Modbus_Gateway_Tools
                                 switch (_SerialPortManageDic[serialName]._ProtocolTypeCode)
                                 {
                                     case (ushort)Protocol.FF:
-                                        _TotalProgressCount += 10;
+                                        _TotalProgressCount += 21;
 
                                         break;
                                     case (ushort)Protocol.PA:
@@ -504,7 +504,7 @@ namespace Modbus_Gateway_Tools
                                         _TotalProgressCount += 3;
                                         break;
                                     case (ushort)Protocol.DP:
-                                        _TotalProgressCount += 3;
+                                        _TotalProgressCount += DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                         break;
                                 }
                             }));
@@ -584,7 +584,7 @@ namespace Modbus_Gateway_Tools
                                 switch (protocolType.Text.ToString())
                                 {
                                     case "FF":
-                                        _TotalProgressCount -= 10;
+                                        _TotalProgressCount -= 21;
                                         break;
                                     case "PA":
                                         _TotalProgressCount -= 21;
@@ -593,7 +593,7 @@ namespace Modbus_Gateway_Tools
                                         _TotalProgressCount -= 3;
                                         break;
                                     case "DP":
-                                        _TotalProgressCount -= 3;
+                                        _TotalProgressCount -= DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                         break;
                                 }
                                 if (_BulkDownloadCount <= 0)
@@ -636,7 +636,7 @@ namespace Modbus_Gateway_Tools
                                     switch (serName)
                                     {
                                         case "FF":
-                                            _TotalProgressCount -= 10;
+                                            _TotalProgressCount -= 21;
                                             break;
                                         case "PA":
                                             _TotalProgressCount -= 21;
@@ -645,7 +645,7 @@ namespace Modbus_Gateway_Tools
                                             _TotalProgressCount -= 3;
                                             break;
                                         case "DP":
-                                            _TotalProgressCount -= 3;
+                                            _TotalProgressCount -= DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                             break;
                                     }
                                     if (_BulkDownloadCount <= 0)
@@ -706,7 +706,7 @@ namespace Modbus_Gateway_Tools
                             switch (serName)
                             {
                                 case "FF":
-                                    _TotalProgressCount -= 10;
+                                    _TotalProgressCount -= 21;
                                     break;
                                 case "PA":
                                     _TotalProgressCount -= 21;
@@ -715,7 +715,7 @@ namespace Modbus_Gateway_Tools
                                     _TotalProgressCount -= 3;
                                     break;
                                 case "DP":
-                                    _TotalProgressCount -= 3;
+                                    _TotalProgressCount -= DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                     break;
                             }
                             if (_BulkDownloadCount <= 0)

@@ -380,7 +380,7 @@ namespace Modbus_Gateway_Tools
 
                                 // Must equal the number of replies the protocol's full read
                                 // produces. Otherwise the bar closes early or never closes.
-                                _TotalProgressCount = 10;       //菜单选项增加，则对应进度条起点长度需要增加
+                                _TotalProgressCount = 11;       //菜单选项增加，则对应进度条起点长度需要增加
                                 _CurrentProgressCount = 0;
 
                                 btnRestoreFactory.Visibility = Visibility.Hidden;
