@@ -312,9 +312,10 @@ namespace Modbus_Gateway_Tools
                 if (IsConnected(power))
                 {
                     // While connected, the folder name must equal the protocol shown for the
-                    // device. A mismatch returns before any screen is touched, but _FileLib has
-                    // already been replaced with the new file's contents.
-                    if (protocolType.Text != loadLibName)
+                    // device; HART's folder is "HART" for the shown "HART To Modbus". A mismatch
+                    // returns before any screen is touched, but _FileLib has already been
+                    // replaced with the new file's contents.
+                    if (protocolType.Text != loadLibName && !(loadLibName == "HART" && protocolType.Text == "HART To Modbus"))
                     {
                         e.Handled = true;
                         MessageBox.Show(App.Source.LangText["Msg_LoadFileFail"]);

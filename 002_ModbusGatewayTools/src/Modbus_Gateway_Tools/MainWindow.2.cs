@@ -490,6 +490,7 @@ namespace Modbus_Gateway_Tools
 
                             if (viewModel == (int)Models.GrdViewModel.HTMD_Modbus)
                             {
+                                GrdContent.Children.Clear();
                                 GrdContent.Children.Add(new Dg1() { DataContext = HT_ModbusCfgDatasSource });
                             }
                             break;
@@ -501,6 +502,7 @@ namespace Modbus_Gateway_Tools
 
                             if (viewModel == (int)Models.GrdViewModel.HTMD_HART)
                             {
+                                GrdContent.Children.Clear();
                                 GrdContent.Children.Add(new Modbus_Gateway_Tools.Views.HMHARTParamView()
                                 {
                                     DataContext = HT_HARTCfgDatasSource
@@ -513,10 +515,10 @@ namespace Modbus_Gateway_Tools
                                 HMCustomCMDSource = _SerialPortManageDic[portName]._HARTToModbusDataHandle.GetCustomCMDCfgInfoList();
                             }
 
-                            // The HART config view and the custom command view are both added when
-                            // HTMD_HART is the selected view.
-                            if (viewModel == (int)Models.GrdViewModel.HTMD_HART)
+                            // Page 2 of the HART menu is the custom command view.
+                            if (viewModel == 2)
                             {
+                                GrdContent.Children.Clear();
                                 GrdContent.Children.Add(new Modbus_Gateway_Tools.Views.HMCustomCmd()
                                 {
                                     DataContext = HMCustomCMDSource

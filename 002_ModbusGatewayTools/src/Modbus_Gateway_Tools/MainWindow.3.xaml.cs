@@ -40,7 +40,7 @@ namespace Modbus_Gateway_Tools
                         break;
                     case 103://设置输出数据
                         if (_UpdateSetOutputDatasStatusCallback != null)
-                            _UpdateSetOutputDatasStatusCallback(_StatusCode);
+                            _UpdateSetOutputDatasStatusCallback(code);
                         break;
                     case 0:  //自动握手后，是否两端类型一致
                         {

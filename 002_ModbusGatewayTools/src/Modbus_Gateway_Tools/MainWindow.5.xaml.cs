@@ -193,11 +193,11 @@ namespace Modbus_Gateway_Tools
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(str) { Source = LanguageSource });
                                     break;
                                 case "HART To Modbus":
-                                    HMHARTParamView hTHartParamView = new HMHARTParamView()
+                                    Dg1 hTModbusCfgView = new Dg1()
                                     {
                                         DataContext = HT_ModbusCfgDatasSource
                                     };
-                                    GrdContent.Children.Add(hTHartParamView);
+                                    GrdContent.Children.Add(hTModbusCfgView);
                                     break;
                                 case "DP":
                                     this.Dispatcher.Invoke(new Action(delegate

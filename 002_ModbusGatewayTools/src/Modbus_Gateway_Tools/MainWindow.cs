@@ -150,7 +150,7 @@ namespace Modbus_Gateway_Tools
                             CbSelectModel.ItemsSource = null;
                             CbSelectModel.ItemsSource = _PAToModbusCbList;
                             break;
-                        case "HART":
+                        case "HART To Modbus":
                             GrdContent.Children.Add(new Dg1() { DataContext = HT_ModbusCfgDatasSource });
                             CbSelectModel.ItemsSource = null;
                             CbSelectModel.ItemsSource = _HARTToModbusCbList;
@@ -252,7 +252,7 @@ namespace Modbus_Gateway_Tools
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_PublicTipInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add(new Dg1() { DataContext = PublicDataSource });
                                     break;
-                                case "HART":
+                                case "HART To Modbus":
                                     GrdContent.Children.Add(new Dg1() { DataContext = HT_ModbusCfgDatasSource });
                                     break;
                                 case "DP":
@@ -334,7 +334,7 @@ namespace Modbus_Gateway_Tools
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AITipInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "Msg_PA_AITipInfo", AnalogInputDataSource[0].IsChecked));
                                     break;
-                                case "HART":
+                                case "HART To Modbus":
                                     GrdContent.Children.Add(new Views.HMHARTParamView() { DataContext = HT_HARTCfgDatasSource });
                                     break;
                                 case "DP":
@@ -409,8 +409,8 @@ namespace Modbus_Gateway_Tools
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AOTableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogInputDataSource[0].IsChecked));
                                     break;
-                                case "HART":
-                                    GrdContent.Children.Add(new Views.HMHARTParamView() { DataContext = HT_HARTCfgDatasSource });
+                                case "HART To Modbus":
+                                    GrdContent.Children.Add(new Views.HMCustomCmd() { DataContext = HMCustomCMDSource });
                                     break;
                                 case "DP":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[DP_H_ParametricTable]") { Source = LanguageSource });
