@@ -315,7 +315,7 @@ namespace Modbus_Gateway_Tools
                                     }
                                     this.Dispatcher.Invoke(new Action(delegate {
                                         mftID.Text = App.Source.LangText["DP_None"];
-                                        devType.Text = "0x" + DP_ExclusiveParametersDataSource[0].Values;
+                                        devType.Text = "0x" + DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[0].Values;
                                         protocolType.Text = App.Source.LangText["DP_MDToDP"];
                                     }));
                                     GrdContent.Children.Add(new Views.DP_LoopModbusCMD() { DataContext = DP_LoopModbusVMDataSource });
@@ -360,7 +360,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         AnalogOutputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetAnalogOutputInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -368,7 +368,7 @@ namespace Modbus_Gateway_Tools
                                         AnalogOutputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetAnalogOutputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AOTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case 4099:
                                     if (_WorkMode != 1)
@@ -403,11 +403,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AOTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case "HART To Modbus":
                                     GrdContent.Children.Add(new Views.HMCustomCmd() { DataContext = HMCustomCMDSource });
@@ -425,8 +425,8 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     // The download button is enabled for this position whatever the protocol. Only
-                    // the DP description views under DigitalOutput turn it off again, so its state
-                    // follows the last table shown.
+                    // the DP description views turn it off again, so its state follows the last
+                    // table shown.
                     case (byte)SendCommand.AnxDataType.DigitalInput:
                         btnDownLoadDGParam.IsEnabled = true;
                         GrdContent.Children.Clear();
@@ -545,6 +545,7 @@ namespace Modbus_Gateway_Tools
                                     new StringBuilder().Clear();
                                     sb1 = null;
                                     GrdContent.Children.Add(new Views.DP_GSDFileView() { DataContext = dp_gsdFileModel0 });
+                                    btnDownLoadDGParam.IsEnabled = false;
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[DP_H_GSDFileTable]") { Source = LanguageSource });
                                     this.Dispatcher.Invoke(new Action(delegate {
                                         mftID.Text = App.Source.LangText["DP_None"];
@@ -629,6 +630,7 @@ namespace Modbus_Gateway_Tools
                                     sb2.Clear();
                                     sb2 = null;
                                     GrdContent.Children.Add(new Views.DP_GSDFileView() { DataContext = dp_gsdFileModel1 });
+                                    btnDownLoadDGParam.IsEnabled = false;
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[DP_H_GSDFileTable]") { Source = LanguageSource });
                                     this.Dispatcher.Invoke(new Action(delegate {
                                         mftID.Text = App.Source.LangText["DP_None"];
@@ -809,9 +811,8 @@ namespace Modbus_Gateway_Tools
                             }
                         }
                         break;
-                    // FloatDatas to OctetStrDatas are handled only for a connected FF or PA port.
-                    // With no port, or another protocol code, these cases leave GrdContent empty
-                    // after the Clear.
+                    // FloatDatas to OctetStrDatas exist only for FF and PA. Another protocol code
+                    // leaves GrdContent empty after the Clear.
                     case (byte)SendCommand.AnxDataType.FloatDatas:
                         GrdContent.Children.Clear();
                         if (!string.IsNullOrEmpty(portName) && _SerialPortManageDic.ContainsKey(portName))
@@ -830,6 +831,19 @@ namespace Modbus_Gateway_Tools
                                     {
                                         FloatDataSource = _SerialPortManageDic[portName]._PADataHandle.GetFloatDatasInfoList();
                                     }
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_FloatTableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "", FloatDataSource[0].IsChecked));
+                                    break;
+                                case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_FloatTableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked));
                                     break;
@@ -859,6 +873,19 @@ namespace Modbus_Gateway_Tools
                                     break;
                             }
                         }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "", UNSIGN32DataSource[0].IsChecked));
+                                    break;
+                                case "PA":
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN32TableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "Msg_PA_UNSIGN32TipInfo", UNSIGN32DataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
                         break;
                     case (byte)SendCommand.AnxDataType.UNSIGN16Datas:
                         GrdContent.Children.Clear();
@@ -878,6 +905,19 @@ namespace Modbus_Gateway_Tools
                                     {
                                         UNSIGN16DataSource = _SerialPortManageDic[portName]._PADataHandle.GetUNSIGN16DatasInfoList();
                                     }
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN16TableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "", UNSIGN16DataSource[0].IsChecked));
+                                    break;
+                                case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN16TableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked));
                                     break;
@@ -907,6 +947,19 @@ namespace Modbus_Gateway_Tools
                                     break;
                             }
                         }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "", UNSIGN8DataSource[0].IsChecked));
+                                    break;
+                                case "PA":
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN8TableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "Msg_PA_UNSIGN8TipInfo", UNSIGN8DataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
                         break;
                     case (byte)SendCommand.AnxDataType.OctetStrDatas:  //Octet String数据组
                         GrdContent.Children.Clear();
@@ -926,6 +979,19 @@ namespace Modbus_Gateway_Tools
                                     {
                                         OctetStrDataSource = _SerialPortManageDic[portName]._PADataHandle.GetOctetDatasInfoList();
                                     }
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_OctetTableInfo]") { Source = LanguageSource });
+                                    GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked));
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (protocolType.Text)
+                            {
+                                case "FF":
+                                    GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "", OctetStrDataSource[0].IsChecked));
+                                    break;
+                                case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_OctetTableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked));
                                     break;
