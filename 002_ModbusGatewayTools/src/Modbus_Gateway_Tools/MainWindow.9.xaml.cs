@@ -190,8 +190,8 @@ namespace Modbus_Gateway_Tools
                             _SerialPortManageDic[SerialPortKey].SetCurrentPageDatas(SelectedIndex);
                             break;
                         case 2://AO
-                            // Only the AO page tracks support. For a code other than 775, 774 or
-                            // 787, the overlay is neither reset nor made visible, yet
+                            // Only the AO page tracks support. For a code other than 775, 774, 787
+                            // or 4099, the overlay is neither reset nor made visible, yet
                             // _ProgressStart is still set and SetCurrentPageDatas is still called.
                             bool IsSupportedDevType = true;
                             if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
@@ -231,6 +231,12 @@ namespace Modbus_Gateway_Tools
                                     MessageBox.Show(LanguageSource.LangText["Msg_ProtocolMismatch"]);
                                     return;
                                 }
+                            }
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 4099)
+                            {
+                                // For code 4099 this page carries the custom command
+                                // configuration.
+                                this._SerialPortManageDic[SerialPortKey]._HARTToModbusDataHandle._CustomCMDCfg = HMCustomCMDSource;
                             }
                             else
                             {
@@ -275,12 +281,6 @@ namespace Modbus_Gateway_Tools
                                     MessageBox.Show(LanguageSource.LangText["Msg_ProtocolMismatch"]);
                                     return;
                                 }
-                            }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 4099)
-                            {
-                                // For code 4099 this page carries the custom command
-                                // configuration.
-                                this._SerialPortManageDic[SerialPortKey]._HARTToModbusDataHandle._CustomCMDCfg = HMCustomCMDSource;
                             }
                             else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 774)
                             {

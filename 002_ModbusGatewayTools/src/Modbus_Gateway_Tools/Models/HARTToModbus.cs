@@ -701,8 +701,9 @@ namespace Modbus_Gateway_Tools.Models
             }
         }
         /// <summary>
-        /// Starts the command-table writer for the current list. An empty list sends nothing and
-        /// only advances write-all.
+        /// Starts the command-table writer for the current list. An empty list sends nothing; it
+        /// reports a page write as done, as the reply to a last frame would, and advances
+        /// write-all.
         /// </summary>
         public void SetCustomCMDDatas()
         {
@@ -712,6 +713,11 @@ namespace Modbus_Gateway_Tools.Models
                 _SetCustomCMDFinish = false;
                 if (CMDCount <= 0)
                 {
+                    if (SetCustomCMD)
+                    {
+                        SetCustomCMD = false;
+                        _StateInfoleCallback((byte)ModbusFunCode.SetCustomCMD, _StatusCode, _CommSerial.PortName);
+                    }
                     if (_WriteAllFlagStart)
                     {
                         m_WriteAllThreadPause.Set();
