@@ -477,11 +477,11 @@ namespace Modbus_Gateway_Tools
                     _loading.SetValue(_CurrentProgressCount, _TotalProgressCount);
                     lock (_BulkDownloadCountLock)
                     {
-                        // Progress total is the sum of a weight per port by protocol: FF 10, PA
-                        // 21, HM 3, DP 3. For example, two FF ports and one HM port give 10 + 10 +
-                        // 3 = 23. A port with any other protocol code adds 0. A port name missing
-                        // from _SerialPortManageDic throws, and the catch below reports a failed
-                        // bulk download.
+                        // Progress total is the sum of a weight per port by protocol: FF 21, PA
+                        // 21, HM 3, DP 3 (4 with parametric commands). For example, two FF ports
+                        // and one HM port give 21 + 21 + 3 = 45. A port with any other protocol
+                        // code adds 0. A port name missing from _SerialPortManageDic throws, and
+                        // the catch below reports a failed bulk download.
                         for (int i = 0; i < serialCount; i++)
                         {
                             // This runs on the UI thread, where Invoke on the window's own
@@ -493,7 +493,7 @@ namespace Modbus_Gateway_Tools
                                 switch (_SerialPortManageDic[serialName]._ProtocolTypeCode)
                                 {
                                     case (ushort)Protocol.FF:
-                                        _TotalProgressCount += 10;
+                                        _TotalProgressCount += 21;
 
                                         break;
                                     case (ushort)Protocol.PA:
@@ -503,7 +503,7 @@ namespace Modbus_Gateway_Tools
                                         _TotalProgressCount += 3;
                                         break;
                                     case (ushort)Protocol.DP:
-                                        _TotalProgressCount += 3;
+                                        _TotalProgressCount += DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                         break;
                                 }
                             }));
@@ -585,7 +585,7 @@ namespace Modbus_Gateway_Tools
                                 switch (((Protocol)_SerialPortManageDic[serName]._ProtocolTypeCode).ToString())
                                 {
                                     case "FF":
-                                        _TotalProgressCount -= 10;
+                                        _TotalProgressCount -= 21;
                                         break;
                                     case "PA":
                                         _TotalProgressCount -= 21;
@@ -594,7 +594,7 @@ namespace Modbus_Gateway_Tools
                                         _TotalProgressCount -= 3;
                                         break;
                                     case "DP":
-                                        _TotalProgressCount -= 3;
+                                        _TotalProgressCount -= DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                         break;
                                 }
                                 if (_BulkDownloadCount <= 0)
@@ -637,7 +637,7 @@ namespace Modbus_Gateway_Tools
                                     switch (((Protocol)_SerialPortManageDic[serName]._ProtocolTypeCode).ToString())
                                     {
                                         case "FF":
-                                            _TotalProgressCount -= 10;
+                                            _TotalProgressCount -= 21;
                                             break;
                                         case "PA":
                                             _TotalProgressCount -= 21;
@@ -646,7 +646,7 @@ namespace Modbus_Gateway_Tools
                                             _TotalProgressCount -= 3;
                                             break;
                                         case "DP":
-                                            _TotalProgressCount -= 3;
+                                            _TotalProgressCount -= DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                             break;
                                     }
                                     if (_BulkDownloadCount <= 0)
@@ -707,7 +707,7 @@ namespace Modbus_Gateway_Tools
                             switch (((Protocol)_SerialPortManageDic[serName]._ProtocolTypeCode).ToString())
                             {
                                 case "FF":
-                                    _TotalProgressCount -= 10;
+                                    _TotalProgressCount -= 21;
                                     break;
                                 case "PA":
                                     _TotalProgressCount -= 21;
@@ -716,7 +716,7 @@ namespace Modbus_Gateway_Tools
                                     _TotalProgressCount -= 3;
                                     break;
                                 case "DP":
-                                    _TotalProgressCount -= 3;
+                                    _TotalProgressCount -= DP_ParametricModbusDataSource.CMDCount == 0 ? 3 : 4;
                                     break;
                             }
                             if (_BulkDownloadCount <= 0)

@@ -439,7 +439,7 @@ namespace Modbus_Gateway_Tools.Models
                         case (byte)ModbusFunCode.GetStatusDatas:
                             if (_UpdateDatasDispCallback != null)
                             {
-                                _UpdateDatasDispCallback((byte)ModbusFunCode.RqtInputDatas, _CommSerial.PortName);
+                                _UpdateDatasDispCallback((byte)ModbusFunCode.GetStatusDatas, _CommSerial.PortName);
                             }
                             break;
                         case (byte)ModbusFunCode.RqtInputDatas:
@@ -701,8 +701,9 @@ namespace Modbus_Gateway_Tools.Models
             }
         }
         /// <summary>
-        /// Starts the command-table writer for the current list. An empty list sends nothing and
-        /// only advances write-all.
+        /// Starts the command-table writer for the current list. An empty list sends nothing; it
+        /// reports a page write as done, as the reply to a last frame would, and advances
+        /// write-all.
         /// </summary>
         public void SetCustomCMDDatas()
         {
@@ -712,6 +713,11 @@ namespace Modbus_Gateway_Tools.Models
                 _SetCustomCMDFinish = false;
                 if (CMDCount <= 0)
                 {
+                    if (SetCustomCMD)
+                    {
+                        SetCustomCMD = false;
+                        _StateInfoleCallback((byte)ModbusFunCode.SetCustomCMD, _StatusCode, _CommSerial.PortName);
+                    }
                     if (_WriteAllFlagStart)
                     {
                         m_WriteAllThreadPause.Set();
@@ -1080,7 +1086,7 @@ namespace Modbus_Gateway_Tools.Models
                         byte[] data = new byte[PerFrameRegCount * 2];
                         for (int k = 0; k < (PerFrameRegCount * 2); k++)
                         {
-                            data[k] = byte.Parse(_SetOutputDataList[index+k].Data, System.Globalization.NumberStyles.HexNumber);
+                            data[k] = byte.Parse(_SetOutputDataList[index * 2 + k].Data, System.Globalization.NumberStyles.HexNumber);
                         }
                         _FuncCode = (byte)ModbusFunCode.SetOutputDatas;
                         SendFrameLen = (ushort)(OutputDatasStartAddr+ index);
@@ -1338,10 +1344,10 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
                     {
-                        // A read with a bad CRC still updates the display, with one zero byte per
+                        // A read with a bad CRC still updates the display, with two zero bytes per
                         // requested register.
-                        byte[] data = new byte[CurrentInputDatasRegCount];
-                        for (int i = 0; i < CurrentInputDatasRegCount; i++)
+                        byte[] data = new byte[CurrentInputDatasRegCount * 2];
+                        for (int i = 0; i < CurrentInputDatasRegCount * 2; i++)
                         {
                             data[i] = 0x00;
                         }
@@ -1349,8 +1355,8 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtOutputDatas)
                     {
-                        byte[] data = new byte[CurrentOutputDatasRegCount];
-                        for (int i = 0; i < CurrentOutputDatasRegCount; i++)
+                        byte[] data = new byte[CurrentOutputDatasRegCount * 2];
+                        for (int i = 0; i < CurrentOutputDatasRegCount * 2; i++)
                         {
                             data[i] = 0x00;
                         }
@@ -1810,7 +1816,7 @@ namespace Modbus_Gateway_Tools.Models
         /// <summary>
         /// Timeout retry for output writes. It rebuilds the last frame from _SetOutputDataList,
         /// mapping the register address back to a list position by subtracting
-        /// OutputDatasStartAddr.
+        /// OutputDatasStartAddr; the list holds two bytes per register.
         /// </summary>
         private void WriteCurrentOutputDatas()
         {
@@ -1821,7 +1827,7 @@ namespace Modbus_Gateway_Tools.Models
                     var data = new Byte[CurrentOutputDatasRegCount * 2];
                     for (int i = 0; i < CurrentOutputDatasRegCount * 2; i++)
                     {
-                        data[i] = Byte.Parse(_SetOutputDataList[CurrentOutputDatasStartAddr- OutputDatasStartAddr+ i].Data, System.Globalization.NumberStyles.HexNumber);
+                        data[i] = Byte.Parse(_SetOutputDataList[(CurrentOutputDatasStartAddr - OutputDatasStartAddr) * 2 + i].Data, System.Globalization.NumberStyles.HexNumber);
                     }
                     _FuncCode = (byte)ModbusFunCode.SetOutputDatas;
                     var datasframe = EncodingModbusWriteDatas(CurrentOutputDatasStartAddr, CurrentOutputDatasRegCount, data);
