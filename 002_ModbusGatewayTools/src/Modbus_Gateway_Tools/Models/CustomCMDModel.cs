@@ -89,7 +89,21 @@ namespace Modbus_Gateway_Tools.Models
         private List<CBNameID> _EditCMDModeCbDatas;
         public List<CBNameID> EditCMDModeCbDatas
         {
-            get { return _EditCMDModeCbDatas; }
+            // Each read gives the names in the current language, the text a row's CMDModeName
+            // holds and shows, so a mode ID and a row's mode name map to each other. The stored
+            // list keeps the language keys.
+            get
+            {
+                List<CBNameID> list = new List<CBNameID>();
+                if (_EditCMDModeCbDatas != null)
+                {
+                    foreach (var item in _EditCMDModeCbDatas)
+                    {
+                        list.Add(new CBNameID() { Name = App.Source.LangText[item.Name], ID = item.ID });
+                    }
+                }
+                return list;
+            }
             set
             {
                 // A null list is ignored, so once the constructor has set it, the list is never
