@@ -242,6 +242,14 @@ namespace ModbusGatewayTools.Tests
         [Fact]
         public void PaGsdFileViewModel_ReadsTheShippedTemplate()
         {
+            // The view model reads AppDomain's base directory + "Conf\\PRINEVIO0000"; on a system
+            // where that is no path separator, the shipped template is copied under that name.
+            string shipped = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Conf", "PRINEVIO0000");
+            string read = System.AppDomain.CurrentDomain.BaseDirectory + "Conf\\PRINEVIO0000";
+            if (read != shipped)
+            {
+                System.IO.File.Copy(shipped, read, true);
+            }
             var vm = new PA_GSDFileViewModel();
 
             Assert.True(System.IO.File.Exists(vm._FilePath));
