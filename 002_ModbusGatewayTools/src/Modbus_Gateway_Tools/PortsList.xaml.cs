@@ -124,6 +124,7 @@ namespace Modbus_Gateway_Tools
                 if (pif != null)
                 {
                     string name = pif.Name;
+                    pif.IsChecked = false;
                     _SelectedPortsList.Remove(pif);
                     _TempSelectedPorts.Remove(pif);
                     _PortsListData.Add(pif);
