@@ -34,8 +34,10 @@ namespace Modbus_Gateway_Tools
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            // Source stays null until startup, so UpdateCulture does nothing before this.
+            // Source stays null until startup, so UpdateCulture does nothing before this: the
+            // message boxes get the saved language's captions here.
             Source = Application.Current.Resources["LangPack"] as MultiLang.APLangPack;
+            UpdateCulture(Source.LangId);
         }
 
         private void Application_Exit(object sender, ExitEventArgs e)
