@@ -375,9 +375,10 @@ namespace Modbus_Gateway_Tools
                         TreeViewItem data = (e.Argument as TreeViewItem).Items[i] as TreeViewItem;
                         if (data != null)
                         {
-                            // A port node with children has already been searched. It only lowers
-                            // _SearchCount, and reaching 0 reports that the whole search is
-                            // complete.
+                            // A port node with children has already been searched, and a
+                            // disconnected port cannot be. Either only lowers _SearchCount, and
+                            // reaching 0 reports that the whole search is complete.
+                            bool counted = data.HasItems;
                             if (!data.HasItems)
                             {
                                 String serName = data.Header.ToString();
@@ -392,11 +393,11 @@ namespace Modbus_Gateway_Tools
                                     else
                                     {
                                         MessageBox.Show(LanguageSource.LangText["Msg_SerialDisconnected"]);   //串口未连接，请先连接串口，再进行搜素Modbus
-                                        _SearchAutoReset.Set();
+                                        counted = true;
                                     }
                                 }
                             }
-                            else
+                            if (counted)
                             {
                                 --_SearchCount;
                                 if (_SearchCount == 0)
