@@ -511,7 +511,7 @@ namespace Modbus_Gateway_Tools
                         }
                         _CurrentProgressCount = 0;
                         // Number of ports still to handle. It is lowered for each skipped port,
-                        // and the progress display hides when it reaches 0.
+                        // and the bulk download ends when it reaches 0.
                         _BulkDownloadCount = serialCount;
                     }
                     this.Dispatcher.Invoke(new Action(() =>
@@ -601,6 +601,9 @@ namespace Modbus_Gateway_Tools
                                 if (_BulkDownloadCount <= 0)
                                 {
                                     _loading.Visibility = Visibility.Hidden;
+                                    _BulkDownloadFlag = false;
+                                    _ProgressStart = false;
+                                    HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_FinishBulkDL]") { Source = LanguageSource });
                                 }
                                 return;
                             }
@@ -653,6 +656,9 @@ namespace Modbus_Gateway_Tools
                                     if (_BulkDownloadCount <= 0)
                                     {
                                         _loading.Visibility = Visibility.Hidden;
+                                        _BulkDownloadFlag = false;
+                                        _ProgressStart = false;
+                                        HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_FinishBulkDL]") { Source = LanguageSource });
                                     }
                                     return;
                                 }
@@ -723,6 +729,9 @@ namespace Modbus_Gateway_Tools
                             if (_BulkDownloadCount <= 0)
                             {
                                 _loading.Visibility = Visibility.Hidden;
+                                _BulkDownloadFlag = false;
+                                _ProgressStart = false;
+                                HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_FinishBulkDL]") { Source = LanguageSource });
                             }
                         }
                     }));
