@@ -517,7 +517,7 @@ namespace Modbus_Gateway_Tools
                             }
 
                             // Page 2 of the HART menu is the custom command view.
-                            if (viewModel == 2)
+                            if (viewModel == (int)Models.GrdViewModel.HTMD_CustomCMD)
                             {
                                 GrdContent.Children.Clear();
                                 GrdContent.Children.Add(new Modbus_Gateway_Tools.Views.HMCustomCmd()

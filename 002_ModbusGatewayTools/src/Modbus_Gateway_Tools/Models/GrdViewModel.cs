@@ -2,7 +2,7 @@ namespace Modbus_Gateway_Tools.Models
 {
     /// <summary>
     /// Positions of the page menu (CbSelectModel). FF and PA use Original to Octet, HART to Modbus
-    /// uses HTMD_Modbus and HTMD_HART.
+    /// uses HTMD_Modbus, HTMD_HART and HTMD_CustomCMD.
     /// </summary>
     public enum GrdViewModel
     {
@@ -17,6 +17,7 @@ namespace Modbus_Gateway_Tools.Models
         U8,
         Octet,
         HTMD_Modbus = 0,
-        HTMD_HART = 1
+        HTMD_HART = 1,
+        HTMD_CustomCMD = 2
     }
 }
