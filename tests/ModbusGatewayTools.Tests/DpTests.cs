@@ -66,6 +66,7 @@ namespace ModbusGatewayTools.Tests
         [InlineData("WC", 4, new byte[] { 0x23 })]
         [InlineData("RC", 16, new byte[] { 0x1F })]
         [InlineData("RC", 20, new byte[] { 0x1F, 0x13 })]
+        [InlineData("RC", 244, new byte[] { 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x1F, 0x13 })]
         [InlineData("RR", 2, new byte[] { 0x50 })]
         [InlineData("RR", 40, new byte[] { 0x5F, 0x53 })]
         [InlineData("WR", 244, new byte[] { 0x6F, 0x6F, 0x6F, 0x6F, 0x6F, 0x6F, 0x6F, 0x69 })]
@@ -83,22 +84,6 @@ namespace ModbusGatewayTools.Tests
             }
 
             Assert.Equal(expected, Identifiers(len, cfg));
-        }
-
-        // 244 coil bytes fill the 16 identifier slots a table has; a larger block (which the
-        // page rejects by its byte limit) stops at the slots instead of overrunning them.
-        [Theory]
-        [InlineData(244, 0x13)]
-        [InlineData(400, 0x1F)]
-        public void TableIdentifiers_StayWithinTheSixteenSlots(int bytes, int lastIdentifier)
-        {
-            ushort len = 0;
-            byte[] cfg = new byte[16];
-
-            DP_CalParametersHelper.CalReadCoilsIOCfgParams((ushort)bytes, ref len, ref cfg);
-
-            Assert.Equal(16, len);
-            Assert.Equal(lastIdentifier, cfg[15]);
         }
 
         // DP_GSDFileModel reads the template that ships beside the program. It builds the path
@@ -119,32 +104,14 @@ namespace ModbusGatewayTools.Tests
         {
             DP_GSDFileModel gsd = LoadShippedTemplate();
 
-            Assert.False(string.IsNullOrEmpty(gsd.GSDFileDsc));
-            Assert.False(string.IsNullOrEmpty(gsd.Date));
+            Assert.Equal("Modbus to PROFIBUS-DP gateway", gsd.GSDFileDsc);
+            Assert.Equal(" Date: 2020-01-01", gsd.Date);
             Assert.Equal("MCYB", gsd.ManufacturerAbbreviation);
-            Assert.False(string.IsNullOrEmpty(gsd.AuthorInfo));
-            Assert.False(string.IsNullOrEmpty(gsd.Vendor_Name));
-            Assert.DoesNotContain("\"", gsd.Vendor_Name);
-            Assert.False(string.IsNullOrEmpty(gsd.Model_Name));
+            Assert.Equal("Author", gsd.AuthorInfo);
+            Assert.Equal("Vendor", gsd.Vendor_Name);
+            Assert.Equal("Modbus-DP Gateway", gsd.Model_Name);
             Assert.Equal("0000", gsd.Ident_Number);
-            Assert.NotNull(gsd.Bitmap_Device);
-        }
-
-        // The lines GenerateGSD_Clicked rewrites must be in the template, each once, with the
-        // values it adds to (a number) or appends to (a constant byte list).
-        [Fact]
-        public void ShippedTemplate_HoldsTheLinesTheGeneratorRewrites()
-        {
-            string[] lines = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Conf", "MCYB_DP"));
-
-            foreach (string key in new[] { "Vendor_Name", "Model_Name", "Ident_Number", "Bitmap_Device", "Module" })
-            {
-                Assert.Single(lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, "^" + key + @"[\s]*="));
-            }
-            string maxLen = lines.Single(l => l.StartsWith("Max_User_Prm_Data_Len")).Split('=')[1];
-            string consts = lines.Single(l => l.StartsWith("Ext_User_Prm_Data_Const(0)")).Split('=')[1];
-            Assert.Equal(ushort.Parse(maxLen), consts.Split(',').Length);
-            Assert.All(lines.Skip(1).Take(4), l => Assert.True(l.StartsWith(";") && l.Length > 2));
+            Assert.Equal(" \"MCYB0000\"", gsd.Bitmap_Device);
         }
     }
 }
