@@ -10,16 +10,11 @@ namespace ModbusGatewayTools.Tests
 {
     public class ShellTests
     {
-        // The online request every device job starts with: read one register at address 0.
-        [Fact]
-        public void Crc16_IsTheModbusRtuCrcLowByteFirst()
-        {
-            Assert.Equal(new byte[] { 0x84, 0x0A }, CRC16.CRC16Calculate(new byte[] { 0x01, 0x03, 0x00, 0x00, 0x00, 0x01 }));
-        }
-
-        // A reply to the online request carrying protocol code 0x0313 (FF), as it arrives, and
-        // with one data byte or the CRC damaged.
+        // The online request every device job starts with (read one register at address 0, CRC
+        // low byte first), a reply to it carrying protocol code 0x0313 (FF) as it arrives, and
+        // that reply with one data byte or the CRC damaged.
         [Theory]
+        [InlineData(new byte[] { 0x01, 0x03, 0x00, 0x00, 0x00, 0x01, 0x84, 0x0A }, true)]
         [InlineData(new byte[] { 0x01, 0x03, 0x02, 0x03, 0x13, 0xF9, 0x79 }, true)]
         [InlineData(new byte[] { 0x01, 0x03, 0x02, 0x03, 0x07, 0xF9, 0x79 }, false)]
         [InlineData(new byte[] { 0x01, 0x03, 0x02, 0x03, 0x13, 0xF9, 0x78 }, false)]
