@@ -343,12 +343,12 @@ namespace Modbus_Gateway_Tools.Views
                             {
                                 startAddr = _COAStart;
                                 length = _COALength;
-                                lock (GetIPAddrOb)
+                                lock (GetOPAddrOb)
                                 {
                                     // The pair is written under its lock so a reply arriving on
                                     // another thread is placed with a matching start and length.
-                                    _GIAStart = startAddr;
-                                    _GIALength = length;
+                                    _GOAStart = startAddr;
+                                    _GOALength = length;
                                 }
                                 // Only the output area is read on each pass while input is paused.
                                 // ReadIOFuncIndex is left unchanged.
@@ -358,10 +358,10 @@ namespace Modbus_Gateway_Tools.Views
                             {
                                 startAddr = _CIAStart;
                                 length = _CIALength;
-                                lock (GetOPAddrOb)
+                                lock (GetIPAddrOb)
                                 {
-                                    _GOAStart = startAddr;
-                                    _GOALength = length;
+                                    _GIAStart = startAddr;
+                                    _GIALength = length;
                                 }
                                 _ReadIODatasDelegate[0](startAddr, length);
                             }
