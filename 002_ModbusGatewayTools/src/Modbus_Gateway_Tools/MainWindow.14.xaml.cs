@@ -359,7 +359,9 @@ namespace Modbus_Gateway_Tools
                 // Send and receive buffers both begin at 2000 for the first row. An empty command
                 // list throws here and nothing is changed.
                 HMCustomCMDSource.CMDDataGridDatas[0].SendBufferStartAddr = "2000";
+                HMCustomCMDSource.CMDDataGridDatas[0].SendBufferAddrLength = HMCustomCMDSource.CMDDataGridDatas[0].SendBufferAddrLength;//长度
                 HMCustomCMDSource.CMDDataGridDatas[0].RcvBufferStartAddr = "2000";
+                HMCustomCMDSource.CMDDataGridDatas[0].RcvBufferAddrLength = HMCustomCMDSource.CMDDataGridDatas[0].RcvBufferAddrLength;//长度
                 for (int i = 1; i < HMCustomCMDSource.CMDDataGridDatas.Count; i++)
                 {
                     // Each row starts where the previous row ends, so with lengths 10 and 20 the
