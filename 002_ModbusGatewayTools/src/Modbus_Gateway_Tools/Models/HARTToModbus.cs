@@ -1563,13 +1563,18 @@ namespace Modbus_Gateway_Tools.Models
                 int SendFrameCount = 0;
                 ushort SendFrameLen = 0, index = 0;
                 ushort PerFrameRegCount = 0;
-                // With no commands there is nothing to request, so the read-all step is advanced
-                // at once.
+                _CustomCMDCfg.CMDDataGridDatas.Clear();
+                // With no commands there is nothing to request, so page 2 shows the empty table
+                // and the read-all step is advanced at once.
                 if (CustomCMDCount == 0)
                 {
                     if (_ReadAllFlagStart)
                     {
                         m_ReadAllThreadPause.Set();
+                    }
+                    if (_UpdateDatasDispCallback!=null)
+                    {
+                        _UpdateDatasDispCallback((byte)ModbusFunCode.Error, _CommSerial.PortName);
                     }
                     return;
                 }
@@ -1581,7 +1586,6 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     SendFrameCount = (CustomCMDCount / 25) + 1;
                 }
-                _CustomCMDCfg.CMDDataGridDatas.Clear();
                 for (int i = 0; i < SendFrameCount; i++)
                 {
                     if (index == SendFrameCount - 1)
