@@ -684,10 +684,6 @@ namespace Modbus_Gateway_Tools.Models
                                 _SetCustomCMDFinish = false;
                                 ReportStatusFlag = true;
                                 SetCustomCMD = false;
-                                if (_WriteAllFlagStart)
-                                {
-                                    m_WriteAllThreadPause.Set();
-                                }
                             }
                         }                        
                     }
@@ -1464,9 +1460,11 @@ namespace Modbus_Gateway_Tools.Models
                         break; 
                     case (byte)ModbusFunCode.SetCustomCMD:
                         // Releases SetCustomCMDDoWork for the next frame. Only the reply to the
-                        // last frame reports and advances write-all.
+                        // last frame reports and advances write-all; the flag is read before the
+                        // release, as the released worker clears it.
+                        bool setCustomCMDFinish = _SetCustomCMDFinish;
                         SetCustomCMDControl.Set();
-                        if (_SetCustomCMDFinish == true)
+                        if (setCustomCMDFinish == true)
                         {
                             _StateInfoleCallback(funcCode, _StatusCode, _CommSerial.PortName);
                             if (_WriteAllFlagStart)
