@@ -684,10 +684,6 @@ namespace Modbus_Gateway_Tools.Models
                                 _SetCustomCMDFinish = false;
                                 ReportStatusFlag = true;
                                 SetCustomCMD = false;
-                                if (_WriteAllFlagStart)
-                                {
-                                    m_WriteAllThreadPause.Set();
-                                }
                             }
                         }                        
                     }
@@ -1464,9 +1460,11 @@ namespace Modbus_Gateway_Tools.Models
                         break; 
                     case (byte)ModbusFunCode.SetCustomCMD:
                         // Releases SetCustomCMDDoWork for the next frame. Only the reply to the
-                        // last frame reports and advances write-all.
+                        // last frame reports and advances write-all; the flag is read before the
+                        // release, as the released worker clears it.
+                        bool setCustomCMDFinish = _SetCustomCMDFinish;
                         SetCustomCMDControl.Set();
-                        if (_SetCustomCMDFinish == true)
+                        if (setCustomCMDFinish == true)
                         {
                             _StateInfoleCallback(funcCode, _StatusCode, _CommSerial.PortName);
                             if (_WriteAllFlagStart)
@@ -1563,13 +1561,18 @@ namespace Modbus_Gateway_Tools.Models
                 int SendFrameCount = 0;
                 ushort SendFrameLen = 0, index = 0;
                 ushort PerFrameRegCount = 0;
-                // With no commands there is nothing to request, so the read-all step is advanced
-                // at once.
+                _CustomCMDCfg.CMDDataGridDatas.Clear();
+                // With no commands there is nothing to request, so page 2 shows the empty table
+                // and the read-all step is advanced at once.
                 if (CustomCMDCount == 0)
                 {
                     if (_ReadAllFlagStart)
                     {
                         m_ReadAllThreadPause.Set();
+                    }
+                    if (_UpdateDatasDispCallback!=null)
+                    {
+                        _UpdateDatasDispCallback((byte)ModbusFunCode.Error, _CommSerial.PortName);
                     }
                     return;
                 }
@@ -1581,7 +1584,6 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     SendFrameCount = (CustomCMDCount / 25) + 1;
                 }
-                _CustomCMDCfg.CMDDataGridDatas.Clear();
                 for (int i = 0; i < SendFrameCount; i++)
                 {
                     if (index == SendFrameCount - 1)
