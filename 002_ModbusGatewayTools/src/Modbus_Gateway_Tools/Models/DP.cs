@@ -2264,7 +2264,7 @@ namespace Modbus_Gateway_Tools.Models
         {
             // With no commands, only the two count and length registers are written. Otherwise the
             // table goes out as a fixed 32-register block: a 4-byte header plus 6 bytes per
-            // command, which fills exactly at 10 commands (4 + 10 * 6 = 64 bytes).
+            // command, the rest zero, which fills exactly at 10 commands (4 + 10 * 6 = 64 bytes).
             try
             {
                 ushort count = _ParametricModbusSource.CMDCount;
@@ -2304,7 +2304,7 @@ namespace Modbus_Gateway_Tools.Models
                     }
 
                     {
-                        s = new byte[count * 6 + 4];
+                        s = new byte[ParametricModbusRegCount * 2];
                         Array.Copy(BitConverter.GetBytes(ReverseBytes(_ParametricModbusSource.CMDCount)), 0, s, 0, 2);
                         Array.Copy(BitConverter.GetBytes(ReverseBytes((UInt16)_ParametricModbusSource.DataTotalLen)), 0, s, 2, 2);
 
