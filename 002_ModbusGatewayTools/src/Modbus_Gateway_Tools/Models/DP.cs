@@ -2882,14 +2882,14 @@ namespace Modbus_Gateway_Tools.Models
                         WriteExclusiveParametersInfo();
                         break;
                     // Acknowledges one chunk and releases SetLoopModbusCMDDoWork for the next one.
-                    // Status is reported only after the last chunk has been sent.
+                    // Status is reported only after the last chunk has been sent, and before the
+                    // release, since the released writer clears the flag.
                     case 0x7A:
-                        SetLoopCMDControl.Set();
-
                         if (_SettLoopCMDFinish)
                         {
                             _StateInfoleCallback(funcCode, _StatusCode, this._CommSerial.PortName);
                         }
+                        SetLoopCMDControl.Set();
                         break;
                     case 0x78:
                     case 0x79:
