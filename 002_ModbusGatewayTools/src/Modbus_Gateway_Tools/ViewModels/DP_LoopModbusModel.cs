@@ -325,7 +325,7 @@ namespace Modbus_Gateway_Tools.ViewModels
                     System.Windows.Forms.MessageBox.Show(App.Source.LangText["Msg_DPAddrOutOfRange"]);
                     return;
                 }
-                _WCModel.RegAddr = value; Npc("WCRegAddr");
+                _WCModel.RegAddr = value; Npc("WCAddr");
             }
         }
 
