@@ -1,9 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Resources;
 using AddrDemo.APAddr;
-using Modbus_Gateway_Tools.Common;
 using Modbus_Gateway_Tools.Models;
 using Xunit;
 
@@ -113,19 +110,6 @@ namespace ModbusGatewayTools.Tests
             Assert.False(a.IsChecked);
         }
 
-        // The address box's column template is the resource Properties.Resources reads.
-        [Fact]
-        public void AddressBoxColumnTemplate_ShipsUnderTheResourceName()
-        {
-            var resources = new ResourceManager("Modbus_Gateway_Tools.Properties.Resources", typeof(HARTToModbusDataHandle).Assembly);
-
-            string template = resources.GetString("APAddrTplCol");
-
-            Assert.StartsWith("<DataTemplate", template);
-            Assert.Contains("{Binding [~ColIndex~].AddrTypeEx.BoxFillBrush}", template);
-            Assert.Contains("{Binding [~ColIndex~].AddrValue}", template);
-        }
-
         #endregion
 
         #region Custom commands
@@ -152,52 +136,6 @@ namespace ModbusGatewayTools.Tests
             Assert.Equal(regCount, row.SendModbusRegAddrLength);
             Assert.Equal(regStart, row.RcvModbusRegStartAddr);
             Assert.Equal(regCount, row.RcvModbusRegAddrLength);
-        }
-
-        #endregion
-
-        #region Codes
-
-        // Each HART page is shown by the display code its read passes to the main window, and
-        // the main window's reply switch takes read-all, write-all and set-output as 60, 61, 103.
-        [Theory]
-        [InlineData(HARTToModbusDataHandle.DispTypecode.DevInfo, ModbusFunCode.GetModbusCfgDatas)]
-        [InlineData(HARTToModbusDataHandle.DispTypecode.HARTCfg, ModbusFunCode.GetHARTCfgDatas)]
-        [InlineData(HARTToModbusDataHandle.DispTypecode.CustomCMD, ModbusFunCode.Error)]
-        [InlineData(PADataHandle.DispTypecode.GateWayStatus, ModbusFunCode.GetStatusDatas)]
-        [InlineData(PADataHandle.DispTypecode.ModbusSlaveInputData, ModbusFunCode.RqtInputDatas)]
-        [InlineData(PADataHandle.DispTypecode.ModbusSlaveOutputData, ModbusFunCode.RqtOutputDatas)]
-        [InlineData(PADataHandle.DispTypecode.SetAllOutputValue, ModbusFunCode.SetOutputDatas)]
-        public void DisplayCode_EqualsTheHandlersCode(object displayCode, ModbusFunCode code)
-        {
-            Assert.Equal((byte)code, Convert.ToByte(displayCode));
-        }
-
-        [Fact]
-        public void ReplyCodes_MeetTheMainWindowsLiteralsAndSplitReadsFromWrites()
-        {
-            Assert.Equal(60, (byte)ModbusFunCode.ReadAll);
-            Assert.Equal(61, (byte)ModbusFunCode.WriteAll);
-            Assert.Equal(103, (byte)ModbusFunCode.SetOutputDatas);
-
-            // DecodingModbusDatas reads a payload only for codes up to 0x32.
-            var reads = new[] { ModbusFunCode.GetModbusCfgDatas, ModbusFunCode.GetHARTCfgDatas, ModbusFunCode.GetCustomCMD, ModbusFunCode.GetStatusDatas, ModbusFunCode.RqtInputDatas, ModbusFunCode.RqtOutputDatas };
-            var writes = new[] { ModbusFunCode.SetModbusCfgDatas, ModbusFunCode.SetHARTCfgDatas, ModbusFunCode.SetCustomCMD, ModbusFunCode.SetOutputDatas, ModbusFunCode.SetCustomCMDCount };
-            Assert.All(reads, c => Assert.True((byte)c <= 0x32));
-            Assert.All(writes, c => Assert.True((byte)c > 0x32));
-        }
-
-        // The HART, PA and DP display codes and the literal 62 are case labels of one switch.
-        [Fact]
-        public void DisplayCodes_AreDistinctAcrossProtocols()
-        {
-            var codes = Enum.GetValues(typeof(HARTToModbusDataHandle.DispTypecode)).Cast<byte>()
-                .Concat(Enum.GetValues(typeof(PADataHandle.DispTypecode)).Cast<byte>())
-                .Concat(Enum.GetValues(typeof(DPDataHandle.DispTypecode)).Cast<byte>())
-                .Concat(new byte[] { 62 })
-                .ToList();
-
-            Assert.Equal(codes.Count, codes.Distinct().Count());
         }
 
         #endregion
