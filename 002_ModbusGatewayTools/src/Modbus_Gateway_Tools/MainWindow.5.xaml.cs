@@ -38,9 +38,9 @@ namespace Modbus_Gateway_Tools
         {
             try
             {
-                // Each index is one page. Cases 0 to 3 enable the download button at their start,
-                // case 3 turns it off again for the DP GSD view, cases 4 to 9 leave it unchanged,
-                // case 10 enables it and case 11 disables it.
+                // Each index is one page. Cases 0 to 9 enable the download button at their start,
+                // case 3 turns it off again for the DP GSD view, case 10 enables it and case 11
+                // disables it.
                 int index = CbSelectModel.SelectedIndex;
 
                 string channelHeader = string.Empty;
@@ -763,10 +763,10 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     case 4:
+                        btnDownLoadDGParam.IsEnabled = true;
                         GrdContent.Children.Clear();
                         // Pages 4 to 9 exist only for PA and FF. Other protocols get a cleared
-                        // grid. From here on the download button keeps whatever state the previous
-                        // page gave it.
+                        // grid.
                         if (!string.IsNullOrEmpty(channelHeader) && _SerialPortManageDic.ContainsKey(channelHeader))
                         {
                             switch (_SerialPortManageDic[channelHeader]._ProtocolTypeCode)
@@ -825,6 +825,7 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     case 5:
+                        btnDownLoadDGParam.IsEnabled = true;
                         GrdContent.Children.Clear();
                         if (!string.IsNullOrEmpty(channelHeader) && _SerialPortManageDic.ContainsKey(channelHeader))
                         {
@@ -884,6 +885,7 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     case 6:
+                        btnDownLoadDGParam.IsEnabled = true;
                         GrdContent.Children.Clear();
                         if (!string.IsNullOrEmpty(channelHeader) && _SerialPortManageDic.ContainsKey(channelHeader))
                         {
@@ -943,6 +945,7 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     case 7:
+                        btnDownLoadDGParam.IsEnabled = true;
                         GrdContent.Children.Clear();
                         if (!string.IsNullOrEmpty(channelHeader) && _SerialPortManageDic.ContainsKey(channelHeader))
                         {
@@ -1002,6 +1005,7 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     case 8:
+                        btnDownLoadDGParam.IsEnabled = true;
                         GrdContent.Children.Clear();
                         if (!string.IsNullOrEmpty(channelHeader) && _SerialPortManageDic.ContainsKey(channelHeader))
                         {
@@ -1061,6 +1065,7 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     case 9:
+                        btnDownLoadDGParam.IsEnabled = true;
                         GrdContent.Children.Clear();
                         if (!string.IsNullOrEmpty(channelHeader) && _SerialPortManageDic.ContainsKey(channelHeader))
                         {
@@ -1150,8 +1155,6 @@ namespace Modbus_Gateway_Tools
                                         SetUpdatePASwitchCallbackFunc(
                                             new UpdatePASwitchCallback(
                                                 pa_ExclusiveParametersView.UpdateSwitchData));
-                                        // This page turns downloading back on, since pages 4 to 9
-                                        // may have left it in either state.
                                         btnDownLoadDGParam.IsEnabled = true;
 
                                         string str = "LangText[]";
