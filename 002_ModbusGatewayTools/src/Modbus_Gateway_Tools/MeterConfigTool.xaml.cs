@@ -168,8 +168,8 @@ namespace Modbus_Gateway_Tools
                 {
                     PublicTableInfo mdPublicTable = new PublicTableInfo();
                     mdPublicTable.Name = PublicDataSource[i].Name;
-                    // For "Cb" entries the printed value is the display name of the chosen item,
-                    // with SelectedID used as an index into CbData. A SelectedID of -1 means
+                    // For "Cb" entries the printed value is the display name of the CbData item
+                    // whose ID is SelectedID. A SelectedID of -1 means
                     // nothing was chosen, so the cell is empty. Other entries print Values as
                     // entered.
                     if (PublicDataSource[i].DataType == "Cb")
@@ -180,7 +180,7 @@ namespace Modbus_Gateway_Tools
                         }
                         else
                         {
-                            mdPublicTable.Value = PublicDataSource[i].CbData[PublicDataSource[i].SelectedID].Name;
+                            mdPublicTable.Value = PublicDataSource[i].CbData.Where(x => x.ID == PublicDataSource[i].SelectedID).Select(x => x.Name).FirstOrDefault();
                         }
                     }
                     else
