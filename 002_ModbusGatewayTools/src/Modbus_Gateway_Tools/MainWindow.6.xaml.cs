@@ -1028,14 +1028,15 @@ namespace Modbus_Gateway_Tools
                     return;
                 }
 
-                // A new PrinterSettings reports the system default printer, not a choice made in
-                // the dialog above.
+                // The printer chosen in the dialog above is handed to the print document by its
+                // full name.
                 System.Drawing.Printing.PrinterSettings printSettings = new System.Drawing.Printing.PrinterSettings();
-                String printerName = printSettings.PrinterName;
+                printSettings.PrinterName = printDlg.PrintQueue.FullName;
 
                 // Wraps the Aspose document as a System.Drawing PrintDocument, so the Windows
                 // Forms preview dialog can render and page through it.
                 AsposeWordsPrintDocument printDocument = new AsposeWordsPrintDocument(doc);
+                printDocument.PrinterSettings = printSettings;
 
                 ActivePrintPreviewDialog printPreviewDialog = new ActivePrintPreviewDialog();
                 printPreviewDialog.Hide();

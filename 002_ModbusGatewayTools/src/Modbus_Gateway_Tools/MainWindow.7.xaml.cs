@@ -1317,11 +1317,12 @@ namespace Modbus_Gateway_Tools
                 }
 
                 System.Drawing.Printing.PrinterSettings printSetting = new System.Drawing.Printing.PrinterSettings();
-                string printName = printSetting.PrinterName;
+                printSetting.PrinterName = dia.PrintQueue.FullName;
 
                 // The filled in-memory document is handed to the preview through this wrapper; the
                 // template file is not touched.
                 AsposeWordsPrintDocument Print = new AsposeWordsPrintDocument(doc);
+                Print.PrinterSettings = printSetting;
                 // From this point on, PrintDialog refers to this local preview dialog. The dialog
                 // shown above is the WPF System.Windows.Controls.PrintDialog.
                 ActivePrintPreviewDialog PrintDialog = new ActivePrintPreviewDialog();
