@@ -259,5 +259,21 @@ namespace ModbusGatewayTools.Tests
             Assert.Equal("Author", vm.AuthorInfo);
             Assert.False(string.IsNullOrEmpty(vm.GSDDiscription));
         }
+
+        #region PA failed send
+
+        [Fact]
+        public void PaNullBufferAfterAGoodReply_ReportsTheCommunicationError()
+        {
+            var pa = new PaReplies();
+            pa.Reply(PAFunctionCodeList.ReadDevMftFunode, 0x01, 0x03, 0x04, 0x00, 0x1A, 0x12, 0xAB);
+
+            // The serial layer's signal for a send that failed.
+            pa.Handle.RcvDatasHandleFunc((byte)PAFunctionCodeList.ReadDevMftFunode, null, false);
+
+            Assert.Equal(7, pa.Status.Last().Item2);
+        }
+
+        #endregion
     }
 }

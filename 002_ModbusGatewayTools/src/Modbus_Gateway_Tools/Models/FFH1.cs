@@ -668,12 +668,13 @@ namespace Modbus_Gateway_Tools.Models
         {
             try
             {
-                // A null frame from the port module ends any running batch. It reports status 7
-                // against _FuncCode, the last request sent, and returns before the retry count and
-                // timer are touched.
+                // A null frame from the port module stores status 7 and ends any running batch,
+                // which then reports that code. It reports 7 against _FuncCode, the last request
+                // sent, and returns before the retry count and timer are touched.
                 if (rcvDatas == null)//处理函数中未接收到数据
                 {
                     m_LogToFile.Writelog("接收数组为空\t\n");
+                    _StatusCode = 7;
                     if (_ReadAllFlagStart)
                     {
                         // 11 is the length of _ReadFunctionsDelegate. Forcing the index there
@@ -749,7 +750,7 @@ namespace Modbus_Gateway_Tools.Models
                     // Reached after all 11 steps, or when an error path has jumped the index to
                     // 11. The index is rewound and the flag cleared before reporting, so a later
                     // GetAllDeviceDatas starts again at step 0. The outcome is taken from
-                    // _StatusCode as left by the last reply, decode error or timeout.
+                    // _StatusCode as left by the last reply, decode error, timeout or failed send.
                     if (_ReadIndex >= 11)
                     {                             
                         _ReadIndex = 0;

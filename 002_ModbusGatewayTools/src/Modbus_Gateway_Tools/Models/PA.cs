@@ -889,11 +889,12 @@ namespace Modbus_Gateway_Tools.Models
         {
             try
             {
-                // A null buffer is the serial layer's failure signal. No retry is made here: any
-                // running batch is forced to its end, and the current request is reported with the
-                // last _StatusCode.
+                // A null buffer is the serial layer's failure signal. No retry is made here: the
+                // status becomes 7, any running batch is forced to its end, and the current
+                // request is reported with that code.
                 if (null == rcvDatas)
                 {
+                    _StatusCode = 7;
                     if (_ReadAllFlagStart)
                     {
                         _ReadIndex = _ReadFunctionsDelegate.Length;
