@@ -1,7 +1,8 @@
 // Replaces Aspose.Words.Rendering.AsposeWordsPrintDocument, which lays out and renders a
 // document's pages for the print preview and the printer. Page rendering is not rebuilt: this is
 // a plain System.Drawing.Printing.PrintDocument stand-in that prints the document's text, a line
-// for each paragraph and each table row (its cells' texts side by side), page after page.
+// for each paragraph (a tab as spacing) and each table row (its cells' texts side by side), page
+// after page.
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -11,6 +12,7 @@ using Paragraph = DocumentFormat.OpenXml.Wordprocessing.Paragraph;
 using Table = DocumentFormat.OpenXml.Wordprocessing.Table;
 using TableRow = DocumentFormat.OpenXml.Wordprocessing.TableRow;
 using TableCell = DocumentFormat.OpenXml.Wordprocessing.TableCell;
+using TabChar = DocumentFormat.OpenXml.Wordprocessing.TabChar;
 
 namespace Aspose.Words.Rendering
 {
@@ -32,7 +34,8 @@ namespace Aspose.Words.Rendering
             foreach (OpenXmlElement block in _Doc.Body.ChildElements)
             {
                 if (block is Paragraph)
-                    _Lines.Add(block.InnerText);
+                    _Lines.Add(string.Concat(block.Descendants().Select(x =>
+                        x is TabChar ? "    " : x is OpenXmlLeafTextElement ? x.InnerText : "")));
                 else if (block is Table)
                     _Lines.AddRange(block.Elements<TableRow>().Select(row =>
                         string.Join("    ", row.Elements<TableCell>().Select(cell => cell.InnerText))));
