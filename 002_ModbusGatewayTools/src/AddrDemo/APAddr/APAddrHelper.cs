@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows;
 using System.IO;
 using System.Windows.Markup;
+using System.Runtime.CompilerServices;
 
 namespace AddrDemo.APAddr
 {
@@ -17,6 +18,8 @@ namespace AddrDemo.APAddr
     public class APAddrHelper
     {
         public APAddrHelper_PIn PIn { get; set; }
+
+        private static readonly ConditionalWeakTable<DataGrid, EventHandler<DataGridRowEventArgs>> LoadingRowHandlers = new ConditionalWeakTable<DataGrid, EventHandler<DataGridRowEventArgs>>();
 
         public List<APAddrTypeEx> GetAPAddrTypeExList()
         {
@@ -147,8 +150,14 @@ namespace AddrDemo.APAddr
                 e1.Row.Header = new TextBlock() { ToolTip = t, Text = t };
             };
 
-            Dgr.LoadingRow -= LoadingRow;
+            EventHandler<DataGridRowEventArgs> OldLoadingRow;
+            if (LoadingRowHandlers.TryGetValue(Dgr, out OldLoadingRow))
+            {
+                Dgr.LoadingRow -= OldLoadingRow;
+                LoadingRowHandlers.Remove(Dgr);
+            }
             Dgr.LoadingRow += LoadingRow;
+            LoadingRowHandlers.Add(Dgr, LoadingRow);
 
             var CovC = new APAddrValue2TextConverter()
             {
