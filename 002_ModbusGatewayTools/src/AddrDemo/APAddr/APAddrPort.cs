@@ -93,7 +93,7 @@ namespace AddrDemo.APAddr
             set
             {
                 this._PortDesc = value;
-                this.Npc("PortDesc");
+                this.Npc("Desc");
             }
         }
 
