@@ -78,11 +78,11 @@ namespace Demo
         {
             base.OnApplyTemplate();
             Pri.TemplateApplied = false;
-            Pri.PART_GrdDropDown = GetTemplateChild("PART_GrdDropDown") as Grid;
-            Pri.PART_BtnDropDown = GetTemplateChild("PART_BtnDropDown") as Button;
-            Pri.PART_PopDropDown = GetTemplateChild("PART_PopDropDown") as Popup;
-            Pri.PART_TxtDropDown = GetTemplateChild("PART_TxtDropDown") as TextBlock;
-            Pri.PART_LstsDropDown = GetTemplateChild("PART_LstsDropDown") as ListBox;
+            Pri.PART_GrdDropDown = (GetTemplateChild("Part_GrdDropDown") ?? GetTemplateChild("PART_GrdDropDown")) as Grid;
+            Pri.PART_BtnDropDown = (GetTemplateChild("Part_BtnDropDown") ?? GetTemplateChild("PART_BtnDropDown")) as Button;
+            Pri.PART_PopDropDown = (GetTemplateChild("Part_PopDropDown") ?? GetTemplateChild("PART_PopDropDown")) as Popup;
+            Pri.PART_TxtDropDown = (GetTemplateChild("Part_TxtDropDown") ?? GetTemplateChild("PART_TxtDropDown")) as TextBlock;
+            Pri.PART_LstsDropDown = (GetTemplateChild("Part_LstsDropDown") ?? GetTemplateChild("PART_LstsDropDown")) as ListBox;
             Pri.TemplateApplied = true;
             // Replays values set before the template existed.
             SyncIsReadOnly2Status();
