@@ -105,15 +105,6 @@ namespace Modbus_Gateway_Tools.Data
                 _PublicInfoData[18].Values = datas[18].Values;
                 _PublicInfoData[19].SelectIndex = datas[19].SelectIndex;
                 _PublicInfoData[20].SelectIndex = datas[20].SelectIndex;
-                _PublicInfoData[21].SelectIndex = datas[21].SelectIndex;
-                _PublicInfoData[22].SelectIndex = datas[22].SelectIndex;
-                _PublicInfoData[23].SelectIndex = datas[23].SelectIndex;
-                _PublicInfoData[24].SelectIndex = datas[24].SelectIndex;
-                _PublicInfoData[25].SelectIndex = datas[25].SelectIndex;
-                _PublicInfoData[26].SelectIndex = datas[26].SelectIndex;
-                _PublicInfoData[27].SelectIndex = datas[27].SelectIndex;
-                _PublicInfoData[28].SelectIndex = datas[28].SelectIndex;
-                _PublicInfoData[29].SelectIndex = datas[29].SelectIndex;
               
                
 
