@@ -460,6 +460,7 @@ namespace Modbus_Gateway_Tools
             {
                 //写日志//
                 WriteExceptionLog(ex);//ModbusGWcfg
+                throw;
             }
         }
         /// <summary>
@@ -526,6 +527,7 @@ namespace Modbus_Gateway_Tools
             {
                 //写日志//
                 WriteExceptionLog(ex);//ModbusGWcfg
+                throw;
             }
         }
         /// <summary>
