@@ -122,7 +122,7 @@ namespace Modbus_Gateway_Tools
                 {
                     DPSetSerialAddrInfo SSAInfoTmp = new DPSetSerialAddrInfo();
                     // Only the value 1 means enabled. Any other value prints as disabled.
-                    if(1 == DP_LoopModbusVMDataSource.SerialSetAddrDGSource[0].IsSetEnabled)
+                    if(1 == DP_LoopModbusVMDataSource.SerialSetAddrDGSource[num].IsSetEnabled)
                     {
                         SSAInfoTmp.IsEnabled = App.Source.LangText["DP_Enable"];
                     }
@@ -131,13 +131,13 @@ namespace Modbus_Gateway_Tools
                         SSAInfoTmp.IsEnabled = App.Source.LangText["DP_Disable"];
                     }
                     string TmpValue = (from x
-                                       in DP_LoopModbusVMDataSource.SerialSetAddrDGSource[0].SetAddrFuncCodeCbDatas
-                                       where DP_LoopModbusVMDataSource.SerialSetAddrDGSource[0].SetAddrSelectedID == x.ID
+                                       in DP_LoopModbusVMDataSource.SerialSetAddrDGSource[num].SetAddrFuncCodeCbDatas
+                                       where DP_LoopModbusVMDataSource.SerialSetAddrDGSource[num].SetAddrSelectedID == x.ID
                                        select x.Name).FirstOrDefault();
                     SSAInfoTmp.FuncCode = TmpValue;
-                    SSAInfoTmp.Address = DP_LoopModbusVMDataSource.SerialSetAddrDGSource[0].SSAddr.ToString();
+                    SSAInfoTmp.Address = DP_LoopModbusVMDataSource.SerialSetAddrDGSource[num].SSAddr.ToString();
                     // Only the value 1 selects the high byte. Any other value prints as low byte.
-                    if(1 == DP_LoopModbusVMDataSource.SerialSetAddrDGSource[0].EffectiveByte)
+                    if(1 == DP_LoopModbusVMDataSource.SerialSetAddrDGSource[num].EffectiveByte)
                     {
                         SSAInfoTmp.IsValid = App.Source.LangText["DP_HighByte"];
                     }
