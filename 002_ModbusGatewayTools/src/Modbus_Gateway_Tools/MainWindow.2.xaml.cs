@@ -249,7 +249,7 @@ namespace Modbus_Gateway_Tools
                         bgMeet.DoWork += BgMeet_DoWork;
                         bgMeet.ProgressChanged += bgMeet_ProgressChanged;
                         bgMeet.RunWorkerCompleted += bgMeet_RunWorkerCompleted;
-                        bgMeet.RunWorkerAsync();
+                        bgMeet.RunWorkerAsync(tvNode);
                    
 
                 // The status is set right after the search is queued, not when it completes.
@@ -283,7 +283,7 @@ namespace Modbus_Gateway_Tools
                 try
                 {
                     _RtlFlag = false;
-                    TreeViewItem tvItemRoot = FindTreeViewItem(TvLeftMenu);
+                    TreeViewItem tvItemRoot = (e.Argument as TreeViewItem) ?? FindTreeViewItem(TvLeftMenu);
                     if (tvItemRoot != null && _SerialPortManageDic.ContainsKey(tvItemRoot.Header.ToString()))
                         _SerialPortManageDic[tvItemRoot.Header.ToString()].RequestOnline();
                 }
@@ -410,7 +410,7 @@ namespace Modbus_Gateway_Tools
                 string aa = ex.Message;
 
                 //打开串口失败
-                string htmlSerialName = "LangText[Msg_DisconnectedDevFail]";
+                string htmlSerialName = "LangText[Msg_OpenFail]";
                 HelpInfo.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding(htmlSerialName) { Source = LanguageSource });
 
                 WriteExceptionLog(ex);
