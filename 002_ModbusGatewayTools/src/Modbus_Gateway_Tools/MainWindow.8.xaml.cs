@@ -416,6 +416,8 @@ namespace Modbus_Gateway_Tools
 				// This name identifies the job in the print queue. No file is written.
 				aaa.Document.DocumentName = "Modbus Parameters.docx";
 				aaa.ShowDialog();
+				aaa.Dispose();
+				printDocument.Dispose();
 			}
 			catch (SystemException ex)
 			{
