@@ -42,11 +42,9 @@ namespace Modbus_Gateway_Tools
         {
             try
             {
-                // PrintDocument runs on a new thread, so DoPrint returns as soon as the thread
-                // starts. The try covers only creating and starting the thread, not the printing
-                // itself.
-                Thread printThread = new Thread(() => { pdlg.PrintDocument(paginator, "Modbus Document"); });
-                printThread.Start();
+                // PrintDocument runs on the calling thread, which owns the paginator, so the try
+                // covers the printing itself.
+                pdlg.PrintDocument(paginator, "Modbus Document");
             }
             catch (SystemException er)
             {
@@ -104,7 +102,7 @@ namespace Modbus_Gateway_Tools
                 // Exceptions from the dialog or the rendering come back out of Dispatcher.Invoke
                 // and end up in this handler.
                 string info = er.Message;
-                this.HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_ErrorPrint]") { Source = LanguageSource });
+                this.Dispatcher.Invoke(new Action(() => { this.HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_ErrorPrint]") { Source = LanguageSource }); }));
                 WriteExceptionLog(er);
             }
            
