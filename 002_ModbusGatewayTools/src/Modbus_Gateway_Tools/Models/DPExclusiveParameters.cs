@@ -65,8 +65,8 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         else
                         {
-                            int tmp = int.Parse(value, System.Globalization.NumberStyles.HexNumber);
-                            if (tmp < 0 || tmp > 255 || !Regex.IsMatch(value, @"^[0-9]|[a-f]|[A-F]\d*$"))
+                            int tmp;
+                            if (!int.TryParse(value, System.Globalization.NumberStyles.HexNumber, null, out tmp) || tmp < 0 || tmp > 255 || !Regex.IsMatch(value, @"^[0-9a-fA-F]+$"))
                             {
                                 MessageBox.Show(App.Source.LangText["Msg_DP_EPAddrOverRange"]);
                                 value = _Values;
@@ -78,8 +78,8 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     // DP_ID is read as hex. A value above 65535 returns silently, with no message
                     // and no notification. "FFFF" (65535) is kept and "10000" (65536) is dropped.
-                    uint tmp = uint.Parse(value, System.Globalization.NumberStyles.HexNumber);
-                    if (tmp < 0 || tmp > 65535)
+                    uint tmp;
+                    if (!uint.TryParse(value, System.Globalization.NumberStyles.HexNumber, null, out tmp) || tmp < 0 || tmp > 65535)
                     {
                         return;
                     }
