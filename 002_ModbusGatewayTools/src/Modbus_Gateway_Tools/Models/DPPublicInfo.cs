@@ -48,8 +48,8 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         else
                         {
-                            uint tmp = uint.Parse(value);
-                            if (tmp < 1 || tmp > 255 || !Regex.IsMatch(value, @"^[0-9]\d*$"))
+                            uint tmp;
+                            if (!uint.TryParse(value, out tmp) || tmp < 1 || tmp > 255 || !Regex.IsMatch(value, @"^[0-9]\d*$"))
                             {
                                 MessageBox.Show(App.Source.LangText["Msg_DG1AddressError"]);
                                 value = _Values;
