@@ -26,7 +26,14 @@ namespace Modbus_Gateway_Tools.Models
             // The file is decoded with Encoding.Default, the system ANSI code page on .NET
             // Framework.
             _Reader = new StreamReader(_FilePath, Encoding.Default);
-            InitDisp();
+            try
+            {
+                InitDisp();
+            }
+            finally
+            {
+                _Reader.Close();
+            }
         }
         private bool InitDisp()
         {
