@@ -100,8 +100,8 @@ namespace Modbus_Gateway_Tools.Models
                     // so non-numeric or negative text leaves the old address with no message.
                     if (_Address == value || string.IsNullOrEmpty(value)) { return; }
                     UInt32 tmp = UInt32.Parse(value);
-                    // The accepted range here is 0..65534, and 65535 shows the range message.
-                    if (tmp>= 65535 || tmp< 0)
+                    // The accepted range here is 0..65535.
+                    if (tmp> 65535 || tmp< 0)
                     {
                         MessageBox.Show(App.Source.LangText["Msg_DP_AddrOverRange"]);
                         return;
