@@ -51,6 +51,12 @@ namespace Modbus_Gateway_Tools.Models
                 // same-value assignment, both hold the current ID.
                 _OldSelectedID = _SelectFunCodeID;
                 if (_SelectFunCodeID == value) { return; }
+                if (value == 16 && !string.IsNullOrEmpty(_ByteCount) && UInt16.Parse(_ByteCount) > 100)
+                {
+                    MessageBox.Show(App.Source.LangText["Msg_DP_ParamicRegCountOverRange"]);
+                    OnPropertyChanged("SelectFunCodeID");
+                    return;
+                }
                 _SelectFunCodeID = value;
                 if (value == 5 || value == 6)
                 {
@@ -145,6 +151,7 @@ namespace Modbus_Gateway_Tools.Models
                 catch (SystemException ex)
                 {
                     var err = ex.Message;
+                    MessageBox.Show(App.Source.LangText["Msg_DP_AddrOverRange"]);
                 }
             }
         }
