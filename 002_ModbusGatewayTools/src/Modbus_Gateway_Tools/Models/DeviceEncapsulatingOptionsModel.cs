@@ -214,10 +214,11 @@ namespace Modbus_Gateway_Tools.Models
                     System.Windows.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
                 }
-                uint u = uint.Parse(value);
+                uint u;
+                bool parsed = uint.TryParse(value, out u);
                 // Only values from 0 to 65535 (a 16-bit register address) are stored. For example,
                 // "70000" shows the warning and the old value stays.
-                if (u < 0 || u > 65535)
+                if (!parsed || u < 0 || u > 65535)
                 {
                     System.Windows.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
