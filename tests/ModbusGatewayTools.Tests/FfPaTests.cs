@@ -111,6 +111,12 @@ namespace ModbusGatewayTools.Tests
             row.SelectDataFormatID = 9;        // a u32 format does not fit a float row
             row.SelectWriteFunCodeID = 8;
             Assert.Equal(2, row.SelectDataFormatID);
+
+            row = PaTable("Octet")[0];
+            row.SelectModeIndex = 1;          // read-only, 03 Read Holding Registers
+            row.SelectDataFormatID = 2;
+            row.SelectReadFunCodeID = 8;
+            Assert.Equal(8, row.SelectDataFormatID);
         }
 
         [Fact]

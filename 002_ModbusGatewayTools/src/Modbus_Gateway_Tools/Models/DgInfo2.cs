@@ -475,9 +475,8 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         break;
                     case 8:
-                        // Unlike types 4 to 7, octet reacts only to read ID 4. Read ID 8 leaves
-                        // the format list and ID unchanged.
-                        if (4 == _SelectReadFunCodeID)
+                        // Like types 4 to 7, octet reacts to read IDs 4 and 8.
+                        if (4 == _SelectReadFunCodeID || 8 == _SelectReadFunCodeID)
                         {
                             DataFormatList = CBDataResource.GetOctetDataFormat_3_4_16();
                             SelectDataFormatID = (7 == SelectDataFormatID || 8 == SelectDataFormatID)
