@@ -37,7 +37,7 @@ namespace ModbusGatewayTools.Tests
             try
             {
                 var lib = new FilesLibrariesModel(path, protocol);
-                lib.LoadXMLFile();
+                Assert.True(lib.LoadXMLFile());
                 return lib;
             }
             finally

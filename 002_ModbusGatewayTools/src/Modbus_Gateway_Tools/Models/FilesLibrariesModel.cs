@@ -304,6 +304,7 @@ namespace Modbus_Gateway_Tools.Models
                             break;
                         }
                 }
+                return true;
             }
             catch(System.SystemException e)
             {
@@ -527,12 +528,11 @@ namespace Modbus_Gateway_Tools.Models
                 IEnumerable<XElement> ParametricModbusDatasXmls = from target in element.Descendants("ParametricModbus") select target;
                 _DPParametricModbusDatasList.Clear();
 
-                // i counts children across all ParametricModbus elements and is never reset per
-                // element. With two such elements, only the first two children of the first one
-                // are taken whole.
-                int i = 0;
+                // i counts the children of each ParametricModbus element and is reset per
+                // element, so the first two children of every such element are taken whole.
                 foreach (XElement ParametricModbusXml in ParametricModbusDatasXmls)
                 {
+                    int i = 0;
                     // Each child of ParametricModbus is cast to XElement by the loop declaration,
                     // as in the polling command decoder.
                     foreach (XElement ParametricModbusDatas in ParametricModbusXml.Nodes())
