@@ -304,6 +304,7 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     return;
                 }
+                _TimeOutCount = 0;
                 // A lost port is reported as status 7 without decoding the frame.
                 if (!portState) //端口掉线
                 {
