@@ -18,7 +18,7 @@ namespace Modbus_Gateway_Tools.Models
 
             if (value == null) return false;
             if (string.IsNullOrEmpty(value.ToString())) return false;
-            if (!Regex.IsMatch(value.ToString(), @"^[1-9]|[A-F]|[[a-f]\d*$"))
+            if (!Regex.IsMatch(value.ToString(), @"^(?:[1-9]|[A-F]|[a-f])[0-9A-Fa-f]*$"))
                 return true;
 
             if (value.ToString().Length > 6) return true;
