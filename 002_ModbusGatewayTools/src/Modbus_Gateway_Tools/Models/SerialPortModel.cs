@@ -214,6 +214,7 @@ namespace Modbus_Gateway_Tools.Models
                 // After Dispose this instance cannot be reopened, so create a new SerialPortModel
                 // instead.
                 _Comm.Close();
+                StopTimer();
                 _Comm.Dispose();
                 IsConnected = false;
             }
