@@ -95,7 +95,11 @@ namespace Modbus_Gateway_Tools
             try
             {
                 PortInfo pif = LbPort.SelectedItem as PortInfo;
-                if (pif != null)
+                if (pif != null && App._SelectedPortsNameList.Count >= 16)
+                {
+                    MessageBox.Show("已经达到端口数量上限！");
+                }
+                else if (pif != null)
                 {
                     string name = pif.Name;
 
@@ -192,6 +196,11 @@ namespace Modbus_Gateway_Tools
                 {
                     for (int s = 0; s < pifs.Count; s++)
                     {
+                        if (App._SelectedPortsNameList.Count >= 16)
+                        {
+                            MessageBox.Show("已经达到端口数量上限！");
+                            break;
+                        }
                         _PortsListData.Remove(pifs[s]);
                         _SelectedPortsList.Add(pifs[s]);
                         _TempSelectedPorts.Add(pifs[s]);
