@@ -83,6 +83,7 @@ namespace Modbus_Gateway_Tools.ViewModels
                 // Runs last because it reads from _Reader. The FunCode IDs above are the Modbus
                 // function codes for the named reads, 3 and 4.
                 InitDisp();
+                _Reader.Close();
             }
             catch (System.SystemException ex)
             {
@@ -464,7 +465,8 @@ namespace Modbus_Gateway_Tools.ViewModels
                     if (string.IsNullOrEmpty(Addr)) return App.Source.LangText["Msg_PA_NoNull"];
                     // Accepted range is 0 to 65535, the 16-bit register address space. For
                     // example, "65536" gets the range message.
-                    if (Convert.ToUInt32(Addr) > 65535 || Convert.ToUInt32(Addr) < 0)
+                    uint addrValue;
+                    if (!uint.TryParse(Addr, out addrValue) || addrValue > 65535)
                         return App.Source.LangText["Msg_RegAddressError"];
                     break;
             }
