@@ -318,7 +318,8 @@ namespace Modbus_Gateway_Tools.ViewModels
 
                 // Accepted range is 0 to 65535. For example, "70000" shows the range message and
                 // keeps the old value.
-                if (Convert.ToUInt32(value) > 65535 || Convert.ToUInt32(value) < 0)
+                uint addrValue;
+                if (!uint.TryParse(value, out addrValue) || addrValue > 65535)
                 {
                     System.Windows.Forms.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
