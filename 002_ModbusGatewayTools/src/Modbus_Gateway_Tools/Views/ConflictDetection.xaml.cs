@@ -42,7 +42,7 @@ namespace Modbus_Gateway_Tools.Views
                         Pri.LstsAddrPortEx_SelectionChangedByCode = false;
                     }
                     //第1级节点为设备分组，不对应具体地址，选中时清除已选地址
-                    if (Sel.Level == 1) Pri.AddrHelper.PIn.SelectedAddrPortEx = null;
+                    if (Sel != null && Sel.Level == 1) Pri.AddrHelper.PIn.SelectedAddrPortEx = null;
                     this.RefreshAddrBox();
                 }
             }
@@ -176,11 +176,10 @@ namespace Modbus_Gateway_Tools.Views
                     xAP.Parent = xGP;
                     xAP.Level = 2;
                     xAP.Desc = "Command " + x.CMDNumber.ToString();
-                    // int.Parse throws on empty or non-numeric text, and that exception leaves the
-                    // constructor.
-                    xAP.RBAStart = int.Parse(x.RcvBufferStartAddr);
+                    // Empty or non-numeric text gives 0 through StrToInt.
+                    xAP.RBAStart = StrToInt(x.RcvBufferStartAddr);
                     xAP.RBALength = (x.RcvBufferAddrLength);
-                    xAP.SBAStart = int.Parse(x.SendBufferStartAddr);
+                    xAP.SBAStart = StrToInt(x.SendBufferStartAddr);
                     xAP.SBALength = (x.SendBufferAddrLength);
                     xGP.Children.Add(xAP);
                 });
@@ -195,7 +194,7 @@ namespace Modbus_Gateway_Tools.Views
         {
             int xRevNum = Def;
             // Null is treated as empty, and whitespace is trimmed before parsing.
-            int.TryParse((Num ?? "").Trim(), out xRevNum);
+            if (!int.TryParse((Num ?? "").Trim(), out xRevNum)) xRevNum = Def;
             return xRevNum;
         }
         #endregion
