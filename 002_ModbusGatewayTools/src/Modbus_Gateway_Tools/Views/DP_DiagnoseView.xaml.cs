@@ -111,7 +111,7 @@ namespace Modbus_Gateway_Tools.Views
                 return false;
             }
 
-            if (!Regex.IsMatch(_string, @"^[0-9]|[A-F]|[[a-f]\d*$"))
+            if (!Regex.IsMatch(_string, @"^[0-9A-Fa-f]+$"))
             {
                 return false;
             }
@@ -132,11 +132,14 @@ namespace Modbus_Gateway_Tools.Views
                 var model1 = model[10];
                 for (int i = 0; i < 8; i++)
                 {
-                    // ContainerFromIndex returns null for a row with no generated container. The
-                    // NullReferenceException that follows is a SystemException and is caught
-                    // below, so the rows after it keep their state. A list shorter than 14 items
-                    // ends up the same way.
+                    // ContainerFromIndex returns null for a row with no generated container. Such
+                    // a row is skipped and the rows after it are still updated. A list shorter
+                    // than 11 items throws, which is caught below, and the rows keep their state.
                     DataGridRow row = (DataGridRow)DgData1.ItemContainerGenerator.ContainerFromIndex(2 + i);
+                    if (row == null)
+                    {
+                        continue;
+                    }
                     if (i < model0.SelectedID)
                     {
                         row.IsEnabled = true;
@@ -150,6 +153,10 @@ namespace Modbus_Gateway_Tools.Views
                 for (int i = 0; i < 3; i++)
                 {
                     DataGridRow row = (DataGridRow)DgData1.ItemContainerGenerator.ContainerFromIndex(11 + i);
+                    if (row == null)
+                    {
+                        continue;
+                    }
                     if (1 == model1.SelectedID)
                     {
                         row.IsEnabled = true;
