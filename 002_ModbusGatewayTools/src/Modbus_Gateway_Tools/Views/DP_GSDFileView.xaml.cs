@@ -43,11 +43,13 @@ namespace Modbus_Gateway_Tools.Views
 
                     // Encoding.Default is the system ANSI code page. Reader and writer both use
                     // it, so template bytes outside ASCII come through unchanged.
-                    StreamReader rd = new StreamReader(gsd._FilePath, System.Text.Encoding.Default);//读取模板文件
+                    using (StreamReader rd = new StreamReader(gsd._FilePath, System.Text.Encoding.Default))//读取模板文件
+                    {
                     string lineTxt;
                     // i is the zero-based index of the template line being read.
                     int i = 0;
-                    StreamWriter wt = new StreamWriter(strFileName, false, System.Text.Encoding.Default);
+                    using (StreamWriter wt = new StreamWriter(strFileName, false, System.Text.Encoding.Default))
+                    {
                     string strwt = string.Empty;
                     while ((lineTxt = rd.ReadLine()) != null)
                     {
@@ -144,11 +146,14 @@ namespace Modbus_Gateway_Tools.Views
                     wt.Flush();
                     wt.Close();
                     rd.Close();
+                    }
+                    }
                 }
             }
             catch (SystemException ex)
             {
                 string message = ex.Message;
+                MessageBox.Show(message);
             }
         }
 
@@ -286,7 +291,7 @@ namespace Modbus_Gateway_Tools.Views
                 return false;
             }
 
-            if (!Regex.IsMatch(_string, @"^[0-9]|[a-f]|[A-F]\d*$"))
+            if (!Regex.IsMatch(_string, @"^[0-9a-fA-F]+$"))
             {
                 return false;
             }
