@@ -446,6 +446,7 @@ namespace Modbus_Gateway_Tools.Views
                 // as they were.
                 if (!CalRCIOCfgParams(newData.RCBytesCount))
                 {
+                    CalRCIOCfgParams((ushort)((ReadCoilsDGSource.Count > 0) ? ReadCoilsDGSource[ReadCoilsDGSource.Count - 1].RCBytesCount : 0));
                     return;
                 }
                 // Counters are written before the row enters the collection.
@@ -961,10 +962,6 @@ namespace Modbus_Gateway_Tools.Views
         {
             try
             {
-                // Set before any check, so the function-code selection change expected for the new
-                // row is skipped once in WCFuncCodeSelectedChanged.
-                AddRowFlagWC = true;
-
                 e.Handled = true;
                 DP_LoopModbusVM vModel = this.DataContext as DP_LoopModbusVM;
 
@@ -1020,6 +1017,9 @@ namespace Modbus_Gateway_Tools.Views
                 // The write side's combined length goes to [3], the counterpart of [2] on the read
                 // side.
                 vModel.ComprehensiveParamsDGSource[3].Values = curOutLen.ToString();
+                // Set just before the row is added, so the function-code selection change expected
+                // for the new row is skipped once in WCFuncCodeSelectedChanged.
+                AddRowFlagWC = true;
                 WriteCoilsDGSource.Add(newData);
 
             }
@@ -1225,9 +1225,6 @@ namespace Modbus_Gateway_Tools.Views
         {
             try
             {
-                // Suppresses the next function-code selection change for the write-register table.
-                AddRowFlagWR = true;
-
                 e.Handled = true;
                 DP_LoopModbusVM vModel = this.DataContext as DP_LoopModbusVM;
 
@@ -1279,6 +1276,8 @@ namespace Modbus_Gateway_Tools.Views
 
                 vModel.ComprehensiveParamsDGSource[4].Values = tcount.ToString();
                 vModel.ComprehensiveParamsDGSource[3].Values = curOutLen.ToString();
+                // Suppresses the next function-code selection change for the write-register table.
+                AddRowFlagWR = true;
                 WriteRegDGSource.Add(newData);
 
             }
