@@ -94,7 +94,7 @@ namespace Modbus_Gateway_Tools.Views
                 return false;
             }
 
-            string pattern = @"^[0-9]|[A-F]|[[a-f]\d*$";
+            string pattern = @"^[0-9A-Fa-f]+$";
             return Regex.IsMatch(_string, pattern);
         }
 
