@@ -137,7 +137,10 @@ namespace Modbus_Gateway_Tools.Views
                 string line;
                 int index = 0;
                 string[] tmp;
-                StreamWriter sw = new StreamWriter(path, false, System.Text.Encoding.UTF8);
+                StreamWriter sw = null;
+                try
+                {
+                sw = new StreamWriter(path, false, System.Text.Encoding.UTF8);
                 while ((line = sr.ReadLine()) != null)
                 {
                     string tmpline;
@@ -147,46 +150,46 @@ namespace Modbus_Gateway_Tools.Views
                     if (index == 1)
                     {
                         tmp = line.Split(';');
-                        tmpline = Regex.Replace(line, tmp[1], " " + _PAParamsViewModel.GSDDiscription, RegexOptions.IgnoreCase);
+                        tmpline = Regex.Replace(line, Regex.Escape(tmp[1]), " " + _PAParamsViewModel.GSDDiscription, RegexOptions.IgnoreCase);
                     }
                     else if (index == 2)
                     {
                         tmp = line.Split(';');
                         // Uses the current culture's short date format, so the header text depends
                         // on the machine locale.
-                        tmpline = Regex.Replace(line, tmp[1], " Date: " + DateTime.Now.ToShortDateString(), RegexOptions.IgnoreCase);
+                        tmpline = Regex.Replace(line, Regex.Escape(tmp[1]), " Date: " + DateTime.Now.ToShortDateString(), RegexOptions.IgnoreCase);
                     }
                     else if (index == 3)
                     {
                         tmp = line.Split(';');
-                        tmpline = Regex.Replace(line, tmp[1], " File: " + _PAParamsViewModel.FileName + ".gsd", RegexOptions.IgnoreCase);
+                        tmpline = Regex.Replace(line, Regex.Escape(tmp[1]), " File: " + _PAParamsViewModel.FileName + ".gsd", RegexOptions.IgnoreCase);
                     }
                     else if (index == 4)
                     {
                         tmp = line.Split(';');
-                        tmpline = Regex.Replace(line, tmp[1], " " + _PAParamsViewModel.Vendor_Name + "," + _PAParamsViewModel.AuthorInfo, RegexOptions.IgnoreCase);
+                        tmpline = Regex.Replace(line, Regex.Escape(tmp[1]), (" " + _PAParamsViewModel.Vendor_Name + "," + _PAParamsViewModel.AuthorInfo).Replace("$", "$$"), RegexOptions.IgnoreCase);
                     }
                     else if (Regex.IsMatch(line, @"^Vendor_Name[\s]*="))
                     {
                         tmp = line.Split('=');
-                        tmpline = Regex.Replace(line, tmp[1], " \"" + _PAParamsViewModel.Vendor_Name + "\"", RegexOptions.IgnoreCase);
+                        tmpline = Regex.Replace(line, Regex.Escape(tmp[1]), (" \"" + _PAParamsViewModel.Vendor_Name + "\"").Replace("$", "$$"), RegexOptions.IgnoreCase);
                     }
                     else if (Regex.IsMatch(line, @"^Model_Name[\s]*="))
                     {
                         tmp = line.Split('=');
-                        tmpline = Regex.Replace(line, tmp[1], " \"" + _PAParamsViewModel.Model_Name + "\"", RegexOptions.IgnoreCase);
+                        tmpline = Regex.Replace(line, Regex.Escape(tmp[1]), (" \"" + _PAParamsViewModel.Model_Name + "\"").Replace("$", "$$"), RegexOptions.IgnoreCase);
                     }
                     else if (Regex.IsMatch(line, @"^Ident_Number[\s]*="))
                     {
                         tmp = line.Split('=');
                         // DevID is written as typed after "0x", so "1234" becomes " 0x1234"; it is
                         // not converted from decimal.
-                        tmpline = Regex.Replace(line, tmp[1], " 0x" + _PAParamsViewModel.DevID, RegexOptions.IgnoreCase);
+                        tmpline = Regex.Replace(line, Regex.Escape(tmp[1]), " 0x" + _PAParamsViewModel.DevID, RegexOptions.IgnoreCase);
                     }
                     else if (Regex.IsMatch(line, @"^Bitmap_Device[\s]*="))
                     {
                         tmp = line.Split('=');
-                        tmpline = Regex.Replace(line, tmp[1], " \"" + _PAParamsViewModel.ManufacturerAbbreviation + _PAParamsViewModel.DevID + "\"", RegexOptions.IgnoreCase);
+                        tmpline = Regex.Replace(line, Regex.Escape(tmp[1]), " \"" + _PAParamsViewModel.ManufacturerAbbreviation + _PAParamsViewModel.DevID + "\"", RegexOptions.IgnoreCase);
                     }
                     else
                     {
@@ -199,9 +202,16 @@ namespace Modbus_Gateway_Tools.Views
 
 
                 }
-                // Closing the writer flushes the buffered output to the file.
-                sw.Close();
-                sr.Close();
+                }
+                finally
+                {
+                    // Closing the writer flushes the buffered output to the file.
+                    if (sw != null)
+                    {
+                        sw.Close();
+                    }
+                    sr.Close();
+                }
             }
         }
 
@@ -224,6 +234,7 @@ namespace Modbus_Gateway_Tools.Views
             catch (SystemException ex)
             {
                 string s = ex.Message;
+                MessageBox.Show(s);
             }
         }
 
@@ -291,7 +302,7 @@ namespace Modbus_Gateway_Tools.Views
             {
                 return false;
             }
-            Regex r = new Regex(@"^[0-9]|[A-Z]|[a-z]_\d*$");
+            Regex r = new Regex(@"^[0-9A-Za-z_]+$");
             if (!r.IsMatch(_string))
             {
                 return false;
