@@ -180,15 +180,16 @@ namespace Modbus_Gateway_Tools.Views
                 }
 
                 File.Copy(_SourceFilePath, _SavePath, true);
+                DialogResult = true;
             }
             catch (SystemException ex)
             {
                 WriteExceptionLog(ex);
+                DialogResult = false;
             }
             finally
             {
                 e.Handled = true;
-                DialogResult = true;
             }
         }
 
