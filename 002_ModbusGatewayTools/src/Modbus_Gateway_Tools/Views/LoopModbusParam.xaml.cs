@@ -217,11 +217,11 @@ namespace Modbus_Gateway_Tools.Views
                             break;
                         case 3:
                         case 4:
-                            inputSum += 2 * int.Parse(currBlockText);
+                            inputSum += 16 * int.Parse(currBlockText);
                             break;
                         case 6:
                         case 16:
-                            outputSum += 2 * int.Parse(currBlockText);
+                            outputSum += 16 * int.Parse(currBlockText);
                             break;
                     }
                 }
