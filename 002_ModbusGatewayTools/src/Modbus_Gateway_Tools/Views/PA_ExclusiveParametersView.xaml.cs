@@ -157,7 +157,7 @@ namespace Modbus_Gateway_Tools.Views
             if (string.IsNullOrEmpty(_string))
                 return false;
 
-            Regex r = new Regex(@"^[0-9]|[A-Z]|[a-z]_\d*$"); //\d 表示 0-9 的数字
+            Regex r = new Regex(@"^([0-9]|[A-Z]|[a-z]|_)\d*$"); //\d 表示 0-9 的数字
             Match greenPowerMatch = r.Match(_string);
             if (!greenPowerMatch.Success)
                 return false;
