@@ -55,11 +55,12 @@ namespace Modbus_Gateway_Tools.Views
                 var savePath = saveFileDialog.FileName.ToString();
                 // The template is read in the system ANSI code page. Its output is written as
                 // UTF-8, which StreamWriter starts with a byte-order mark.
-                var file = new StreamReader(_GSDFileViewModel._FilePath, Encoding.Default);
+                using (var file = new StreamReader(_GSDFileViewModel._FilePath, Encoding.Default))
+                using (var sw1 = new StreamWriter(savePath, false, Encoding.UTF8))
+                {
                 string line;
                 var Ln = 0;
                 string[] stringsfk;
-                var sw1 = new StreamWriter(savePath, false, Encoding.UTF8);
                 while ((line = file.ReadLine()) != null)
                 {
                     string newText;
@@ -70,27 +71,27 @@ namespace Modbus_Gateway_Tools.Views
                     {
                         case 1:
                             stringsfk = line.Split(';');
-                            // The old text after the first ';' is used as a regex pattern and
+                            // The old text after the first ';' is matched as literal text and
                             // replaced case-insensitively.
-                            newText = Regex.Replace(line, stringsfk[1],
+                            newText = ReplaceValue(line, stringsfk[1],
                                 " " + _GSDFileViewModel.GSDDiscription,
                                 RegexOptions.IgnoreCase);
                             break;
                         case 2:
                             stringsfk = line.Split(';');
-                            newText = Regex.Replace(line, stringsfk[1],
+                            newText = ReplaceValue(line, stringsfk[1],
                                 " Date: " + DateTime.Now.ToShortDateString(),
                                 RegexOptions.IgnoreCase);
                             break;
                         case 3:
                             stringsfk = line.Split(';');
-                            newText = Regex.Replace(line, stringsfk[1],
+                            newText = ReplaceValue(line, stringsfk[1],
                                 " File: " + _GSDFileViewModel.FileName + ".gsd",
                                 RegexOptions.IgnoreCase);
                             break;
                         case 4:
                             stringsfk = line.Split(';');
-                            newText = Regex.Replace(line, stringsfk[1],
+                            newText = ReplaceValue(line, stringsfk[1],
                                 " " + _GSDFileViewModel.Vendor_Name + "," +
                                 _GSDFileViewModel.AuthorInfo,
                                 RegexOptions.IgnoreCase);
@@ -102,14 +103,14 @@ namespace Modbus_Gateway_Tools.Views
                             if (Regex.IsMatch(line, "^Vendor_Name[\\s]*="))
                             {
                                 stringsfk = line.Split('=');
-                                newText = Regex.Replace(line, stringsfk[1],
+                                newText = ReplaceValue(line, stringsfk[1],
                                     " \"" + _GSDFileViewModel.Vendor_Name + "\"",
                                     RegexOptions.IgnoreCase);
                             }
                             else if (Regex.IsMatch(line, "^Model_Name[\\s]*="))
                             {
                                 stringsfk = line.Split('=');
-                                newText = Regex.Replace(line, stringsfk[1],
+                                newText = ReplaceValue(line, stringsfk[1],
                                     " \"" + _GSDFileViewModel.Model_Name + "\"",
                                     RegexOptions.IgnoreCase);
                             }
@@ -118,7 +119,7 @@ namespace Modbus_Gateway_Tools.Views
                                 stringsfk = line.Split('=');
                                 // DevID is written after a literal "0x", so it is expected to hold
                                 // digits only, without its own prefix.
-                                newText = Regex.Replace(line, stringsfk[1],
+                                newText = ReplaceValue(line, stringsfk[1],
                                     " 0x" + _GSDFileViewModel.DevID,
                                     RegexOptions.IgnoreCase);
                             }
@@ -127,7 +128,7 @@ namespace Modbus_Gateway_Tools.Views
                                 stringsfk = line.Split('=');
                                 // The bitmap name uses the same abbreviation-plus-DevID
                                 // concatenation as the default file name.
-                                newText = Regex.Replace(line, stringsfk[1],
+                                newText = ReplaceValue(line, stringsfk[1],
                                     " \"" + _GSDFileViewModel.ManufacturerAbbreviation +
                                     _GSDFileViewModel.DevID + "\"",
                                     RegexOptions.IgnoreCase);
@@ -145,7 +146,14 @@ namespace Modbus_Gateway_Tools.Views
                 // Closing the writer flushes its buffered output to the file.
                 sw1.Close();
                 file.Close();
+                }
             }
+        }
+
+        private static string ReplaceValue(string line, string oldValue, string newValue, RegexOptions options)
+        {
+            if (oldValue.Length == 0) return line + newValue;
+            return Regex.Replace(line, Regex.Escape(oldValue), newValue.Replace("$", "$$"), options);
         }
 
         private void textBox1_Pasting(object sender, DataObjectPastingEventArgs e)
@@ -172,7 +180,7 @@ namespace Modbus_Gateway_Tools.Views
 
         private void CheckModelName_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            if (CheckModelNameConten(e.Text)) e.Handled = true;
+            if (!CheckModelNameConten(e.Text)) e.Handled = true;
             else e.Handled = false;
         }
 
@@ -181,7 +189,7 @@ namespace Modbus_Gateway_Tools.Views
             // Null is invalid
             if (string.IsNullOrEmpty(_string)) return false;
 
-            return Regex.IsMatch(_string, @"^[0-9]|[A-Z]|[a-z]_\d*$") ? true : false;
+            return Regex.IsMatch(_string, @"^[0-9A-Za-z_]+$") ? true : false;
         }
 
         private void CheckIsNumbericOrChar_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
