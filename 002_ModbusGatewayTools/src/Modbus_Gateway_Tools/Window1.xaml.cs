@@ -180,6 +180,7 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException)
             {
+                Flag = true;
                 e.Handled = true;
             }
         }
