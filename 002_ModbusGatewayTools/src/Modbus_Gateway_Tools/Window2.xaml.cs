@@ -69,8 +69,8 @@ namespace Modbus_Gateway_Tools
         }
         private void TextBoxIntCheck_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Tests SystemText rather than Text.
-            if (!IsInt(e.SystemText))
+            // Tests the typed text.
+            if (!IsInt(e.Text))
             {
                 e.Handled = true;
                 return;
@@ -78,8 +78,8 @@ namespace Modbus_Gateway_Tools
             e.Handled = false;
         }
         /// <summary>
-        /// The pattern is unanchored: true when any five consecutive digits in the text fall in
-        /// 00000–65535, e.g. "12345" and "123456" true, "70000" and "123" false.
+        /// The pattern is anchored: true when the whole text is one to five digits with a value in
+        /// 0–65535, e.g. "12345" and "123" true, "70000" and "123456" false.
         /// </summary>
         public static bool IsInt(string _string)
         {
@@ -87,7 +87,7 @@ namespace Modbus_Gateway_Tools
             {
                 return false;
             }
-            if (!System.Text.RegularExpressions.Regex.IsMatch(_string, @"(6[0-4]\d{3})|(65[0-4]\d{2})|(655[0-2]\d)|(6553[0-5])|([0-5]\d\d\d\d)"))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(_string, @"^((6[0-4]\d{3})|(65[0-4]\d{2})|(655[0-2]\d)|(6553[0-5])|([0-5]?\d{1,4}))$"))
             {
                 return false;
             }
@@ -134,10 +134,10 @@ namespace Modbus_Gateway_Tools
                     {
                         if (i > 0)
                         {
-                            // Rows not yet generated return null, which throws and is caught
-                            // below, leaving the later rows unchanged.
+                            // Rows not yet generated return null and are skipped.
                             var row = (DataGridRow)DgData2.ItemContainerGenerator.ContainerFromIndex(i);
-                            row.IsEnabled = false;
+                            if (row != null)
+                                row.IsEnabled = false;
                         }
                     }
                 }
@@ -148,7 +148,8 @@ namespace Modbus_Gateway_Tools
                         if (i > 0)
                         {
                             var row = (DataGridRow)DgData2.ItemContainerGenerator.ContainerFromIndex(i);
-                            row.IsEnabled = true;
+                            if (row != null)
+                                row.IsEnabled = true;
                         }
                     }
                 }
