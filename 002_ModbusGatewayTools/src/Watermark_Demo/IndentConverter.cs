@@ -19,7 +19,7 @@ namespace Watermark_Demo
             // counts 0.
             var count = item.GetSelfAndAncestors().Where(x => x is TreeViewItem || x is TreeView).Count() - 1;
             var indent = count * Indent;
-            var p = new Thickness(-Indent * indent, 0, 0, 0);
+            var p = new Thickness(indent, 0, 0, 0);
             return p;
         }
 
