@@ -116,7 +116,7 @@ namespace WpfApplication41
                 return false;
             }
             // Each typed composition is tested on its own: "7" and "a" pass, "g" is rejected.
-            if (!Regex.IsMatch(_string, @"^[0-9]|[A-F]|[[a-f]\d*$"))
+            if (!Regex.IsMatch(_string, @"^[0-9A-Fa-f]+$"))
             {
                 return false;
             }
