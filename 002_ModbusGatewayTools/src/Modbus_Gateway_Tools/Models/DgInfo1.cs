@@ -70,7 +70,7 @@ namespace Modbus_Gateway_Tools.Models
                                 err = "名称不能为空";
                             else
                             {
-                                if (!System.Text.RegularExpressions.Regex.IsMatch(Values, "^[0-9]|[A-F]|[[a-f]\\d*$"))
+                                if (!System.Text.RegularExpressions.Regex.IsMatch(Values, "^[0-9A-Fa-f]+$"))
                                     err = "名称不能为空";
                             }
                         }
@@ -124,8 +124,8 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         else
                         {
-                            uint result = uint.Parse(value);
-                            if (result < 1 || result > 255 || !System.Text.RegularExpressions.Regex.IsMatch(value, "^[0-9]\\d*$"))
+                            uint result;
+                            if (!uint.TryParse(value, out result) || result < 1 || result > 255 || !System.Text.RegularExpressions.Regex.IsMatch(value, "^[0-9]\\d*$"))
                             {
                                 MessageBox.Show(App.Source.LangText["Msg_DG1AddressError"]);
                                 value = _Values;
@@ -137,7 +137,7 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     // A serial number is limited to 12 characters here, while the validation
                     // lookup allows up to 14.
-                    if (value.Length > 12 || !System.Text.RegularExpressions.Regex.IsMatch(value, "^[0-9]|[A-F]|[[a-f]\\d*$"))
+                    if (value.Length > 12 || !System.Text.RegularExpressions.Regex.IsMatch(value, "^[0-9A-Fa-f]+$"))
                     {
                         MessageBox.Show(App.Source.LangText["Msg_DG1SNError"]);
                         value = _Values;
