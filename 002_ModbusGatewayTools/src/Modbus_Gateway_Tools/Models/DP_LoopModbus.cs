@@ -96,8 +96,8 @@ namespace Modbus_Gateway_Tools.Models
             {
                 try
                 {
-                    // Unchanged or empty input is ignored. Parse failures are caught and dropped,
-                    // so non-numeric or negative text leaves the old address with no message.
+                    // Unchanged or empty input is ignored. Non-numeric or negative text shows the
+                    // range message and leaves the old address.
                     if (_Address == value || string.IsNullOrEmpty(value)) { return; }
                     UInt32 tmp = UInt32.Parse(value);
                     // The accepted range here is 0..65535.
@@ -112,6 +112,7 @@ namespace Modbus_Gateway_Tools.Models
                 catch (SystemException ex)
                 {
                     var err = ex.Message;
+                    MessageBox.Show(App.Source.LangText["Msg_DP_AddrOverRange"]);
                 }
             }
         }
