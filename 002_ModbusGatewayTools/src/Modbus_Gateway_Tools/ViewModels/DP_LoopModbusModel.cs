@@ -89,10 +89,8 @@ namespace Modbus_Gateway_Tools.ViewModels
                     System.Windows.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
                 }
-                // uint.Parse throws on text that is not an unsigned decimal number, such as "-1"
-                // or "0x10". That input raises an exception instead of showing a message.
-                uint intValue = uint.Parse(value);
-                if (intValue < 0x0000 || intValue > 0xFFFF)
+                uint intValue;
+                if (!uint.TryParse(value, out intValue) || intValue > 0xFFFF)
                 {
                     System.Windows.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
@@ -312,8 +310,8 @@ namespace Modbus_Gateway_Tools.ViewModels
                     System.Windows.Forms.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
                 }
-                uint intValue = uint.Parse(value);
-                if (intValue < 0x0000 || intValue > 0xFFFF)
+                uint intValue;
+                if (!uint.TryParse(value, out intValue) || intValue > 0xFFFF)
                 {
                     System.Windows.Forms.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
@@ -510,8 +508,8 @@ namespace Modbus_Gateway_Tools.ViewModels
                     System.Windows.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
                 }
-                uint intValue = uint.Parse(value);
-                if (intValue < 0x0000 || intValue > 0xFFFF)
+                uint intValue;
+                if (!uint.TryParse(value, out intValue) || intValue > 0xFFFF)
                 {
                     System.Windows.MessageBox.Show(App.Source.LangText["Msg_RegAddressError"]);
                     return;
