@@ -206,7 +206,7 @@ namespace Modbus_Gateway_Tools.Views
                 {
                     DP_LoopModbus loopModbus = (DP_LoopModbus)modbuses[i];
                     // Codes 1, 2, 5 and 15 add the count as it is, and codes 3, 4, 6 and 16 add
-                    // twice the count. Any other code adds nothing.
+                    // 16 bits per register. Any other code adds nothing.
                     switch (loopModbus.SelectFunCodeID)
                     {
                         case 1:
@@ -236,11 +236,11 @@ namespace Modbus_Gateway_Tools.Views
                         case 4:
                             if (-1 != selectedIndex && i == selectedIndex)
                             {
-                                outputBitCount += 2 * int.Parse(str);
+                                outputBitCount += 16 * int.Parse(str);
                             }
                             else
                             {
-                                outputBitCount += 2 * int.Parse(loopModbus.ByteCount);
+                                outputBitCount += 16 * int.Parse(loopModbus.ByteCount);
                             }
 
                             break;
@@ -249,11 +249,11 @@ namespace Modbus_Gateway_Tools.Views
                         case 16:
                             if (-1 != selectedIndex && i == selectedIndex)
                             {
-                                inputBitCount += 2 * int.Parse(str);
+                                inputBitCount += 16 * int.Parse(str);
                             }
                             else
                             {
-                                inputBitCount += 2 * int.Parse(loopModbus.ByteCount);
+                                inputBitCount += 16 * int.Parse(loopModbus.ByteCount);
                             }
                             break;
                         default:

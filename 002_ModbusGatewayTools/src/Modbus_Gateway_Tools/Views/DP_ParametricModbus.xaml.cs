@@ -182,7 +182,7 @@ namespace Modbus_Gateway_Tools.Views
 
         /// <summary>
         /// Sums the command sizes with str standing in for the selected row's ByteCount. Codes 5
-        /// and 15 add their count; 6 and 16 add twice their count. The sum is divided by 8, rounded
+        /// and 15 add their count; 6 and 16 add 16 per register. The sum is divided by 8, rounded
         /// up, and compared with DataTotalLen. Returns false when the result is larger or any count
         /// fails to parse. The selected row's UpdateSwitch is set to the same result.
         /// </summary>
@@ -220,11 +220,11 @@ namespace Modbus_Gateway_Tools.Views
                         case 16:
                             if (-1 != index && i == index)
                             {
-                                countBias += int.Parse(str) * 2;
+                                countBias += int.Parse(str) * 16;
                             }
                             else
                             {
-                                countBias += int.Parse(rmodel.ByteCount) * 2;
+                                countBias += int.Parse(rmodel.ByteCount) * 16;
                             }
 
                             break;
