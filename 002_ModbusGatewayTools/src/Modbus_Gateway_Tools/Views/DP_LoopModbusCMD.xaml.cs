@@ -753,6 +753,7 @@ namespace Modbus_Gateway_Tools.Views
                 // before anything is stored; on failure the add is dropped.
                 if (!CalRRIOCfgParams(newData.ReadRegBytesCount))
                 {
+                    CalRRIOCfgParams((ushort)((ReadRegDGSource.Count > 0) ? ReadRegDGSource[ReadRegDGSource.Count - 1].ReadRegBytesCount : 0));
                     return;
                 }
                 vModel.ComprehensiveParamsDGSource[4].Values = tcount.ToString();
@@ -1011,6 +1012,7 @@ namespace Modbus_Gateway_Tools.Views
 
                 if (!CalWCIOCfgParams(newData.WCBytesCount))
                 {
+                    CalWCIOCfgParams((ushort)((WriteCoilsDGSource.Count > 0) ? WriteCoilsDGSource[WriteCoilsDGSource.Count - 1].WCBytesCount : 0));
                     return;
                 }
                 vModel.ComprehensiveParamsDGSource[4].Values = tcount.ToString();
@@ -1271,6 +1273,7 @@ namespace Modbus_Gateway_Tools.Views
                 // The rebuilt configuration must pass before the counters and the row are stored.
                 if (!CalWRIOCfgParams(newData.WRegBytesCount))
                 {
+                    CalWRIOCfgParams((ushort)((WriteRegDGSource.Count > 0) ? WriteRegDGSource[WriteRegDGSource.Count - 1].WRegBytesCount : 0));
                     return;
                 }
 
