@@ -73,7 +73,7 @@ namespace Modbus_Gateway_Tools.Views
                                 break;
                             case 4:
                                 string[] _space4 = lineTxt.Split(';');
-                                strwt = Regex.Replace(lineTxt, _space4[1], " " + gsd.Vendor_Name + "," + gsd.AuthorInfo, RegexOptions.IgnoreCase);
+                                strwt = Regex.Replace(lineTxt, _space4[1], (" " + gsd.Vendor_Name + "," + gsd.AuthorInfo).Replace("$", "$$"), RegexOptions.IgnoreCase);
                                 break;
                             default:
                                 // Key tests are anchored at the line start and allow blanks before
@@ -81,12 +81,12 @@ namespace Modbus_Gateway_Tools.Views
                                 if (Regex.IsMatch(lineTxt, @"^Vendor_Name[\s]*="))
                                 {
                                     string[] _space0 = lineTxt.Split('=');
-                                    strwt = Regex.Replace(lineTxt, _space0[1], " \"" + gsd.Vendor_Name + "\"", RegexOptions.IgnoreCase);
+                                    strwt = Regex.Replace(lineTxt, _space0[1], (" \"" + gsd.Vendor_Name + "\"").Replace("$", "$$"), RegexOptions.IgnoreCase);
                                 }
                                 else if (Regex.IsMatch(lineTxt, @"^Model_Name[\s]*="))
                                 {
                                     string[] _space0 = lineTxt.Split('=');
-                                    strwt = Regex.Replace(lineTxt, _space0[1], " \"" + gsd.Model_Name + "\"", RegexOptions.IgnoreCase);
+                                    strwt = Regex.Replace(lineTxt, _space0[1], (" \"" + gsd.Model_Name + "\"").Replace("$", "$$"), RegexOptions.IgnoreCase);
                                 }
                                 else if (Regex.IsMatch(lineTxt, @"^Ident_Number[\s]*="))
                                 {
@@ -236,7 +236,7 @@ namespace Modbus_Gateway_Tools.Views
             //^ 代表从首字符匹配
             //\d * 匹配任意多个数字
             //$ 匹配结束符
-            if (!Regex.IsMatch(_string, @"^[0-9]|[A-Z]|[a-z]_\d*$"))
+            if (!Regex.IsMatch(_string, @"^[0-9A-Za-z_]+$"))
             {
                 return false;
             }
