@@ -447,6 +447,8 @@ namespace Modbus_Gateway_Tools
                 printPreviewDialog.PrintPreviewControl.Zoom = 1;
                 printPreviewDialog.Document.DocumentName = "Modbus Parameters.docx";
                 printPreviewDialog.ShowDialog();
+                printPreviewDialog.Dispose();
+                printDocument.Dispose();
             }
             catch (SystemException ex)
             {

@@ -1055,6 +1055,8 @@ namespace Modbus_Gateway_Tools
                 printPreviewDialog.Document.DocumentName = "Modbus Parameters.docx";
                 // Modal: the method returns only after the preview window is closed.
                 printPreviewDialog.ShowDialog();
+                printPreviewDialog.Dispose();
+                printDocument.Dispose();
             }
             catch (SystemException SysE)
             {

@@ -1343,6 +1343,8 @@ namespace Modbus_Gateway_Tools
                 // This call is modal, so the method returns only after the user closes the
                 // preview.
                 PrintDialog.ShowDialog();
+                PrintDialog.Dispose();
+                Print.Dispose();
             }
 
             catch (SystemException ex)
