@@ -94,8 +94,8 @@ namespace Modbus_Gateway_Tools.Views
 
         /// <summary>
         /// Writes the document to filePath\SaveName.xml. An existing file is overwritten only after
-        /// OK, and Cancel skips the write. DialogResult is set to true in every case, which also
-        /// closes the window.
+        /// OK, and Cancel skips the write and leaves the window open. DialogResult is set to true
+        /// after a write and to false when the write throws; either closes the window.
         /// </summary>
         private void SaveFile_Clicked(object sender, RoutedEventArgs e)
         {
@@ -116,6 +116,7 @@ namespace Modbus_Gateway_Tools.Views
                         case MessageBoxResult.OK:
                             // 保存配置中修改过的配置项
                             _SaveDocument.Save(_SavePath);
+                            this.DialogResult = true;
                             break;
                     }
                 }
@@ -123,6 +124,7 @@ namespace Modbus_Gateway_Tools.Views
                 {
                     // 保存配置中修改过的配置项
                     _SaveDocument.Save(_SavePath);
+                    this.DialogResult = true;
                 }
             }
             catch (SystemException error)
@@ -132,10 +134,10 @@ namespace Modbus_Gateway_Tools.Views
                 WriteExceptionLog(error);
 
                 #endregion
+                this.DialogResult = false;
             }
             finally
             {
-                this.DialogResult = true;
                 e.Handled = true;
             }
         }
