@@ -440,8 +440,9 @@ namespace Modbus_Gateway_Tools
                 #region 概要部分
 
                 // A fresh list replaces the current one, and the file values must come in the
-                // order used here. If the file list is short or a value is not a number, the catch
-                // stops the copy and the later rows keep their defaults.
+                // order used here. If the file list is short or a value is not a number, the copy
+                // stops, the later rows keep their defaults and the error goes on to the load
+                // handler, which reports the load as failed.
                 DP_PublicDataSource = DPInitDatasService.GetPublicInfo1List();
                 DP_PublicDataSource[0].SelectedID = int.Parse(_FileLib._DPPublicInfoDataList[0]);
                 DP_PublicDataSource[1].SelectedID = int.Parse(_FileLib._DPPublicInfoDataList[1]);
@@ -565,6 +566,7 @@ namespace Modbus_Gateway_Tools
             {
                 //写日志//
                 WriteExceptionLog(ex);//ModbusGWcfg
+                throw;
             }
         }
         /// <summary>
@@ -597,6 +599,7 @@ namespace Modbus_Gateway_Tools
             {
                 //写日志//
                 WriteExceptionLog(ex);//ModbusGWcfg
+                throw;
             }
         }
         #endregion

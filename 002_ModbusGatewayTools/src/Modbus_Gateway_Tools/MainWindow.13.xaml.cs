@@ -61,8 +61,9 @@ namespace Modbus_Gateway_Tools
             {
                 // FormatException, OverflowException, ArgumentNullException and
                 // ArgumentOutOfRangeException all derive from SystemException, so a bad or short
-                // list is logged here rather than passed to the caller.
+                // list is logged here and passed on to the load handler.
                 WriteExceptionLog(ex);
+                throw;
             }
         }
 
@@ -97,6 +98,7 @@ namespace Modbus_Gateway_Tools
             catch (System.SystemException ex)
             {
                 WriteExceptionLog(ex);
+                throw;
             }
         }
 
@@ -147,6 +149,7 @@ namespace Modbus_Gateway_Tools
             catch (System.SystemException ex)
             {
                 WriteExceptionLog(ex);
+                throw;
             }
         }
         //-----------Custom CMD Tab  HMCustomCMDSource-----------//
