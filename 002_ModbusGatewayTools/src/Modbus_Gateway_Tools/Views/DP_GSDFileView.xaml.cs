@@ -43,11 +43,13 @@ namespace Modbus_Gateway_Tools.Views
 
                     // Encoding.Default is the system ANSI code page. Reader and writer both use
                     // it, so template bytes outside ASCII come through unchanged.
-                    StreamReader rd = new StreamReader(gsd._FilePath, System.Text.Encoding.Default);//读取模板文件
+                    using (StreamReader rd = new StreamReader(gsd._FilePath, System.Text.Encoding.Default))//读取模板文件
+                    {
                     string lineTxt;
                     // i is the zero-based index of the template line being read.
                     int i = 0;
-                    StreamWriter wt = new StreamWriter(strFileName, false, System.Text.Encoding.Default);
+                    using (StreamWriter wt = new StreamWriter(strFileName, false, System.Text.Encoding.Default))
+                    {
                     string strwt = string.Empty;
                     while ((lineTxt = rd.ReadLine()) != null)
                     {
@@ -71,7 +73,7 @@ namespace Modbus_Gateway_Tools.Views
                                 break;
                             case 4:
                                 string[] _space4 = lineTxt.Split(';');
-                                strwt = Regex.Replace(lineTxt, _space4[1], " " + gsd.Vendor_Name + "," + gsd.AuthorInfo, RegexOptions.IgnoreCase);
+                                strwt = Regex.Replace(lineTxt, _space4[1], (" " + gsd.Vendor_Name + "," + gsd.AuthorInfo).Replace("$", "$$"), RegexOptions.IgnoreCase);
                                 break;
                             default:
                                 // Key tests are anchored at the line start and allow blanks before
@@ -79,12 +81,12 @@ namespace Modbus_Gateway_Tools.Views
                                 if (Regex.IsMatch(lineTxt, @"^Vendor_Name[\s]*="))
                                 {
                                     string[] _space0 = lineTxt.Split('=');
-                                    strwt = Regex.Replace(lineTxt, _space0[1], " \"" + gsd.Vendor_Name + "\"", RegexOptions.IgnoreCase);
+                                    strwt = Regex.Replace(lineTxt, _space0[1], (" \"" + gsd.Vendor_Name + "\"").Replace("$", "$$"), RegexOptions.IgnoreCase);
                                 }
                                 else if (Regex.IsMatch(lineTxt, @"^Model_Name[\s]*="))
                                 {
                                     string[] _space0 = lineTxt.Split('=');
-                                    strwt = Regex.Replace(lineTxt, _space0[1], " \"" + gsd.Model_Name + "\"", RegexOptions.IgnoreCase);
+                                    strwt = Regex.Replace(lineTxt, _space0[1], (" \"" + gsd.Model_Name + "\"").Replace("$", "$$"), RegexOptions.IgnoreCase);
                                 }
                                 else if (Regex.IsMatch(lineTxt, @"^Ident_Number[\s]*="))
                                 {
@@ -144,11 +146,14 @@ namespace Modbus_Gateway_Tools.Views
                     wt.Flush();
                     wt.Close();
                     rd.Close();
+                    }
+                    }
                 }
             }
             catch (SystemException ex)
             {
                 string message = ex.Message;
+                MessageBox.Show(message);
             }
         }
 
@@ -231,7 +236,7 @@ namespace Modbus_Gateway_Tools.Views
             //^ 代表从首字符匹配
             //\d * 匹配任意多个数字
             //$ 匹配结束符
-            if (!Regex.IsMatch(_string, @"^[0-9]|[A-Z]|[a-z]_\d*$"))
+            if (!Regex.IsMatch(_string, @"^[0-9A-Za-z_]+$"))
             {
                 return false;
             }
@@ -286,7 +291,7 @@ namespace Modbus_Gateway_Tools.Views
                 return false;
             }
 
-            if (!Regex.IsMatch(_string, @"^[0-9]|[a-f]|[A-F]\d*$"))
+            if (!Regex.IsMatch(_string, @"^[0-9a-fA-F]+$"))
             {
                 return false;
             }

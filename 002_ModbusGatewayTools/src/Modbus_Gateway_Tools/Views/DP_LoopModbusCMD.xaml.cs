@@ -206,7 +206,7 @@ namespace Modbus_Gateway_Tools.Views
                 {
                     DP_LoopModbus loopModbus = (DP_LoopModbus)modbuses[i];
                     // Codes 1, 2, 5 and 15 add the count as it is, and codes 3, 4, 6 and 16 add
-                    // twice the count. Any other code adds nothing.
+                    // 16 bits per register. Any other code adds nothing.
                     switch (loopModbus.SelectFunCodeID)
                     {
                         case 1:
@@ -236,11 +236,11 @@ namespace Modbus_Gateway_Tools.Views
                         case 4:
                             if (-1 != selectedIndex && i == selectedIndex)
                             {
-                                outputBitCount += 2 * int.Parse(str);
+                                outputBitCount += 16 * int.Parse(str);
                             }
                             else
                             {
-                                outputBitCount += 2 * int.Parse(loopModbus.ByteCount);
+                                outputBitCount += 16 * int.Parse(loopModbus.ByteCount);
                             }
 
                             break;
@@ -249,11 +249,11 @@ namespace Modbus_Gateway_Tools.Views
                         case 16:
                             if (-1 != selectedIndex && i == selectedIndex)
                             {
-                                inputBitCount += 2 * int.Parse(str);
+                                inputBitCount += 16 * int.Parse(str);
                             }
                             else
                             {
-                                inputBitCount += 2 * int.Parse(loopModbus.ByteCount);
+                                inputBitCount += 16 * int.Parse(loopModbus.ByteCount);
                             }
                             break;
                         default:
@@ -446,6 +446,7 @@ namespace Modbus_Gateway_Tools.Views
                 // as they were.
                 if (!CalRCIOCfgParams(newData.RCBytesCount))
                 {
+                    CalRCIOCfgParams((ushort)((ReadCoilsDGSource.Count > 0) ? ReadCoilsDGSource[ReadCoilsDGSource.Count - 1].RCBytesCount : 0));
                     return;
                 }
                 // Counters are written before the row enters the collection.
@@ -752,6 +753,7 @@ namespace Modbus_Gateway_Tools.Views
                 // before anything is stored; on failure the add is dropped.
                 if (!CalRRIOCfgParams(newData.ReadRegBytesCount))
                 {
+                    CalRRIOCfgParams((ushort)((ReadRegDGSource.Count > 0) ? ReadRegDGSource[ReadRegDGSource.Count - 1].ReadRegBytesCount : 0));
                     return;
                 }
                 vModel.ComprehensiveParamsDGSource[4].Values = tcount.ToString();
@@ -961,10 +963,6 @@ namespace Modbus_Gateway_Tools.Views
         {
             try
             {
-                // Set before any check, so the function-code selection change expected for the new
-                // row is skipped once in WCFuncCodeSelectedChanged.
-                AddRowFlagWC = true;
-
                 e.Handled = true;
                 DP_LoopModbusVM vModel = this.DataContext as DP_LoopModbusVM;
 
@@ -1014,12 +1012,16 @@ namespace Modbus_Gateway_Tools.Views
 
                 if (!CalWCIOCfgParams(newData.WCBytesCount))
                 {
+                    CalWCIOCfgParams((ushort)((WriteCoilsDGSource.Count > 0) ? WriteCoilsDGSource[WriteCoilsDGSource.Count - 1].WCBytesCount : 0));
                     return;
                 }
                 vModel.ComprehensiveParamsDGSource[4].Values = tcount.ToString();
                 // The write side's combined length goes to [3], the counterpart of [2] on the read
                 // side.
                 vModel.ComprehensiveParamsDGSource[3].Values = curOutLen.ToString();
+                // Set just before the row is added, so the function-code selection change expected
+                // for the new row is skipped once in WCFuncCodeSelectedChanged.
+                AddRowFlagWC = true;
                 WriteCoilsDGSource.Add(newData);
 
             }
@@ -1225,9 +1227,6 @@ namespace Modbus_Gateway_Tools.Views
         {
             try
             {
-                // Suppresses the next function-code selection change for the write-register table.
-                AddRowFlagWR = true;
-
                 e.Handled = true;
                 DP_LoopModbusVM vModel = this.DataContext as DP_LoopModbusVM;
 
@@ -1274,11 +1273,14 @@ namespace Modbus_Gateway_Tools.Views
                 // The rebuilt configuration must pass before the counters and the row are stored.
                 if (!CalWRIOCfgParams(newData.WRegBytesCount))
                 {
+                    CalWRIOCfgParams((ushort)((WriteRegDGSource.Count > 0) ? WriteRegDGSource[WriteRegDGSource.Count - 1].WRegBytesCount : 0));
                     return;
                 }
 
                 vModel.ComprehensiveParamsDGSource[4].Values = tcount.ToString();
                 vModel.ComprehensiveParamsDGSource[3].Values = curOutLen.ToString();
+                // Suppresses the next function-code selection change for the write-register table.
+                AddRowFlagWR = true;
                 WriteRegDGSource.Add(newData);
 
             }
