@@ -31,7 +31,7 @@ using Modbus_Gateway_Tools.Models;
 namespace Modbus_Gateway_Tools
 {
     /// <summary>
-    /// MeterConfigTool.xaml 的交互逻辑
+    /// MainWindow.xaml 的交互逻辑
     /// </summary>
     public partial class MainWindow : Window
     {
