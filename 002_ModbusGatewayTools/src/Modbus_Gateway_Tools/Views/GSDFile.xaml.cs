@@ -15,7 +15,7 @@ using System.Text.RegularExpressions;
 namespace Modbus_Gateway_Tools.Views
 {
     /// <summary>
-    /// PAParamsFile.xaml 的交互逻辑
+    /// GSDFile.xaml 的交互逻辑
     /// </summary>
     public partial class GSDFile : Window
     {
