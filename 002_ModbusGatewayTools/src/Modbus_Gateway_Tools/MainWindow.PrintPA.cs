@@ -481,7 +481,7 @@ namespace Modbus_Gateway_Tools
 
                 if (_MdPrintTable.DigitalInputParamTableList != null)
                 {
-                    DataTable Datas_Digitalln = new DataTable("DITable");
+                    DataTable Datas_DigitalIn = new DataTable("DITable");
                     DataColumn ColumnA = new DataColumn("Mode", Type.GetType("System.String"));
                     DataColumn ColumnB = new DataColumn("ReadCode", Type.GetType("System.String"));
                     DataColumn ColumnC = new DataColumn("WriteCode", Type.GetType("System.String"));
@@ -489,11 +489,11 @@ namespace Modbus_Gateway_Tools
                     DataColumn ColumnE = new DataColumn("ADDR", Type.GetType("System.String"));
 
                     int nCount = _MdPrintTable.DigitalInputParamTableList.Count;
-                    Datas_Digitalln.Columns.Add(ColumnA);
-                    Datas_Digitalln.Columns.Add(ColumnB);
-                    Datas_Digitalln.Columns.Add(ColumnC);
-                    Datas_Digitalln.Columns.Add(ColumnD);
-                    Datas_Digitalln.Columns.Add(ColumnE);
+                    Datas_DigitalIn.Columns.Add(ColumnA);
+                    Datas_DigitalIn.Columns.Add(ColumnB);
+                    Datas_DigitalIn.Columns.Add(ColumnC);
+                    Datas_DigitalIn.Columns.Add(ColumnD);
+                    Datas_DigitalIn.Columns.Add(ColumnE);
                     DataRow rowA = null;
 
                     for (int i = 0; i < nCount; i++)
@@ -501,19 +501,19 @@ namespace Modbus_Gateway_Tools
                         ParameterTableInfo parameterTableInfo = new ParameterTableInfo();
                         parameterTableInfo = _MdPrintTable.DigitalInputParamTableList[i];
 
-                        rowA = Datas_Digitalln.NewRow();
+                        rowA = Datas_DigitalIn.NewRow();
                         rowA["Mode"] = parameterTableInfo.ReadMode;
                         rowA["ReadCode"] = parameterTableInfo.ReadFunCode;
                         rowA["WriteCode"] = parameterTableInfo.WriteFunCode;
                         rowA["DataType"] = parameterTableInfo.DataFormat;
                         rowA["ADDR"] = parameterTableInfo.Address;
 
-                        Datas_Digitalln.Rows.Add(rowA);
+                        Datas_DigitalIn.Rows.Add(rowA);
                     }
 
                     List<double> listWidth = new List<double>();
 
-                    for (int j = 0; j < Datas_Digitalln.Columns.Count; ++j)
+                    for (int j = 0; j < Datas_DigitalIn.Columns.Count; ++j)
                     {
                         // The DI header is table 6, after three header-and-rows pairs (public, AI,
                         // AO).
@@ -526,7 +526,7 @@ namespace Modbus_Gateway_Tools
                     builder.StartTable();
                     for (int i = 0; i < nCount; i++)
                     {
-                        for (int j = 0; j < Datas_Digitalln.Columns.Count; j++)
+                        for (int j = 0; j < Datas_DigitalIn.Columns.Count; j++)
                         {
                             //而后，就可以写入第一个单元格了  
                             builder.InsertCell();
@@ -539,7 +539,7 @@ namespace Modbus_Gateway_Tools
 
                             //水平方向上居中对齐
                             builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
-                            builder.Write(Datas_Digitalln.Rows[i][j].ToString());
+                            builder.Write(Datas_DigitalIn.Rows[i][j].ToString());
                         }
 
                         //该行结束
@@ -1321,30 +1321,28 @@ namespace Modbus_Gateway_Tools
 
                 // The filled in-memory document is handed to the preview through this wrapper; the
                 // template file is not touched.
-                AsposeWordsPrintDocument Print = new AsposeWordsPrintDocument(doc);
-                Print.PrinterSettings = printSetting;
-                // From this point on, PrintDialog refers to this local preview dialog. The dialog
-                // shown above is the WPF System.Windows.Controls.PrintDialog.
-                ActivePrintPreviewDialog PrintDialog = new ActivePrintPreviewDialog();
+                AsposeWordsPrintDocument printDocument = new AsposeWordsPrintDocument(doc);
+                printDocument.PrinterSettings = printSetting;
+                ActivePrintPreviewDialog printPreviewDialog = new ActivePrintPreviewDialog();
                 //此句是打印预览关键，照抄，不理解啥意思  
-                PrintDialog.Hide();
-                PrintDialog.PrintPreviewControl.InvalidatePreview();
+                printPreviewDialog.Hide();
+                printPreviewDialog.PrintPreviewControl.InvalidatePreview();
                 // Document is assigned before the dialog is shown, so the preview renders the
                 // filled document rather than an empty page.
-                PrintDialog.Document = Print;
-                PrintDialog.ShowInTaskbar = true;
-                PrintDialog.MinimizeBox = true;
+                printPreviewDialog.Document = printDocument;
+                printPreviewDialog.ShowInTaskbar = true;
+                printPreviewDialog.MinimizeBox = true;
                 // A zoom of 1 shows the page at 100 percent instead of letting the control fit the
                 // page to the window.
-                PrintDialog.PrintPreviewControl.Zoom = 1;
+                printPreviewDialog.PrintPreviewControl.Zoom = 1;
                 // DocumentName is the name the print job carries while it prints; it does not
                 // write a .docx file anywhere.
-                PrintDialog.Document.DocumentName = "Modbus Parameters.docx";
+                printPreviewDialog.Document.DocumentName = "Modbus Parameters.docx";
                 // This call is modal, so the method returns only after the user closes the
                 // preview.
-                PrintDialog.ShowDialog();
-                PrintDialog.Dispose();
-                Print.Dispose();
+                printPreviewDialog.ShowDialog();
+                printPreviewDialog.Dispose();
+                printDocument.Dispose();
             }
 
             catch (SystemException ex)
