@@ -51,60 +51,60 @@ namespace Modbus_Gateway_Tools
 				// directory. A missing file throws an IOException subclass, which is caught and
 				// logged below.
 				Document doc = new Document(AppDomain.CurrentDomain.BaseDirectory + "Templates\\HT.docx");
-				DocumentBuilder doc_Builder = new DocumentBuilder(doc);
-				Bookmark Bookmark_1 = null;
-				Bookmark_1 = doc.Range.Bookmarks["Title"];
+				DocumentBuilder builder = new DocumentBuilder(doc);
+				Bookmark bookmark = null;
+				bookmark = doc.Range.Bookmarks["Title"];
 				// A label bookmark missing from the template is skipped, so a trimmed template
 				// still prints. This differs from the table bookmarks further down, which must
 				// exist.
-				if (Bookmark_1 != null)
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_Title"];
+					bookmark.Text = App.Source.LangText["HT_Title"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["MftIDTab"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["MftIDTab"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["Info_MftID"];
+					bookmark.Text = App.Source.LangText["Info_MftID"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["MftID"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["MftID"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = this._HT_PrintTableData.MfgID;
+					bookmark.Text = this._HT_PrintTableData.MfgID;
 				}
-				Bookmark_1 = doc.Range.Bookmarks["DevIDTab"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["DevIDTab"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["Info_DevType"];
+					bookmark.Text = App.Source.LangText["Info_DevType"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["DevID"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["DevID"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = this._HT_PrintTableData.DevTypeID;
+					bookmark.Text = this._HT_PrintTableData.DevTypeID;
 				}
-				Bookmark_1 = doc.Range.Bookmarks["ProtocolTab"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["ProtocolTab"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["Info_ProType"];
+					bookmark.Text = App.Source.LangText["Info_ProType"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["Protocol"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["Protocol"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = this._HT_PrintTableData.ProtocolType;
+					bookmark.Text = this._HT_PrintTableData.ProtocolType;
 				}
-				Bookmark_1 = doc.Range.Bookmarks["MdCfgTableTitle"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["MdCfgTableTitle"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_MdCfgTableTile"];
+					bookmark.Text = App.Source.LangText["HT_MdCfgTableTile"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["MdCfgInfoName"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["MdCfgInfoName"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["DG1_Name"];
+					bookmark.Text = App.Source.LangText["DG1_Name"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["MdCfgInfoValue"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["MdCfgInfoValue"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["DG1_Value"];
+					bookmark.Text = App.Source.LangText["DG1_Value"];
 				}
 				// A null list leaves the whole table out, but its title and header labels are
 				// still filled in.
@@ -137,52 +137,52 @@ namespace Modbus_Gateway_Tools
 						// column widths. Width 0 is used for the name column and width 1 for the
 						// value column. This has to happen before MoveToBookmark, because
 						// MoveToCell moves the builder's cursor.
-						doc_Builder.MoveToCell(0, 0, colIdx2, 0);
-						double ColsW = doc_Builder.CellFormat.Width;
+						builder.MoveToCell(0, 0, colIdx2, 0);
+						double ColsW = builder.CellFormat.Width;
 						ModbusCfgTableList_ColumnsWidth.Add(ColsW);
 					}
 
-					doc_Builder.MoveToBookmark("MdCfgTable");
-					doc_Builder.StartTable();
+					builder.MoveToBookmark("MdCfgTable");
+					builder.StartTable();
 					for (int rowIdx2 = 0; rowIdx2 < ModbusCfgTableLength; rowIdx2++)
 					{
 						for (int colIdx3 = 0; colIdx3 < ModbusCfgTable.Columns.Count; colIdx3++)
 						{
-							doc_Builder.InsertCell();
+							builder.InsertCell();
 							// The builder applies its current CellFormat to each new cell, so the
 							// formatting is set again for every cell inserted. The width is taken
 							// from the template column at the same index.
-							doc_Builder.CellFormat.Borders.LineStyle = LineStyle.Single;
-							doc_Builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
-							doc_Builder.CellFormat.Width = ModbusCfgTableList_ColumnsWidth[colIdx3];
-							doc_Builder.CellFormat.VerticalMerge = CellMerge.None;
-							doc_Builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
-							doc_Builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
-							doc_Builder.Write(ModbusCfgTable.Rows[rowIdx2][colIdx3].ToString());
+							builder.CellFormat.Borders.LineStyle = LineStyle.Single;
+							builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
+							builder.CellFormat.Width = ModbusCfgTableList_ColumnsWidth[colIdx3];
+							builder.CellFormat.VerticalMerge = CellMerge.None;
+							builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
+							builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
+							builder.Write(ModbusCfgTable.Rows[rowIdx2][colIdx3].ToString());
 						}
-						doc_Builder.EndRow();
+						builder.EndRow();
 					}
 					// The bookmark is indexed without a null check, so the template must contain
 					// "MdCfgTable". Clearing its text removes the template's placeholder content.
 					doc.Range.Bookmarks["MdCfgTable"].Text = "";
-					doc_Builder.EndTable();
-					doc_Builder.EndBookmark("MdCfgTable");
+					builder.EndTable();
+					builder.EndBookmark("MdCfgTable");
 				}
 
-				Bookmark_1 = doc.Range.Bookmarks["HTCfgTableTitle"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["HTCfgTableTitle"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_HTCfgTableTile"];
+					bookmark.Text = App.Source.LangText["HT_HTCfgTableTile"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["HTCfgTInfoName"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["HTCfgTInfoName"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["DG1_Name"];
+					bookmark.Text = App.Source.LangText["DG1_Name"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["HTCfgTInfoValue"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["HTCfgTInfoValue"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["DG1_Value"];
+					bookmark.Text = App.Source.LangText["DG1_Value"];
 				}
 				if (this._HT_PrintTableData.HARTCfgParamTableList != null)
 				{
@@ -208,99 +208,99 @@ namespace Modbus_Gateway_Tools
 					{
 						// This reads the same template table (index 0) as the Modbus settings
 						// table did. Both two-column tables therefore get identical column widths.
-						doc_Builder.MoveToCell(0, 0, colIdx4, 0);
-						double ColsW2 = doc_Builder.CellFormat.Width;
+						builder.MoveToCell(0, 0, colIdx4, 0);
+						double ColsW2 = builder.CellFormat.Width;
 						HTCfgTableList_ColumnsWidth.Add(ColsW2);
 					}
 
-					doc_Builder.MoveToBookmark("HARTCfgTable");
-					doc_Builder.StartTable();
+					builder.MoveToBookmark("HARTCfgTable");
+					builder.StartTable();
 					for (int rowIdx4 = 0; rowIdx4 < HTCfgTableLength; rowIdx4++)
 					{
 						for (int colIdx5 = 0; colIdx5 < HTCfgTable.Columns.Count; colIdx5++)
 						{
-							doc_Builder.InsertCell();
-							doc_Builder.CellFormat.Borders.LineStyle = LineStyle.Single;
-							doc_Builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
-							doc_Builder.CellFormat.Width = HTCfgTableList_ColumnsWidth[colIdx5];
-							doc_Builder.CellFormat.VerticalMerge = CellMerge.None;
-							doc_Builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
-							doc_Builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
-							doc_Builder.Write(HTCfgTable.Rows[rowIdx4][colIdx5].ToString());
+							builder.InsertCell();
+							builder.CellFormat.Borders.LineStyle = LineStyle.Single;
+							builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
+							builder.CellFormat.Width = HTCfgTableList_ColumnsWidth[colIdx5];
+							builder.CellFormat.VerticalMerge = CellMerge.None;
+							builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
+							builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
+							builder.Write(HTCfgTable.Rows[rowIdx4][colIdx5].ToString());
 						}
-						doc_Builder.EndRow();
+						builder.EndRow();
 					}
 					// The template must contain the "HARTCfgTable" bookmark, because this lookup
 					// has no null check either.
 					doc.Range.Bookmarks["HARTCfgTable"].Text = "";
-					doc_Builder.EndTable();
-					doc_Builder.EndBookmark("HARTCfgTable");
+					builder.EndTable();
+					builder.EndBookmark("HARTCfgTable");
 				}
 
-				Bookmark_1 = doc.Range.Bookmarks["CmdCfgTableTitle"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["CmdCfgTableTitle"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_CMDCfgTableTile"];
+					bookmark.Text = App.Source.LangText["HT_CMDCfgTableTile"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["Index"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["Index"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_Index"];
+					bookmark.Text = App.Source.LangText["HT_Index"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["ShortAddr"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["ShortAddr"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_ShortAddr"];
+					bookmark.Text = App.Source.LangText["HT_ShortAddr"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["CMDNumber"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["CMDNumber"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_CMDNumber"];
+					bookmark.Text = App.Source.LangText["HT_CMDNumber"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["CMDModeName"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["CMDModeName"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_CMDModeName"];
+					bookmark.Text = App.Source.LangText["HT_CMDModeName"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["SBAStart"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["SBAStart"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_SendBufferStartAddr"];
+					bookmark.Text = App.Source.LangText["HT_SendBufferStartAddr"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["SBALength"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["SBALength"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_SendBufferAddrLength"];
+					bookmark.Text = App.Source.LangText["HT_SendBufferAddrLength"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["RBAStart"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["RBAStart"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_RcvBufferStartAddr"];
+					bookmark.Text = App.Source.LangText["HT_RcvBufferStartAddr"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["RBALength"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["RBALength"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_RcvBufferAddrLength"];
+					bookmark.Text = App.Source.LangText["HT_RcvBufferAddrLength"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["SMdRAStart"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["SMdRAStart"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_SendModbusRegStartAddr"];
+					bookmark.Text = App.Source.LangText["HT_SendModbusRegStartAddr"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["SMdbRALength"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["SMdbRALength"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_SendModbusRegAddrLength"];
+					bookmark.Text = App.Source.LangText["HT_SendModbusRegAddrLength"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["RMdRaStart"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["RMdRaStart"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_RcvModbusRegStartAddr"];
+					bookmark.Text = App.Source.LangText["HT_RcvModbusRegStartAddr"];
 				}
-				Bookmark_1 = doc.Range.Bookmarks["RMdRAlength"];
-				if (Bookmark_1 != null)
+				bookmark = doc.Range.Bookmarks["RMdRAlength"];
+				if (bookmark != null)
 				{
-					Bookmark_1.Text = App.Source.LangText["HT_RcvModbusRegAddrLength"];
+					bookmark.Text = App.Source.LangText["HT_RcvModbusRegAddrLength"];
 				}
 				if (this._HT_PrintTableData.CMDDataTableList != null)
 				{
@@ -362,29 +362,29 @@ namespace Modbus_Gateway_Tools
 						// The command table takes its widths from the first row of the fifth table
 						// (index 4) in section 0. That row needs at least twelve cells, one per
 						// column below. Otherwise MoveToCell throws and the report is abandoned.
-						doc_Builder.MoveToCell(4, 0, colIdx6, 0);
-						double ColsW3 = doc_Builder.CellFormat.Width;
+						builder.MoveToCell(4, 0, colIdx6, 0);
+						double ColsW3 = builder.CellFormat.Width;
 						CmdTableList_ColumnsWidth.Add(ColsW3);
 					}
 
-					doc_Builder.MoveToBookmark("CmdTable");
-					doc_Builder.StartTable();
+					builder.MoveToBookmark("CmdTable");
+					builder.StartTable();
 					for (int rowIdx6 = 0; rowIdx6 < CmdTableLength; rowIdx6++)
 					{
 						for (int colIdx7 = 0; colIdx7 < CmdTable.Columns.Count; colIdx7++)
 						{
-							doc_Builder.InsertCell();
-							doc_Builder.CellFormat.Borders.LineStyle = LineStyle.Single;
-							doc_Builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
-							doc_Builder.CellFormat.Width = CmdTableList_ColumnsWidth[colIdx7];
-							doc_Builder.CellFormat.VerticalMerge = CellMerge.None;
-							doc_Builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
-							doc_Builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
-							doc_Builder.Write(CmdTable.Rows[rowIdx6][colIdx7].ToString());
+							builder.InsertCell();
+							builder.CellFormat.Borders.LineStyle = LineStyle.Single;
+							builder.CellFormat.Borders.Color = System.Drawing.Color.Black;
+							builder.CellFormat.Width = CmdTableList_ColumnsWidth[colIdx7];
+							builder.CellFormat.VerticalMerge = CellMerge.None;
+							builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
+							builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
+							builder.Write(CmdTable.Rows[rowIdx6][colIdx7].ToString());
 						}
-						doc_Builder.EndRow();
+						builder.EndRow();
 					}
-					doc_Builder.EndTable();
+					builder.EndTable();
 					// The template must contain the "CmdTable" bookmark. Here the placeholder is
 					// cleared after EndTable, unlike the two tables above.
 					doc.Range.Bookmarks["CmdTable"].Text = "";
@@ -404,19 +404,19 @@ namespace Modbus_Gateway_Tools
 				// The Aspose print document renders the built document's pages for the preview and
 				// for printing.
 				AsposeWordsPrintDocument printDocument = new AsposeWordsPrintDocument(doc);
-				ActivePrintPreviewDialog aaa = new ActivePrintPreviewDialog();
-				aaa.Hide();
-				aaa.PrintPreviewControl.InvalidatePreview();
+				ActivePrintPreviewDialog printPreviewDialog = new ActivePrintPreviewDialog();
+				printPreviewDialog.Hide();
+				printPreviewDialog.PrintPreviewControl.InvalidatePreview();
 				printDocument.PrinterSettings = pdgSettings;
-				aaa.Document = printDocument;
-				aaa.ShowInTaskbar = true;
-				aaa.MinimizeBox = true;
+				printPreviewDialog.Document = printDocument;
+				printPreviewDialog.ShowInTaskbar = true;
+				printPreviewDialog.MinimizeBox = true;
 				// A zoom of 1.0 shows the preview at 100%.
-				aaa.PrintPreviewControl.Zoom = 1.0;
+				printPreviewDialog.PrintPreviewControl.Zoom = 1.0;
 				// This name identifies the job in the print queue. No file is written.
-				aaa.Document.DocumentName = "Modbus Parameters.docx";
-				aaa.ShowDialog();
-				aaa.Dispose();
+				printPreviewDialog.Document.DocumentName = "Modbus Parameters.docx";
+				printPreviewDialog.ShowDialog();
+				printPreviewDialog.Dispose();
 				printDocument.Dispose();
 			}
 			catch (SystemException ex)
