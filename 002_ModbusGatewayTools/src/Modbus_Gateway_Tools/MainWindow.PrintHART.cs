@@ -118,16 +118,16 @@ namespace Modbus_Gateway_Tools
 					int ModbusCfgTableLength = this._HT_PrintTableData.ModbusCfgDatasTableList.Count;
 					ModbusCfgTable.Columns.Add(ModbusCfgName);
 					ModbusCfgTable.Columns.Add(ModbusCfgValue);
-					DataRow tr = null;
+					DataRow row = null;
 					HTModbusCfgInfo HTModbusCfgInfo_Item = null;
 					for (int rowIdx = 0; rowIdx < ModbusCfgTableLength; rowIdx++)
 					{
 						HTModbusCfgInfo_Item = new HTModbusCfgInfo();
 						HTModbusCfgInfo_Item = this._HT_PrintTableData.ModbusCfgDatasTableList[rowIdx];
-						tr = ModbusCfgTable.NewRow();
-						tr["名称"] = HTModbusCfgInfo_Item.Name;
-						tr["值"] = HTModbusCfgInfo_Item.Value;
-						ModbusCfgTable.Rows.Add(tr);
+						row = ModbusCfgTable.NewRow();
+						row["名称"] = HTModbusCfgInfo_Item.Name;
+						row["值"] = HTModbusCfgInfo_Item.Value;
+						ModbusCfgTable.Rows.Add(row);
 					}
 
 					List<double> ModbusCfgTableList_ColumnsWidth = new List<double>();
@@ -138,8 +138,7 @@ namespace Modbus_Gateway_Tools
 						// value column. This has to happen before MoveToBookmark, because
 						// MoveToCell moves the builder's cursor.
 						builder.MoveToCell(0, 0, colIdx2, 0);
-						double ColsW = builder.CellFormat.Width;
-						ModbusCfgTableList_ColumnsWidth.Add(ColsW);
+						ModbusCfgTableList_ColumnsWidth.Add(builder.CellFormat.Width);
 					}
 
 					builder.MoveToBookmark("MdCfgTable");
@@ -192,16 +191,16 @@ namespace Modbus_Gateway_Tools
 					int HTCfgTableLength = this._HT_PrintTableData.HARTCfgParamTableList.Count;
 					HTCfgTable.Columns.Add(HTCfgName);
 					HTCfgTable.Columns.Add(HTCfgValue);
-					DataRow tr2 = null;
+					DataRow row = null;
 					HTHARTCfgInfo HTHARTCfgInfo_Item = null;
 					for (int rowIdx3 = 0; rowIdx3 < HTCfgTableLength; rowIdx3++)
 					{
 						HTHARTCfgInfo_Item = new HTHARTCfgInfo();
 						HTHARTCfgInfo_Item = this._HT_PrintTableData.HARTCfgParamTableList[rowIdx3];
-						tr2 = HTCfgTable.NewRow();
-						tr2["名称"] = HTHARTCfgInfo_Item.Name;
-						tr2["值"] = HTHARTCfgInfo_Item.Value;
-						HTCfgTable.Rows.Add(tr2);
+						row = HTCfgTable.NewRow();
+						row["名称"] = HTHARTCfgInfo_Item.Name;
+						row["值"] = HTHARTCfgInfo_Item.Value;
+						HTCfgTable.Rows.Add(row);
 					}
 					List<double> HTCfgTableList_ColumnsWidth = new List<double>();
 					for (int colIdx4 = 0; colIdx4 < HTCfgTable.Columns.Count; colIdx4++)
@@ -209,8 +208,7 @@ namespace Modbus_Gateway_Tools
 						// This reads the same template table (index 0) as the Modbus settings
 						// table did. Both two-column tables therefore get identical column widths.
 						builder.MoveToCell(0, 0, colIdx4, 0);
-						double ColsW2 = builder.CellFormat.Width;
-						HTCfgTableList_ColumnsWidth.Add(ColsW2);
+						HTCfgTableList_ColumnsWidth.Add(builder.CellFormat.Width);
 					}
 
 					builder.MoveToBookmark("HARTCfgTable");
@@ -332,28 +330,28 @@ namespace Modbus_Gateway_Tools
 					CmdTable.Columns.Add(CmdSMdRALen);
 					CmdTable.Columns.Add(CmdRMdRAStart);
 					CmdTable.Columns.Add(CmdRMdbRALen);
-					DataRow tr3 = null;
+					DataRow row = null;
 					CMDCfgInfo CMDCfgInfo_Item = null;
 					for (int rowIdx5 = 0; rowIdx5 < CmdTableLength; rowIdx5++)
 					{
 						CMDCfgInfo_Item = new CMDCfgInfo();
 						CMDCfgInfo_Item = this._HT_PrintTableData.CMDDataTableList[rowIdx5];
-						tr3 = CmdTable.NewRow();
+						row = CmdTable.NewRow();
 						// DataColumn.ToString() returns the column name when no expression is set,
 						// so this indexes the row by name.
-						tr3[CmdIndex.ToString()] = CMDCfgInfo_Item.Index;
-						tr3[CmdShortAddr.ToString()] = CMDCfgInfo_Item.ShortAddrID;
-						tr3[CmdNumber.ToString()] = CMDCfgInfo_Item.CMDNumber;
-						tr3[CmdModeName.ToString()] = CMDCfgInfo_Item.CMDModeName;
-						tr3[CmdSBAStart.ToString()] = CMDCfgInfo_Item.SBAStart;
-						tr3[CmdSBALen.ToString()] = CMDCfgInfo_Item.SBALength;
-						tr3[CmdRBAStart.ToString()] = CMDCfgInfo_Item.RBAStart;
-						tr3[CmdRBALen.ToString()] = CMDCfgInfo_Item.RBALength;
-						tr3[CmdSMdRAStart.ToString()] = CMDCfgInfo_Item.SMdRAStart;
-						tr3[CmdSMdRALen.ToString()] = CMDCfgInfo_Item.SMdbRALength;
-						tr3[CmdRMdRAStart.ToString()] = CMDCfgInfo_Item.RMdRaStart;
-						tr3[CmdRMdbRALen.ToString()] = CMDCfgInfo_Item.RMdRALength;
-						CmdTable.Rows.Add(tr3);
+						row[CmdIndex.ToString()] = CMDCfgInfo_Item.Index;
+						row[CmdShortAddr.ToString()] = CMDCfgInfo_Item.ShortAddrID;
+						row[CmdNumber.ToString()] = CMDCfgInfo_Item.CMDNumber;
+						row[CmdModeName.ToString()] = CMDCfgInfo_Item.CMDModeName;
+						row[CmdSBAStart.ToString()] = CMDCfgInfo_Item.SBAStart;
+						row[CmdSBALen.ToString()] = CMDCfgInfo_Item.SBALength;
+						row[CmdRBAStart.ToString()] = CMDCfgInfo_Item.RBAStart;
+						row[CmdRBALen.ToString()] = CMDCfgInfo_Item.RBALength;
+						row[CmdSMdRAStart.ToString()] = CMDCfgInfo_Item.SMdRAStart;
+						row[CmdSMdRALen.ToString()] = CMDCfgInfo_Item.SMdbRALength;
+						row[CmdRMdRAStart.ToString()] = CMDCfgInfo_Item.RMdRaStart;
+						row[CmdRMdbRALen.ToString()] = CMDCfgInfo_Item.RMdRALength;
+						CmdTable.Rows.Add(row);
 					}
 
 					List<double> CmdTableList_ColumnsWidth = new List<double>();
@@ -363,8 +361,7 @@ namespace Modbus_Gateway_Tools
 						// (index 4) in section 0. That row needs at least twelve cells, one per
 						// column below. Otherwise MoveToCell throws and the report is abandoned.
 						builder.MoveToCell(4, 0, colIdx6, 0);
-						double ColsW3 = builder.CellFormat.Width;
-						CmdTableList_ColumnsWidth.Add(ColsW3);
+						CmdTableList_ColumnsWidth.Add(builder.CellFormat.Width);
 					}
 
 					builder.MoveToBookmark("CmdTable");
