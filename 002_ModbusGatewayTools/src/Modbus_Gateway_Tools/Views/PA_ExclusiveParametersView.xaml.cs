@@ -158,8 +158,8 @@ namespace Modbus_Gateway_Tools.Views
                 return false;
 
             Regex r = new Regex(@"^([0-9]|[A-Z]|[a-z]|_)\d*$"); //\d 表示 0-9 的数字
-            Match greenPowerMatch = r.Match(_string);
-            if (!greenPowerMatch.Success)
+            Match match = r.Match(_string);
+            if (!match.Success)
                 return false;
 
             return true;
@@ -182,8 +182,8 @@ namespace Modbus_Gateway_Tools.Views
 
             //验证是否含有数字、英文字符或'_'
             Regex r = new Regex(@"[0-9]|[A-Z]|[a-z]|_");
-            Match greenPowerMatch = r.Match(_string);
-            if (!greenPowerMatch.Success)
+            Match match = r.Match(_string);
+            if (!match.Success)
                 return false;
 
             return true;
@@ -214,8 +214,8 @@ namespace Modbus_Gateway_Tools.Views
 
             //验证是否只能输入16进制数据
             Regex r = new Regex(@"^[0-9a-fA-F]+$");
-            Match greenPowerMatch = r.Match(_string);
-            if (!greenPowerMatch.Success)
+            Match match = r.Match(_string);
+            if (!match.Success)
                 return false;
 
             return true;
@@ -243,8 +243,8 @@ namespace Modbus_Gateway_Tools.Views
 
             //验证是否只能输入10进制数据
             Regex r = new Regex(@"^[0-9]\d*$"); //\d 表示 0-9 的数字
-            Match greenPowerMatch = r.Match(_string);
-            if (!greenPowerMatch.Success)
+            Match match = r.Match(_string);
+            if (!match.Success)
                 return false;
 
             return true;
@@ -267,8 +267,8 @@ namespace Modbus_Gateway_Tools.Views
 
             //验证是否只能输入数字及'-'
             Regex r = new Regex(@"^[0-9]|-\d*$"); //\d 表示 0-9 的数字
-            Match greenPowerMatch = r.Match(_string);
-            if (!greenPowerMatch.Success)
+            Match match = r.Match(_string);
+            if (!match.Success)
                 return false;
 
             return true;
