@@ -508,16 +508,16 @@ namespace Modbus_Gateway_Tools
                 }
                 for (int i = 0; i < targetItemContainer.Items.Count; i++)
                 {
-                    TreeViewItem tviii = targetItemContainer.Items[i] as TreeViewItem;
-                    if (tviii != null && tviii.HasItems)
+                    TreeViewItem childItem = targetItemContainer.Items[i] as TreeViewItem;
+                    if (childItem != null && childItem.HasItems)
                     {
-                        if (tviii.IsSelected)
+                        if (childItem.IsSelected)
                         {
-                            tvi = tviii;
+                            tvi = childItem;
                         }
                         else
                         {
-                            tvi = FindTreeViewItem(tviii);
+                            tvi = FindTreeViewItem(childItem);
                         }
                     }
                 }
