@@ -460,8 +460,8 @@ namespace Modbus_Gateway_Tools.Models
                 // match the length recorded when the request went out. 0x83 and 0x90 are the
                 // exception forms of 0x03 and 0x10, and they are queued without a length check so
                 // the decoder can report the exception code.
-                byte evicode = rcvDatas[1];
-                switch (evicode)
+                byte replyFuncCode = rcvDatas[1];
+                switch (replyFuncCode)
                 {
                     case 0x03:
                         if (!_mFunCodeDataLenDic.ContainsKey(0x03))
@@ -1795,23 +1795,23 @@ namespace Modbus_Gateway_Tools.Models
 
                 for (int i = 1; i < _PublicInfoList.Count; i++)
                 {
-                    byte[] _bxxx = new byte[1];
+                    byte[] valueBytes = new byte[1];
 
-                    int _indexx = 2 + 2 * i;
+                    int offset = 2 + 2 * i;
                     _arrIndex++;
                     if (_PublicInfoList[i].DataType == "Tb")
                     {
                         if (!string.IsNullOrEmpty(_PublicInfoList[i].Values))
                         {
-                            _bxxx = BitConverter.GetBytes(ReverseBytes(Convert.ToUInt16(_PublicInfoList[i].Values)));
+                            valueBytes = BitConverter.GetBytes(ReverseBytes(Convert.ToUInt16(_PublicInfoList[i].Values)));
                         }
                     }
                     else if (_PublicInfoList[i].DataType == "Cb" || _PublicInfoList[i].DataType == "CbR")
                     {
-                        _bxxx = BitConverter.GetBytes(ReverseBytes(Convert.ToUInt16(_PublicInfoList[i].SelectedID)));
+                        valueBytes = BitConverter.GetBytes(ReverseBytes(Convert.ToUInt16(_PublicInfoList[i].SelectedID)));
                     }
 
-                    Array.Copy(_bxxx, 0, datas, _indexx, 2);
+                    Array.Copy(valueBytes, 0, datas, offset, 2);
                 }
 
                 if (_mFunCodeDataLenDic.ContainsKey(0x10))
