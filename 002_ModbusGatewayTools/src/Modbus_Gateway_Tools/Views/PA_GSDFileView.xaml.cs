@@ -60,7 +60,7 @@ namespace Modbus_Gateway_Tools.Views
                 {
                 string line;
                 var Ln = 0;
-                string[] stringsfk;
+                string[] parts;
                 while ((line = file.ReadLine()) != null)
                 {
                     string newText;
@@ -70,28 +70,28 @@ namespace Modbus_Gateway_Tools.Views
                     switch (Ln)
                     {
                         case 1:
-                            stringsfk = line.Split(';');
+                            parts = line.Split(';');
                             // The old text after the first ';' is matched as literal text and
                             // replaced case-insensitively.
-                            newText = ReplaceValue(line, stringsfk[1],
+                            newText = ReplaceValue(line, parts[1],
                                 " " + _GSDFileViewModel.GSDDiscription,
                                 RegexOptions.IgnoreCase);
                             break;
                         case 2:
-                            stringsfk = line.Split(';');
-                            newText = ReplaceValue(line, stringsfk[1],
+                            parts = line.Split(';');
+                            newText = ReplaceValue(line, parts[1],
                                 " Date: " + DateTime.Now.ToShortDateString(),
                                 RegexOptions.IgnoreCase);
                             break;
                         case 3:
-                            stringsfk = line.Split(';');
-                            newText = ReplaceValue(line, stringsfk[1],
+                            parts = line.Split(';');
+                            newText = ReplaceValue(line, parts[1],
                                 " File: " + _GSDFileViewModel.FileName + ".gsd",
                                 RegexOptions.IgnoreCase);
                             break;
                         case 4:
-                            stringsfk = line.Split(';');
-                            newText = ReplaceValue(line, stringsfk[1],
+                            parts = line.Split(';');
+                            newText = ReplaceValue(line, parts[1],
                                 " " + _GSDFileViewModel.Vendor_Name + "," +
                                 _GSDFileViewModel.AuthorInfo,
                                 RegexOptions.IgnoreCase);
@@ -102,33 +102,33 @@ namespace Modbus_Gateway_Tools.Views
                             // second '=' is replaced.
                             if (Regex.IsMatch(line, "^Vendor_Name[\\s]*="))
                             {
-                                stringsfk = line.Split('=');
-                                newText = ReplaceValue(line, stringsfk[1],
+                                parts = line.Split('=');
+                                newText = ReplaceValue(line, parts[1],
                                     " \"" + _GSDFileViewModel.Vendor_Name + "\"",
                                     RegexOptions.IgnoreCase);
                             }
                             else if (Regex.IsMatch(line, "^Model_Name[\\s]*="))
                             {
-                                stringsfk = line.Split('=');
-                                newText = ReplaceValue(line, stringsfk[1],
+                                parts = line.Split('=');
+                                newText = ReplaceValue(line, parts[1],
                                     " \"" + _GSDFileViewModel.Model_Name + "\"",
                                     RegexOptions.IgnoreCase);
                             }
                             else if (Regex.IsMatch(line, "^Ident_Number[\\s]*="))
                             {
-                                stringsfk = line.Split('=');
+                                parts = line.Split('=');
                                 // DevID is written after a literal "0x", so it is expected to hold
                                 // digits only, without its own prefix.
-                                newText = ReplaceValue(line, stringsfk[1],
+                                newText = ReplaceValue(line, parts[1],
                                     " 0x" + _GSDFileViewModel.DevID,
                                     RegexOptions.IgnoreCase);
                             }
                             else if (Regex.IsMatch(line, "^Bitmap_Device[\\s]*="))
                             {
-                                stringsfk = line.Split('=');
+                                parts = line.Split('=');
                                 // The bitmap name uses the same abbreviation-plus-DevID
                                 // concatenation as the default file name.
-                                newText = ReplaceValue(line, stringsfk[1],
+                                newText = ReplaceValue(line, parts[1],
                                     " \"" + _GSDFileViewModel.ManufacturerAbbreviation +
                                     _GSDFileViewModel.DevID + "\"",
                                     RegexOptions.IgnoreCase);
