@@ -398,16 +398,16 @@ namespace Modbus_Gateway_Tools
                 // The channel count comes from the protocol: 8 channels for FF, 4 for PA. For any
                 // other text the count stays 0 and AnalogInputDataSource keeps its previous
                 // object, so only row 0 is overwritten.
-                var iteamS = 0;
+                var channelCount = 0;
                 if (protocolType.Text== "FF")
                 {
                     AnalogInputDataSource = Data.GetAnalogInputInitDatas();
-                    iteamS = 8;
+                    channelCount = 8;
                 }
                 else if(protocolType.Text=="PA")
                 {
                     AnalogInputDataSource = PAInitDatasService.GetAnalogInputInitDatas();
-                    iteamS = 4;
+                    channelCount = 4;
                 }
                 // Entry 0 is a single IsChecked flag, and only row 0 receives it. The other rows
                 // keep the value from their init data.
@@ -420,7 +420,7 @@ namespace Modbus_Gateway_Tools
 
                 // Channel i reads entries i*5+1 to i*5+5; channel 3, for example, reads entries 16
                 // to 20. FF therefore needs 41 entries and PA needs 21.
-                for (int i = 1; i < iteamS; i++)
+                for (int i = 1; i < channelCount; i++)
                 {
                     AnalogInputDataSource[i].SelectModeIndex = int.Parse(_FileLib._AnalogInputValuesList[i * 5 + 1]);
                     AnalogInputDataSource[i].SelectReadFunCodeID = int.Parse(_FileLib._AnalogInputValuesList[i * 5 + 2]);
@@ -442,16 +442,16 @@ namespace Modbus_Gateway_Tools
             {
                 // The channel count comes from the protocol as in the analog-input loader: 8 for
                 // FF, 4 for PA, 0 for anything else.
-                var iteamS = 0;
+                var channelCount = 0;
                 if (protocolType.Text == "FF")
                 {
                     AnalogOutputDataSource = Data.GetAnalogOutputInitDatas();
-                    iteamS = 8;
+                    channelCount = 8;
                 }
                 else if (protocolType.Text == "PA")
                 {
                     AnalogOutputDataSource = PAInitDatasService.GetAnalogOutputInitDatas();
-                    iteamS = 4;
+                    channelCount = 4;
                 }
                 // Same layout as the analog inputs: a shared IsChecked flag in entry 0, then 5
                 // entries per channel.
@@ -462,7 +462,7 @@ namespace Modbus_Gateway_Tools
                 AnalogOutputDataSource[0].SelectDataFormatID = int.Parse(_FileLib._AnalogOutputValuesList[4]);
                 AnalogOutputDataSource[0].Address = _FileLib._AnalogOutputValuesList[5];
 
-                for (int i = 1; i < iteamS; i++)
+                for (int i = 1; i < channelCount; i++)
                 {
                     AnalogOutputDataSource[i].SelectModeIndex = int.Parse(_FileLib._AnalogOutputValuesList[i * 5 + 1]);
                     AnalogOutputDataSource[i].SelectReadFunCodeID = int.Parse(_FileLib._AnalogOutputValuesList[i * 5 + 2]);
@@ -484,16 +484,16 @@ namespace Modbus_Gateway_Tools
             {
                 // The channel count comes from the protocol: 8 for FF, 4 for PA. For other text
                 // only row 0 of the existing source is updated.
-                var iteamS = 0;
+                var channelCount = 0;
                 if (protocolType.Text == "FF")
                 {
                     DigitalInputDataSource = Data.GetDigitalInputInitDatas();
-                    iteamS = 8;
+                    channelCount = 8;
                 }
                 else if (protocolType.Text == "PA")
                 {
                     DigitalInputDataSource = PAInitDatasService.GetDigitalInputInitDatas();
-                    iteamS = 4;
+                    channelCount = 4;
                 }
                 // One IsChecked flag in entry 0, applied to row 0 only.
                 DigitalInputDataSource[0].IsChecked = bool.Parse(_FileLib._DigitalInputValuesList[0]);
@@ -503,7 +503,7 @@ namespace Modbus_Gateway_Tools
                 DigitalInputDataSource[0].SelectDataFormatID = int.Parse(_FileLib._DigitalInputValuesList[4]);
                 DigitalInputDataSource[0].Address = _FileLib._DigitalInputValuesList[5];
 
-                for (int i = 1; i < iteamS; i++)
+                for (int i = 1; i < channelCount; i++)
                 {
                     DigitalInputDataSource[i].SelectModeIndex = int.Parse(_FileLib._DigitalInputValuesList[i * 5 + 1]);
                     DigitalInputDataSource[i].SelectReadFunCodeID = int.Parse(_FileLib._DigitalInputValuesList[i * 5 + 2]);
@@ -525,16 +525,16 @@ namespace Modbus_Gateway_Tools
             {
                 // The channel count comes from the protocol: 8 for FF, 4 for PA. For other text
                 // only row 0 of the existing source is updated.
-                var iteamS = 0;
+                var channelCount = 0;
                 if (protocolType.Text == "FF")
                 {
                     DigitalOutputDataSource = Data.GetDigitalOutputInitDatas();
-                    iteamS = 8;
+                    channelCount = 8;
                 }
                 else if (protocolType.Text == "PA")
                 {
                     DigitalOutputDataSource = PAInitDatasService.GetDigitalOutputInitDatas();
-                    iteamS = 4;
+                    channelCount = 4;
                 }
                 // The entry layout matches the other channel tables, with entry 0 as the IsChecked
                 // flag for row 0.
@@ -545,7 +545,7 @@ namespace Modbus_Gateway_Tools
                 DigitalOutputDataSource[0].SelectDataFormatID = int.Parse(_FileLib._DigitalOutputValuesList[4]);
                 DigitalOutputDataSource[0].Address = _FileLib._DigitalOutputValuesList[5];
 
-                for (int i = 1; i < iteamS; i++)
+                for (int i = 1; i < channelCount; i++)
                 {
                     DigitalOutputDataSource[i].SelectModeIndex = int.Parse(_FileLib._DigitalOutputValuesList[i * 5 + 1]);
                     DigitalOutputDataSource[i].SelectReadFunCodeID = int.Parse(_FileLib._DigitalOutputValuesList[i * 5 + 2]);
