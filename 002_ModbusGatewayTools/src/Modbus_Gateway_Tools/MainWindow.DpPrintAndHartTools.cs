@@ -92,30 +92,30 @@ namespace Modbus_Gateway_Tools
                 // indexes used are 0 (identifier), 4 (loop command count), 2 (input count), 3
                 // (output count) and 1 (identifier length). Reordering these blocks reorders the
                 // exported table.
-                DPExclusiveInfo TmpV1 = new DPExclusiveInfo();
-                TmpV1.Name = App.Source.LangText["DP_IdentifierNum"];
-                TmpV1.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[0].Values;
-                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(TmpV1);
+                DPExclusiveInfo identifierNum = new DPExclusiveInfo();
+                identifierNum.Name = App.Source.LangText["DP_IdentifierNum"];
+                identifierNum.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[0].Values;
+                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(identifierNum);
 
-                DPExclusiveInfo TmpV2 = new DPExclusiveInfo();
-                TmpV2.Name = App.Source.LangText["DP_LoopModbusCMDCount"];
-                TmpV2.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[4].Values;
-                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(TmpV2);
+                DPExclusiveInfo loopCmdCount = new DPExclusiveInfo();
+                loopCmdCount.Name = App.Source.LangText["DP_LoopModbusCMDCount"];
+                loopCmdCount.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[4].Values;
+                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(loopCmdCount);
 
-                DPExclusiveInfo TmpV3 = new DPExclusiveInfo();
-                TmpV3.Name = App.Source.LangText["DP_InputDataCount"];
-                TmpV3.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[2].Values;
-                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(TmpV3);
+                DPExclusiveInfo inputDataCount = new DPExclusiveInfo();
+                inputDataCount.Name = App.Source.LangText["DP_InputDataCount"];
+                inputDataCount.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[2].Values;
+                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(inputDataCount);
 
-                DPExclusiveInfo TmpV4 = new DPExclusiveInfo();
-                TmpV4.Name = App.Source.LangText["DP_OutputDataCount"];
-                TmpV4.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[3].Values;
-                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(TmpV4);
+                DPExclusiveInfo outputDataCount = new DPExclusiveInfo();
+                outputDataCount.Name = App.Source.LangText["DP_OutputDataCount"];
+                outputDataCount.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[3].Values;
+                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(outputDataCount);
 
-                DPExclusiveInfo TmpV5 = new DPExclusiveInfo();
-                TmpV5.Name = App.Source.LangText["DP_IdentifierLength"];
-                TmpV5.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[1].Values;
-                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(TmpV5);
+                DPExclusiveInfo identifierLength = new DPExclusiveInfo();
+                identifierLength.Name = App.Source.LangText["DP_IdentifierLength"];
+                identifierLength.Value = DP_LoopModbusVMDataSource.ComprehensiveParamsDGSource[1].Values;
+                _DP_PrintTableDatas.DPExclusiveInfoTableList.Add(identifierLength);
 
                 _DP_PrintTableDatas.DPSetSerialAddrTableList.Clear();
                 for (int num = 0; num < DP_LoopModbusVMDataSource.SerialSetAddrDGSource.Count; num++)
