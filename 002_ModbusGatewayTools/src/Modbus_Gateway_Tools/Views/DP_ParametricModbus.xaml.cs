@@ -274,7 +274,7 @@ namespace Modbus_Gateway_Tools.Views
             try
             {
                 var cb = sender as ComboBox;
-                var scid = (int) cb.SelectedValue;
+                var selectedFunCodeID = (int) cb.SelectedValue;
                 var index = ParametricModbusDG.SelectedIndex;
                 if (-1 == index)
                 {
@@ -288,7 +288,7 @@ namespace Modbus_Gateway_Tools.Views
                 var presenter = GetVisualChild<DataGridCellsPresenter>(row);
                 var cell = (DataGridCell) presenter.ItemContainerGenerator.ContainerFromIndex(3);
 
-                if (5 == scid || 6 == scid)
+                if (5 == selectedFunCodeID || 6 == selectedFunCodeID)
                 {
                     cell.IsEnabled = false;
                 }
@@ -339,25 +339,25 @@ namespace Modbus_Gateway_Tools.Views
         /// <summary>
         /// Appends a row at the end with code 5, count 1 and data 00. It is refused when it would
         /// make more than 10 commands or push DataTotalLen past 200. Example: with DataTotalLen 199
-        /// and a new CalBytes of 2, fcls is 201 and the row is refused.
+        /// and a new CalBytes of 2, newDataTotalLen is 201 and the row is refused.
         /// </summary>
         private void AddRow_Clicked(object sender, RoutedEventArgs e)
         {
             try
             {
                 // 初始化数据
-                var DescriptionLib = this.DataContext as DP_ParametricModbusVM;
-                var dspmodel = DescriptionLib.ParametricModbusDGSource;
+                var viewModel = this.DataContext as DP_ParametricModbusVM;
+                var rows = viewModel.ParametricModbusDGSource;
                 var index = ParametricModbusDG.SelectedIndex;
                 // ordNum is both the new row's 1-based Index and the new command count.
-                var ordNum = dspmodel.Count + 1;
+                var ordNum = rows.Count + 1;
                 if (ordNum > 10)
                 {
                     MessageBox.Show(App.Source.LangText["DP_LoopCMDTotalLenOutOfRange"]);
                     return;
                 }
 
-                ushort fcls = 0;
+                ushort newDataTotalLen = 0;
 
                 // 新增规则：
                 // 1.	新增功能码：5, datalength = 1
@@ -374,8 +374,8 @@ namespace Modbus_Gateway_Tools.Views
                     UpdateSwitch = true,
                     GSDValue = "00"
                 };
-                fcls = (ushort) (DescriptionLib.DataTotalLen + dev.CalBytes);
-                if (fcls > 200)
+                newDataTotalLen = (ushort) (viewModel.DataTotalLen + dev.CalBytes);
+                if (newDataTotalLen > 200)
                 {
                     MessageBox.Show(App.Source.LangText["DP_MsgParametericTotalLenOutOfRange"]);
                     return;
@@ -383,10 +383,10 @@ namespace Modbus_Gateway_Tools.Views
 
                 // CMDCount and DataTotalLen change only after the row is added, so a refusal above
                 // leaves both untouched.
-                dspmodel.Add(dev);
+                rows.Add(dev);
 
-                DescriptionLib.CMDCount = (ushort) ordNum;
-                DescriptionLib.DataTotalLen = fcls;
+                viewModel.CMDCount = (ushort) ordNum;
+                viewModel.DataTotalLen = newDataTotalLen;
             }
             catch (SystemException s)
             {
@@ -408,8 +408,8 @@ namespace Modbus_Gateway_Tools.Views
             try
             {
                 // 初始化数据
-                var DescriptionLib = this.DataContext as DP_ParametricModbusVM;
-                var dspmodel = DescriptionLib.ParametricModbusDGSource;
+                var viewModel = this.DataContext as DP_ParametricModbusVM;
+                var rows = viewModel.ParametricModbusDGSource;
                 var index = ParametricModbusDG.SelectedIndex;
                 var xIndex0 = 1;
 
@@ -420,14 +420,14 @@ namespace Modbus_Gateway_Tools.Views
                 }
 
                 // Subtract before removing, while the row is still at this index.
-                DescriptionLib.DataTotalLen -= dspmodel[index].CalBytes;
-                dspmodel.RemoveAt(index);
+                viewModel.DataTotalLen -= rows[index].CalBytes;
+                rows.RemoveAt(index);
 
-                var count = dspmodel.Count <= 0 ? 0 : dspmodel.Count;
-                DescriptionLib.CMDCount = (ushort) count;
+                var count = rows.Count <= 0 ? 0 : rows.Count;
+                viewModel.CMDCount = (ushort) count;
                 // ToList forces the lazy Select so that every row's Index is rewritten. The
                 // projected list itself is discarded.
-                dspmodel.Select((x1, x2) =>
+                rows.Select((x1, x2) =>
                 {
                     x1.Index = Convert.ToString(xIndex0 + x2);
                     return x1;
