@@ -196,9 +196,9 @@ namespace Modbus_Gateway_Tools
 
         private void About_Clicked(object sender, RoutedEventArgs e)
         {
-            About ab = new About();
+            About about = new About();
 
-            if (ab.ShowDialog() == true)
+            if (about.ShowDialog() == true)
             {
 
             }
