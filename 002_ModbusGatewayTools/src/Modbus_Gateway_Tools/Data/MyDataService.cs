@@ -163,14 +163,13 @@ namespace Modbus_Gateway_Tools.Data
         }
         Dictionary<string, object> GetItems()
         {
-            var itme = new Dictionary<string, object>
+            return new Dictionary<string, object>
                                    {
                                        {"Chennai", "MAS"},
                                        {"Trichy", "TPJ"},
                                        {"Bangalore", "SBC"},
                                        {"Coimbatore", "CBE"}
                                    };
-            return itme;
         }
         /// <summary>
         /// 设置模拟输入数据
