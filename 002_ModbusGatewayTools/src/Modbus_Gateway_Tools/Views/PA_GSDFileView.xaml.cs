@@ -189,7 +189,7 @@ namespace Modbus_Gateway_Tools.Views
             // Null is invalid
             if (string.IsNullOrEmpty(_string)) return false;
 
-            return Regex.IsMatch(_string, @"^[0-9A-Za-z_]+$") ? true : false;
+            return Regex.IsMatch(_string, @"^[0-9A-Za-z_]+$");
         }
 
         private void CheckIsNumbericOrChar_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
@@ -204,7 +204,7 @@ namespace Modbus_Gateway_Tools.Views
             // Null is invalid
             if (string.IsNullOrEmpty(_string)) return false;
 
-            return Regex.IsMatch(_string, @"[0-9]|[A-Z]|[a-z]|_") ? true : false;
+            return Regex.IsMatch(_string, @"[0-9]|[A-Z]|[a-z]|_");
         }
 
         private void textBox1_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
@@ -218,7 +218,7 @@ namespace Modbus_Gateway_Tools.Views
             // Null is invalid
             if (string.IsNullOrEmpty(_string)) return false;
 
-            return Regex.IsMatch(_string, @"^[0-9]|[a-f]|[A-F]\d*$") ? true : false;
+            return Regex.IsMatch(_string, @"^[0-9]|[a-f]|[A-F]\d*$");
         }
 
         private void CheckIsNumberic(object sender, System.Windows.Input.TextCompositionEventArgs e)
@@ -232,7 +232,7 @@ namespace Modbus_Gateway_Tools.Views
             // Null is invalid
             if (string.IsNullOrEmpty(_string)) return false;
 
-            return Regex.IsMatch(_string, @"^[0-9]\d*$") ? true : false;
+            return Regex.IsMatch(_string, @"^[0-9]\d*$");
         }
 
         private void CheckIsDateTime(object sender, System.Windows.Input.TextCompositionEventArgs e)
@@ -246,7 +246,7 @@ namespace Modbus_Gateway_Tools.Views
             // Null is invalid
             if (string.IsNullOrEmpty(_string)) return false;
 
-            return Regex.IsMatch(_string, @"^[0-9]|-\d*$") ? true : false;
+            return Regex.IsMatch(_string, @"^[0-9]|-\d*$");
         }
     }
 }
