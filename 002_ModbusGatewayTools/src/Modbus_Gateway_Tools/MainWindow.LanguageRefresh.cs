@@ -286,7 +286,7 @@ namespace Modbus_Gateway_Tools
                                     // third argument is IsChecked of row 0, so the list must hold
                                     // at least one row, or an ArgumentOutOfRangeException ends the
                                     // method.
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -294,7 +294,7 @@ namespace Modbus_Gateway_Tools
                                         AnalogInputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetAnalogInputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AITipInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "Msg_PA_AITipInfo", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "Msg_PA_AITipInfo", AnalogInputDataSource[0].IsChecked));
                                     break;
                                 case 4099:
                                     if (_WorkMode != 1)
@@ -328,11 +328,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AITipInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "Msg_PA_AITipInfo", AnalogInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "Msg_PA_AITipInfo", AnalogInputDataSource[0].IsChecked));
                                     break;
                                 case "HART To Modbus":
                                     GrdContent.Children.Add(new Views.HMHARTParamView() { DataContext = HT_HARTCfgDatasSource });
@@ -360,7 +360,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         AnalogOutputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetAnalogOutputInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -368,7 +368,7 @@ namespace Modbus_Gateway_Tools
                                         AnalogOutputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetAnalogOutputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AOTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case 4099:
                                     if (_WorkMode != 1)
@@ -403,11 +403,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AOTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
                                     break;
                                 case "HART To Modbus":
                                     GrdContent.Children.Add(new Views.HMCustomCmd() { DataContext = HMCustomCMDSource });
@@ -439,7 +439,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         DigitalInputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetDigitalInputInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "", DigitalInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "", DigitalInputDataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -447,7 +447,7 @@ namespace Modbus_Gateway_Tools
                                         DigitalInputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetDigitalInputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_DITableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "Msg_PA_DITipInfo", DigitalInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "Msg_PA_DITipInfo", DigitalInputDataSource[0].IsChecked));
                                     break;
                                 case 774:
                                     if (_WorkMode != 1)
@@ -560,11 +560,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "", DigitalInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "", DigitalInputDataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_DITableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "Msg_PA_DITipInfo", DigitalInputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "Msg_PA_DITipInfo", DigitalInputDataSource[0].IsChecked));
                                     break;
                                 case "HART To Modbus":
                                     GrdContent.Children.Add(new Views.HMCustomCmd() { DataContext = HMCustomCMDSource });
@@ -652,7 +652,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         DigitalOutputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetDigitalOutputInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "", DigitalOutputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "", DigitalOutputDataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -660,7 +660,7 @@ namespace Modbus_Gateway_Tools
                                         DigitalOutputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetDigitalOutputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_DOTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "Msg_PA_DOTipInfo", DigitalOutputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "Msg_PA_DOTipInfo", DigitalOutputDataSource[0].IsChecked));
                                     break;
                                 case 774:
                                     // Under DigitalOutput only the parametric source is reloaded.
@@ -739,11 +739,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "", DigitalOutputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "", DigitalOutputDataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_DOTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "Msg_PA_DOTipInfo", DigitalOutputDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "Msg_PA_DOTipInfo", DigitalOutputDataSource[0].IsChecked));
                                     break;
                                 case "DP":
                                     DP_GSDFileModel dp_gsdFileModel1 = new DP_GSDFileModel()
@@ -824,7 +824,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         FloatDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetFloatDatasInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "", FloatDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "", FloatDataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -832,7 +832,7 @@ namespace Modbus_Gateway_Tools
                                         FloatDataSource = _SerialPortManageDic[portName]._PADataHandle.GetFloatDatasInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_FloatTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -841,11 +841,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "", FloatDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "", FloatDataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_FloatTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "Msg_PA_FloatTipInfo", FloatDataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -861,7 +861,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         UNSIGN32DataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetUNSIGN32DatasInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "", UNSIGN32DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "", UNSIGN32DataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -869,7 +869,7 @@ namespace Modbus_Gateway_Tools
                                         UNSIGN32DataSource = _SerialPortManageDic[portName]._PADataHandle.GetUNSIGN32DatasInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN32TableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "Msg_PA_UNSIGN32TipInfo", UNSIGN32DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "Msg_PA_UNSIGN32TipInfo", UNSIGN32DataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -878,11 +878,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "", UNSIGN32DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "", UNSIGN32DataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN32TableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "Msg_PA_UNSIGN32TipInfo", UNSIGN32DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "Msg_PA_UNSIGN32TipInfo", UNSIGN32DataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -898,7 +898,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         UNSIGN16DataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetUNSIGN16DatasInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "", UNSIGN16DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "", UNSIGN16DataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -906,7 +906,7 @@ namespace Modbus_Gateway_Tools
                                         UNSIGN16DataSource = _SerialPortManageDic[portName]._PADataHandle.GetUNSIGN16DatasInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN16TableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -915,11 +915,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "", UNSIGN16DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "", UNSIGN16DataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN16TableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "Msg_PA_UNSIGN16TipInfo", UNSIGN16DataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -935,7 +935,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         UNSIGN8DataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetUNSIGN8DatasInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "", UNSIGN8DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "", UNSIGN8DataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -943,7 +943,7 @@ namespace Modbus_Gateway_Tools
                                         UNSIGN8DataSource = _SerialPortManageDic[portName]._PADataHandle.GetUNSIGN8DatasInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN8TableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "Msg_PA_UNSIGN8TipInfo", UNSIGN8DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "Msg_PA_UNSIGN8TipInfo", UNSIGN8DataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -952,11 +952,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "", UNSIGN8DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "", UNSIGN8DataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_UNSIGN8TableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "Msg_PA_UNSIGN8TipInfo", UNSIGN8DataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "Msg_PA_UNSIGN8TipInfo", UNSIGN8DataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -972,7 +972,7 @@ namespace Modbus_Gateway_Tools
                                     {
                                         OctetStrDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetOctetDatasInfoList();
                                     }
-                                    GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "", OctetStrDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "", OctetStrDataSource[0].IsChecked));
                                     break;
                                 case 775:
                                     if (_WorkMode != 1)
@@ -980,7 +980,7 @@ namespace Modbus_Gateway_Tools
                                         OctetStrDataSource = _SerialPortManageDic[portName]._PADataHandle.GetOctetDatasInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_OctetTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked));
                                     break;
                             }
                         }
@@ -989,11 +989,11 @@ namespace Modbus_Gateway_Tools
                             switch (protocolType.Text)
                             {
                                 case "FF":
-                                    GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "", OctetStrDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "", OctetStrDataSource[0].IsChecked));
                                     break;
                                 case "PA":
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_OctetTableInfo]") { Source = LanguageSource });
-                                    GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked));
+                                    GrdContent.Children.Add(CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "Msg_PA_OctetTipInfo", OctetStrDataSource[0].IsChecked));
                                     break;
                             }
                         }
