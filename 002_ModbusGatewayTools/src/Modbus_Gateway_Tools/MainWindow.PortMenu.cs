@@ -233,7 +233,7 @@ namespace Modbus_Gateway_Tools
                     DependencyObject del = LogicalTreeHelper.GetParent(sender as MenuItem);
                     UIElement uie = ContextMenuService.GetPlacementTarget(del);
                     FrameworkElement fEle = uie as FrameworkElement;
-                    TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle) as TreeViewItem;
+                    TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle);
                     tvNode = VisualUpwardSearch<TreeViewItem>(uie) as TreeViewItem;
 
 
@@ -317,7 +317,7 @@ namespace Modbus_Gateway_Tools
                 DependencyObject del = LogicalTreeHelper.GetParent(sender as MenuItem);
                 UIElement uie = ContextMenuService.GetPlacementTarget(del);
                 FrameworkElement fEle = uie as FrameworkElement;
-                TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle) as TreeViewItem;
+                TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle);
                 if (tvNode == null) return;
                 var rootNode = tvNode.Parent as TreeViewItem;
                 if (rootNode == null) return;
@@ -359,7 +359,7 @@ namespace Modbus_Gateway_Tools
                 DependencyObject del = LogicalTreeHelper.GetParent(sender as MenuItem);
                 UIElement uie = ContextMenuService.GetPlacementTarget(del);
                 FrameworkElement fEle = uie as FrameworkElement;
-                TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle) as TreeViewItem;
+                TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle);
                 if (tvNode != null)
                 {
                     string selectedName = tvNode.Header.ToString();
@@ -427,7 +427,7 @@ namespace Modbus_Gateway_Tools
                 DependencyObject del = LogicalTreeHelper.GetParent(sender as MenuItem);
                 UIElement uie = ContextMenuService.GetPlacementTarget(del);
                 FrameworkElement fEle = uie as FrameworkElement;
-                TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle) as TreeViewItem;
+                TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle);
                 if (tvNode != null)
                 {
                     string selectedName = tvNode.Header.ToString();
@@ -619,7 +619,7 @@ namespace Modbus_Gateway_Tools
                 DependencyObject del = LogicalTreeHelper.GetParent(sender as MenuItem);
                 UIElement uie = ContextMenuService.GetPlacementTarget(del);
                 FrameworkElement fEle = uie as FrameworkElement;
-                TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle) as TreeViewItem;
+                TreeViewItem tvNode = this.GetTemplatedAncestor<TreeViewItem>(fEle);
                 if (tvNode != null)
                 {
                     // The overlay is reset to 0/0 before the connection check. A disconnected port
