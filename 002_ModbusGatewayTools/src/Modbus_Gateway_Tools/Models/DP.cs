@@ -1539,7 +1539,7 @@ namespace Modbus_Gateway_Tools.Models
                                         PreCfgTotalCount += ushort.Parse(model.RCRegCount);
                                     }
 
-                                    tempv.RCPreCfgTotalCount = (ushort)PreCfgTotalCount;
+                                    tempv.RCPreCfgTotalCount = PreCfgTotalCount;
 
                                     tempv.RCRegCount = ReverseBytes(BitConverter.ToUInt16(datas, 4 + i * 8)).ToString();
 
@@ -1565,7 +1565,7 @@ namespace Modbus_Gateway_Tools.Models
                                         PreCfgTotalCount += ushort.Parse(model.ReadRegRegCount);
                                     }
 
-                                    tempv.ReadRegPreCfgTotalCount = (ushort)PreCfgTotalCount;
+                                    tempv.ReadRegPreCfgTotalCount = PreCfgTotalCount;
 
                                     tempv.ReadRegRegCount = ReverseBytes(BitConverter.ToUInt16(datas, 4 + i * 8)).ToString();
 
@@ -1590,7 +1590,7 @@ namespace Modbus_Gateway_Tools.Models
                                         PreCfgTotalCount += ushort.Parse(model.WCCount);
                                     }
 
-                                    tempv.WCPreCfgTotalCount = (ushort)PreCfgTotalCount;
+                                    tempv.WCPreCfgTotalCount = PreCfgTotalCount;
                                     tempv.WCCount = ReverseBytes(BitConverter.ToUInt16(datas, 4 + i * 8)).ToString();
                                     tempv.WCUpdateMode = (byte)ReverseBytes(BitConverter.ToUInt16(datas, 6 + i * 8));
                                     tempv.WCFuncCodeSelectedID = ReverseBytes(BitConverter.ToUInt16(datas, i * 8));
@@ -1617,7 +1617,7 @@ namespace Modbus_Gateway_Tools.Models
                                         PreCfgTotalCount += ushort.Parse(model.WRegRegCount);
                                     }
 
-                                    tempv.WRegPreCfgTotalCount = (ushort)PreCfgTotalCount;
+                                    tempv.WRegPreCfgTotalCount = PreCfgTotalCount;
                                     tempv.WRegRegCount = ReverseBytes(BitConverter.ToUInt16(datas, 4 + i * 8)).ToString();
                                     tempv.WRegUpdateMode = (byte)ReverseBytes(BitConverter.ToUInt16(datas, 6 + i * 8));
                                     tempv.WRegFuncCodeSelectedID = ReverseBytes(BitConverter.ToUInt16(datas, i * 8));
@@ -2047,11 +2047,11 @@ namespace Modbus_Gateway_Tools.Models
 
                 if (_mFunCodeDataLenDic.ContainsKey(0x10))
                 {
-                    _mFunCodeDataLenDic[0x10] = (ushort)(6);
+                    _mFunCodeDataLenDic[0x10] = 6;
                 }
                 else
                 {
-                    _mFunCodeDataLenDic.Add(0x10, (ushort)(6));
+                    _mFunCodeDataLenDic.Add(0x10, 6);
                 }
 
                 datas = EncodingModbusWriteDatas(LoopCMDCfgCountStartAddr, 0x03, dataslength);
@@ -2121,7 +2121,7 @@ namespace Modbus_Gateway_Tools.Models
                             Array.Copy(BitConverter.GetBytes(ReverseBytes((ushort)tempModel.RCFuncCodeSelectedID)), 0, cmdBytes, offset, 2);
                             Array.Copy(BitConverter.GetBytes(ReverseBytes(ushort.Parse(tempModel.RCRegAddr))), 0, cmdBytes, offset + 2, 2);
                             Array.Copy(BitConverter.GetBytes(ReverseBytes(ushort.Parse(tempModel.RCRegCount))), 0, cmdBytes, offset + 4, 2);
-                            Array.Copy(BitConverter.GetBytes(ReverseBytes((ushort)tempModel.RCUpdateMode)), 0, cmdBytes, offset + 6, 2);
+                            Array.Copy(BitConverter.GetBytes(ReverseBytes(tempModel.RCUpdateMode)), 0, cmdBytes, offset + 6, 2);
                             offset += 8;
                         }
 
@@ -2130,7 +2130,7 @@ namespace Modbus_Gateway_Tools.Models
                             Array.Copy(BitConverter.GetBytes(ReverseBytes((ushort)tempModel.ReadRegFuncCodeSelectedID)), 0, cmdBytes, offset, 2);
                             Array.Copy(BitConverter.GetBytes(ReverseBytes(ushort.Parse(tempModel.ReadRegRegAddr))), 0, cmdBytes, offset + 2, 2);
                             Array.Copy(BitConverter.GetBytes(ReverseBytes(ushort.Parse(tempModel.ReadRegRegCount))), 0, cmdBytes, offset + 4, 2);
-                            Array.Copy(BitConverter.GetBytes(ReverseBytes((ushort)tempModel.ReadRegUpdateMode)), 0, cmdBytes, offset + 6, 2);
+                            Array.Copy(BitConverter.GetBytes(ReverseBytes(tempModel.ReadRegUpdateMode)), 0, cmdBytes, offset + 6, 2);
                             offset += 8;
                         }
 
@@ -2139,7 +2139,7 @@ namespace Modbus_Gateway_Tools.Models
                             Array.Copy(BitConverter.GetBytes(ReverseBytes((ushort)tempModel.WCFuncCodeSelectedID)), 0, cmdBytes, offset, 2);
                             Array.Copy(BitConverter.GetBytes(ReverseBytes(ushort.Parse(tempModel.WCAddr))), 0, cmdBytes, offset + 2, 2);
                             Array.Copy(BitConverter.GetBytes(ReverseBytes(ushort.Parse(tempModel.WCCount))), 0, cmdBytes, offset + 4, 2);
-                            Array.Copy(BitConverter.GetBytes(ReverseBytes((ushort)tempModel.WCUpdateMode)), 0, cmdBytes, offset + 6, 2);
+                            Array.Copy(BitConverter.GetBytes(ReverseBytes(tempModel.WCUpdateMode)), 0, cmdBytes, offset + 6, 2);
                             offset += 8;
                         }
 
@@ -2148,7 +2148,7 @@ namespace Modbus_Gateway_Tools.Models
                             Array.Copy(BitConverter.GetBytes(ReverseBytes((ushort)tempModel.WRegFuncCodeSelectedID)), 0, cmdBytes, offset, 2);
                             Array.Copy(BitConverter.GetBytes(ReverseBytes(ushort.Parse(tempModel.WRegRegAddr))), 0, cmdBytes, offset + 2, 2);
                             Array.Copy(BitConverter.GetBytes(ReverseBytes(ushort.Parse(tempModel.WRegRegCount))), 0, cmdBytes, offset + 4, 2);
-                            Array.Copy(BitConverter.GetBytes(ReverseBytes((ushort)tempModel.WRegUpdateMode)), 0, cmdBytes, offset + 6, 2);
+                            Array.Copy(BitConverter.GetBytes(ReverseBytes(tempModel.WRegUpdateMode)), 0, cmdBytes, offset + 6, 2);
                             offset += 8;
                         }
 
@@ -2278,11 +2278,11 @@ namespace Modbus_Gateway_Tools.Models
                     Array.Copy(BitConverter.GetBytes(ReverseBytes((UInt16)_ParametricModbusSource.DataTotalLen)), 0, s, 2, 2);
                     if (_mFunCodeDataLenDic.ContainsKey(0x10))
                     {
-                        _mFunCodeDataLenDic[0x10] = (ushort)(4);
+                        _mFunCodeDataLenDic[0x10] = 4;
                     }
                     else
                     {
-                        _mFunCodeDataLenDic.Add(0x10, (ushort)(4));
+                        _mFunCodeDataLenDic.Add(0x10, 4);
                     }
                     Writedatas = EncodingModbusWriteDatas(ParametricModbusStartAddr, 2, s);
                 }
@@ -2368,11 +2368,11 @@ namespace Modbus_Gateway_Tools.Models
                 Array.Copy(BitConverter.GetBytes(ReverseBytes((UInt16)_tempAddress)), 0, s, 0, 2);
                 if (_mFunCodeDataLenDic.ContainsKey(0x10))
                 {
-                    _mFunCodeDataLenDic[0x10] = (ushort)2;
+                    _mFunCodeDataLenDic[0x10] = 2;
                 }
                 else
                 {
-                    _mFunCodeDataLenDic.Add(0x10, (ushort)2);
+                    _mFunCodeDataLenDic.Add(0x10, 2);
                 }
                 Writedatas = EncodingModbusWriteDatas(0x18, 0x01, s);
                 Thread.Sleep(100);
@@ -2487,11 +2487,11 @@ namespace Modbus_Gateway_Tools.Models
                 Array.Copy(BitConverter.GetBytes(ReverseBytes((UInt16)_tempAddress)), 0, s, 0, 2);
                 if (_mFunCodeDataLenDic.ContainsKey(0x10))
                 {
-                    _mFunCodeDataLenDic[0x10] = (ushort)2;
+                    _mFunCodeDataLenDic[0x10] = 2;
                 }
                 else
                 {
-                    _mFunCodeDataLenDic.Add(0x10, (ushort)2);
+                    _mFunCodeDataLenDic.Add(0x10, 2);
                 }
                 Writedatas = EncodingModbusWriteDatas(0x19, 0x01, s);
                 Thread.Sleep(100);
@@ -2515,14 +2515,14 @@ namespace Modbus_Gateway_Tools.Models
             {
                 if (_mFunCodeDataLenDic.ContainsKey(0x10))
                 {
-                    _mFunCodeDataLenDic[0x10] = (ushort)2;
+                    _mFunCodeDataLenDic[0x10] = 2;
                 }
                 else
                 {
-                    _mFunCodeDataLenDic.Add(0x10, (ushort)2);
+                    _mFunCodeDataLenDic.Add(0x10, 2);
                 }
                 byte[] data = new byte[2];
-                Array.Copy(BitConverter.GetBytes(ReverseBytes((UInt16)1)), 0, data, 0, 2);
+                Array.Copy(BitConverter.GetBytes(ReverseBytes(1)), 0, data, 0, 2);
                 byte[] datas = EncodingModbusWriteDatas(0x0C55, 0x01, data);
 
                 _FuncCode = 0x80;
