@@ -1152,7 +1152,7 @@ namespace Modbus_Gateway_Tools.Models
                 _FuncCode = FUNCCODE.DEVICE_INFO;
 
                 //封包数据发包数据
-                ushort startAddr = (ushort)FFManufatureStartAddr;
+                ushort startAddr = FFManufatureStartAddr;
 
                 byte[] dataPackage = EncodingModbusReadDatas(startAddr, FFManufatureRegCount);
 
@@ -1424,7 +1424,7 @@ namespace Modbus_Gateway_Tools.Models
                 // The single register at address 0 holds the protocol type code. A value the
                 // Protocol enum does not define still casts, and ToString then returns the number
                 // itself as text.
-                int code = (int)ReverseBytes(BitConverter.ToUInt16(datas, 0));
+                int code = ReverseBytes(BitConverter.ToUInt16(datas, 0));
                 Protocol protocol = (Protocol)code;
                 _ProtocolTypeCode = code;
                 _DevInfo.ProtocolType = protocol.ToString();
@@ -1489,7 +1489,7 @@ namespace Modbus_Gateway_Tools.Models
                 // on the int gives lowercase hex without a prefix; a negative int prints as its
                 // eight two's-complement digits. Only the part after "0x" is upper-cased before
                 // the comparison. Any other value, zero included, sets SelectedID to 0.
-                if ("0x" + (Convert.ToString((int)(ReverseBytes(BitConverter.ToUInt16(datas, 0))) << 16 | (int)ReverseBytes(BitConverter.ToUInt16(datas, 2)), 16)).ToUpper() == "0xFEDCCDEF") 
+                if ("0x" + (Convert.ToString(ReverseBytes(BitConverter.ToUInt16(datas, 0)) << 16 | ReverseBytes(BitConverter.ToUInt16(datas, 2)), 16)).ToUpper() == "0xFEDCCDEF") 
                 {
                     _PublicInfoList[0].SelectedID = 1; //FF勾选
                 }
@@ -2153,7 +2153,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.ANALOG_INPUT_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.ANALOG_INPUT_INFO_WRITE, 0, _CommSerial.PortName);
                     return;
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2238,7 +2238,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.ANALOG_OUTPUT_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.ANALOG_OUTPUT_INFO_WRITE, 0, _CommSerial.PortName);
                     return;
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2307,7 +2307,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.DIGITAL_INPUT_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.DIGITAL_INPUT_INFO_WRITE, 0, _CommSerial.PortName);
                     return;
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2370,7 +2370,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.DIGITAL_OUTPUT_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.DIGITAL_OUTPUT_INFO_WRITE, 0, _CommSerial.PortName);
                     return;
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2432,7 +2432,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.FLOATSETTING_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.FLOATSETTING_INFO_WRITE, 0, _CommSerial.PortName);
                     return;
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2500,7 +2500,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.USIGN32_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.USIGN32_INFO_WRITE, 0, _CommSerial.PortName);
                     return;
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2569,7 +2569,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.USIGN16_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.USIGN16_INFO_WRITE, 0, _CommSerial.PortName);
                     return;
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2640,7 +2640,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.USIGN8_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.USIGN8_INFO_WRITE, 0, _CommSerial.PortName);
                     return; 
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2710,7 +2710,7 @@ namespace Modbus_Gateway_Tools.Models
                     {
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(FUNCCODE.OCTETSTR_INFO_WRITE, (byte)0, _CommSerial.PortName);
+                    _StateInfoleCallback(FUNCCODE.OCTETSTR_INFO_WRITE, 0, _CommSerial.PortName);
                     return; 
                 }
                 //连接模式 2 + 数据格式 2+地址 2 +功能码（高低两位）2
@@ -2774,17 +2774,17 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_AnalogInputInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
                 // 0x0018 is register 24, the first of the nine enable-flag registers, which the
                 // general-settings read returns at byte offset 46.
-                dataPackage = EncodingModbusWriteDatas((ushort)0x0018, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x0018, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.AI_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.AI_ISCHECKED_WRITE);
@@ -2807,17 +2807,17 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_AnalogOutputInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
                 // 0x19 to 0x20 follow the same order as _IsCheckedList: AO, DI, DO, float, U32,
                 // U16, U8, octet.
-                dataPackage = EncodingModbusWriteDatas((ushort)0x0019, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x0019, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.AO_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.AO_ISCHECKED_WRITE);
@@ -2841,15 +2841,15 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_DigitalInputInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
-                dataPackage = EncodingModbusWriteDatas((ushort)0x001A, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x001A, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.DI_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.DI_ISCHECKED_WRITE);
@@ -2872,15 +2872,15 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_DigitalOutputInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
-                dataPackage = EncodingModbusWriteDatas((ushort)0x001B, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x001B, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.DO_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.DO_ISCHECKED_WRITE);
@@ -2904,15 +2904,15 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_FloatDatasInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
-                dataPackage = EncodingModbusWriteDatas((ushort)0x001C, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x001C, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.FLOAT_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.FLOAT_ISCHECKED_WRITE);
@@ -2935,15 +2935,15 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_USIGN32DatasInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
-                dataPackage = EncodingModbusWriteDatas((ushort)0x001D, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x001D, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.UNSIGN32_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.UNSIGN32_ISCHECKED_WRITE);
@@ -2966,15 +2966,15 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_USIGN16DatasInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
-                dataPackage = EncodingModbusWriteDatas((ushort)0x001E, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x001E, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.UNSIGN16_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.UNSIGN16_ISCHECKED_WRITE);
@@ -2997,15 +2997,15 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_USIGN8DatasInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
-                dataPackage = EncodingModbusWriteDatas((ushort)0x001F, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x001F, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.UNSIGN8_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.UNSIGN8_ISCHECKED_WRITE);
@@ -3028,15 +3028,15 @@ namespace Modbus_Gateway_Tools.Models
                 ushort isEnable = 0;
                 if (_OctetInfoList[0].IsChecked)
                 {
-                    isEnable = (ushort)1;
+                    isEnable = 1;
                 }
                 else
                 {
-                    isEnable = (ushort)0;
+                    isEnable = 0;
                 }
                 datain = new byte[2];
                 Array.Copy(BitConverter.GetBytes(ReverseBytes(isEnable)), 0, datain, 0, 2);
-                dataPackage = EncodingModbusWriteDatas((ushort)0x0020, 1, datain);
+                dataPackage = EncodingModbusWriteDatas(0x0020, 1, datain);
                 System.Threading.Thread.Sleep(100);
                 _FuncCode = FUNCCODE.OCTET_ISCHECKED_WRITE;
                 _CommSerial.SendSerialDatas(dataPackage, FUNCCODE.OCTET_ISCHECKED_WRITE);
@@ -3232,7 +3232,7 @@ namespace Modbus_Gateway_Tools.Models
                         _WriteIndex = 10;//用于结束批量写数据数据任务
                         m_WriteAllThreadPause.Set();
                     }
-                    _StateInfoleCallback(_FuncCode, (byte)_StatusCode, _CommSerial.PortName);
+                    _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                     return false;
                 }
 
@@ -3244,7 +3244,7 @@ namespace Modbus_Gateway_Tools.Models
                 // one-byte zero array.
                 if (funcCode <= 0x32)
                 {
-                    msglength = (ushort)datas[2];
+                    msglength = datas[2];
                     arry = new byte[msglength];
                     Array.Copy(datas, 3, arry, 0, msglength);
                     
