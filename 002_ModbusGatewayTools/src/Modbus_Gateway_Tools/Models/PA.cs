@@ -545,7 +545,7 @@ namespace Modbus_Gateway_Tools.Models
             try
             {
                 _FuncCode = (byte)PAFunctionCodeList.ReadDevMftFunode;
-                UInt16 startAddr = (UInt16)PAManufatureStartAddr;
+                UInt16 startAddr = PAManufatureStartAddr;
                 // Reads only the first two registers at 4000, the manufacturer ID and device type
                 // for the overview.
                 byte[] packet = EncodingModbusReadDatas(startAddr, PAManufatureRegCount);
@@ -799,7 +799,7 @@ namespace Modbus_Gateway_Tools.Models
             try
             {
                 _FuncCode = (byte)PAFunctionCodeList.ReadDevExclusiveFunode;
-                UInt16 startAddr = (UInt16)PAManufatureStartAddr;
+                UInt16 startAddr = PAManufatureStartAddr;
                 // Same base as ReadDeviceInfo, but reads 0x31 = 49 registers (98 bytes), the whole
                 // block that HandleRqtExclusiveDatas parses.
                 byte[] packet = EncodingModbusReadDatas(startAddr, PAExclusiveRegCount);
@@ -825,7 +825,7 @@ namespace Modbus_Gateway_Tools.Models
                 _FuncCode = (byte)PAFunctionCodeList.ReadDevSwitchFunode;
                 // 0x0FD0 = 4048 = PAManufatureStartAddr + 48, the register at byte 96 of the
                 // exclusive block, read on its own.
-                UInt16 startAddr = (UInt16)0x0FD0;
+                UInt16 startAddr = 0x0FD0;
                 byte[] packet = EncodingModbusReadDatas(startAddr, 1);
 
                 Thread.Sleep(100);
@@ -856,7 +856,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 // 设备数据封包
                 dataloadpacket[0] = Address;
-                dataloadpacket[1] = (byte)ReadFunctionCode;
+                dataloadpacket[1] = ReadFunctionCode;
                 dataloadpacket[2] = (byte)(startAddr >> 8);
                 dataloadpacket[3] = (byte)(startAddr & 0xFF);
                 dataloadpacket[4] = (byte)(length >> 8);
@@ -1169,7 +1169,7 @@ namespace Modbus_Gateway_Tools.Models
             try
             {
                 // 设置协议类型
-                int protocolType = (int)ReverseBytes(BitConverter.ToUInt16(datas, 0));
+                int protocolType = ReverseBytes(BitConverter.ToUInt16(datas, 0));
                 // A code with no matching Protocol member still casts, and ToString then returns
                 // the number as text.
                 Protocol pt = (Protocol)protocolType;
@@ -1287,9 +1287,9 @@ namespace Modbus_Gateway_Tools.Models
 
                 // Three registers, each shown as four hex digits, make a 12-character serial. For
                 // example, 0x0012, 0x3456 and 0x789A give "00123456789A".
-                string SerialNum1 = Convert.ToString((int)ReverseBytes(BitConverter.ToUInt16(datas, 4)), 16).PadLeft(4, '0');
-                string SerialNum2 = Convert.ToString((int)ReverseBytes(BitConverter.ToUInt16(datas, 6)), 16).PadLeft(4, '0');
-                string SerialNum3 = Convert.ToString((int)ReverseBytes(BitConverter.ToUInt16(datas, 8)), 16).PadLeft(4, '0');
+                string SerialNum1 = Convert.ToString(ReverseBytes(BitConverter.ToUInt16(datas, 4)), 16).PadLeft(4, '0');
+                string SerialNum2 = Convert.ToString(ReverseBytes(BitConverter.ToUInt16(datas, 6)), 16).PadLeft(4, '0');
+                string SerialNum3 = Convert.ToString(ReverseBytes(BitConverter.ToUInt16(datas, 8)), 16).PadLeft(4, '0');
                 _PublicInfoList[1].Values =  (SerialNum1 + SerialNum2 + SerialNum3).PadLeft(12, '0').ToUpper();
 
                 // Entries 2–10 are the entry counts of the AI, AO, DI, DO, Float, UNSIGN32,
@@ -1787,15 +1787,15 @@ namespace Modbus_Gateway_Tools.Models
             try
             {
                 // 厂商ID
-                _ExclusiveParamsInfoList.ManufacturerID = Convert.ToString((int)ReverseBytes(BitConverter.ToUInt16(datas, 0)), 16).PadLeft(4, '0').ToUpper();
+                _ExclusiveParamsInfoList.ManufacturerID = Convert.ToString(ReverseBytes(BitConverter.ToUInt16(datas, 0)), 16).PadLeft(4, '0').ToUpper();
                 // 设备ID
-                _ExclusiveParamsInfoList.DevID = Convert.ToString((int)ReverseBytes(BitConverter.ToUInt16(datas, 2)), 16).PadLeft(4, '0').ToUpper();
+                _ExclusiveParamsInfoList.DevID = Convert.ToString(ReverseBytes(BitConverter.ToUInt16(datas, 2)), 16).PadLeft(4, '0').ToUpper();
                 // Block layout in bytes from register 4000: 0 manufacturer ID, 2 device ID, 4
                 // profile, 6–21 device type, 22–37 serial, 38–69 authentication, 70–85
                 // installation time, 86 enable, 90 data type, 92 address, 94 function code, 96 the
                 // switch register. IDs are shown as four upper-case hex digits, so 0x1A becomes
                 // "001A".
-                _ExclusiveParamsInfoList.Profile = Convert.ToString((int)ReverseBytes(BitConverter.ToUInt16(datas, 4)), 16).PadLeft(4, '0').ToUpper();
+                _ExclusiveParamsInfoList.Profile = Convert.ToString(ReverseBytes(BitConverter.ToUInt16(datas, 4)), 16).PadLeft(4, '0').ToUpper();
 
                 // 设备类型
                 byte[] byteDevType = new byte[16];
@@ -1841,7 +1841,7 @@ namespace Modbus_Gateway_Tools.Models
                 _ExclusiveParamsInfoList.InstallationTime = Encoding.Default.GetString(byteInstallationTime).Replace("\0","");
 
                 // 使能
-                if (1 == (int)ReverseBytes(BitConverter.ToUInt16(datas, 86)))
+                if (1 == ReverseBytes(BitConverter.ToUInt16(datas, 86)))
                 {
                     // Only the value 1 counts as enabled; any other value reads as disabled.
                     _ExclusiveParamsInfoList.IsEnabled = true;
@@ -1854,13 +1854,13 @@ namespace Modbus_Gateway_Tools.Models
                 _ExclusiveParamsInfoList.SelectedDataTypeID = ReverseBytes(BitConverter.ToUInt16(datas, 90));
 
                 // 地址
-                _ExclusiveParamsInfoList.Addr = Convert.ToString((int)ReverseBytes(BitConverter.ToUInt16(datas, 92)), 10);
+                _ExclusiveParamsInfoList.Addr = Convert.ToString(ReverseBytes(BitConverter.ToUInt16(datas, 92)), 10);
 
                 //功能码
                 _ExclusiveParamsInfoList.SelectedFunCodeID = ReverseBytes(BitConverter.ToUInt16(datas, 94));
 
                 //第一次上电状态
-                if (0 == (int)ReverseBytes(BitConverter.ToUInt16(datas, 96)))
+                if (0 == ReverseBytes(BitConverter.ToUInt16(datas, 96)))
                 {
                     // This is the register at byte 96 (4048 = 0x0FD0), and zero maps to
                     // IsEnableSet true here. ReadSwitchInfo reads the same register later in the
@@ -2510,7 +2510,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 // 设备数据封包准备
                 dataloadpacket[0] = Address;
-                dataloadpacket[1] = (byte)WriteFunctionCode;
+                dataloadpacket[1] = WriteFunctionCode;
                 dataloadpacket[2] = (byte)(startAddr >> 8);
                 dataloadpacket[3] = (byte)(startAddr & 0xFF);
                 dataloadpacket[4] = (byte)(regCount >> 8);
