@@ -635,7 +635,7 @@ namespace Modbus_Gateway_Tools.Models
                             }
                             else
                             {
-                                PerFrameRegCount = (ushort)50;
+                                PerFrameRegCount = 50;
                             }
                             byte[] data = new byte[PerFrameRegCount * 2];
                             int sendIndex = 0;
@@ -905,7 +905,7 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         else
                         {
-                            PerFrameRegCount = (ushort)100;
+                            PerFrameRegCount = 100;
                         }
                         _FuncCode = (byte)ModbusFunCode.RqtInputDatas;
                         // Frame i starts at 1000 + 100 * i, so the last frame begins at 3400.
@@ -988,7 +988,7 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         else
                         {
-                            PerFrameRegCount = (ushort)100;
+                            PerFrameRegCount = 100;
                         }
                         if (_ReadSignalStop.WaitOne(0))
                         {
@@ -1077,7 +1077,7 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         else
                         {
-                            PerFrameRegCount = (ushort)100;
+                            PerFrameRegCount = 100;
                         }
                         byte[] data = new byte[PerFrameRegCount * 2];
                         for (int k = 0; k < (PerFrameRegCount * 2); k++)
@@ -1593,7 +1593,7 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     else
                     {
-                        PerFrameRegCount = (ushort)125;
+                        PerFrameRegCount = 125;
                     }
                     _FuncCode = (byte)ModbusFunCode.GetCustomCMD;
                     // Frame start: 0x0E1B, then 0x0E98.
@@ -1716,7 +1716,7 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         else
                         {
-                            PerFrameRegCount = (ushort)50;
+                            PerFrameRegCount = 50;
                         }
                         byte[] data = new byte[PerFrameRegCount * 2];
                         int sendIndex = 0;
@@ -2250,8 +2250,8 @@ namespace Modbus_Gateway_Tools.Models
                     _GatewayStatus.DevOnlineStatusData[i] = tmpBit;
                 }
                 // Versions are scaled by 100: 0x0065 = 101 gives 1.01.
-                _GatewayStatus.SoftVersion = (float)ReverseBytes(BitConverter.ToUInt16(datas, 8))*1.0f/100;
-                _GatewayStatus.HardVersion = (float)ReverseBytes(BitConverter.ToUInt16(datas, 10)) * 1.0f / 100;
+                _GatewayStatus.SoftVersion = ReverseBytes(BitConverter.ToUInt16(datas, 8))*1.0f/100;
+                _GatewayStatus.HardVersion = ReverseBytes(BitConverter.ToUInt16(datas, 10)) * 1.0f / 100;
                 _GatewayStatus.WorkMode = datas[12];
                 if (_UpdateDatasDispCallback != null)
                 {
