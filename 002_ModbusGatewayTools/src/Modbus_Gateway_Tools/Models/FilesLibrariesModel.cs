@@ -507,7 +507,7 @@ namespace Modbus_Gateway_Tools.Models
                     foreach (XElement LoopModbusCMDDatas in LoopModbusCMDXml.Nodes())
                     {
                         //存入本地集合
-                        _DPLoopModbusCMDDatasList.Add((LoopModbusCMDDatas as XElement).Value.Trim());
+                        _DPLoopModbusCMDDatasList.Add(LoopModbusCMDDatas.Value.Trim());
                     }
                 }
             }

@@ -209,7 +209,7 @@ namespace Modbus_Gateway_Tools.Models
                     if (_TimeOutCount >= 3) //超时3次表示超时离线
                     {
                         _TimeOutCount = 0;
-                        this._OnlineCallback((byte)_FuncCode, 6, _CommSerial.PortName);
+                        this._OnlineCallback(_FuncCode, 6, _CommSerial.PortName);
                         return;
                     }
                     // Only the online request (function 0x00) is retried. Other requests just
@@ -340,7 +340,7 @@ namespace Modbus_Gateway_Tools.Models
                 if (((datas[1] & 0x80) == 0x80) || ((datas[1] & 0x90) == 0x90))
                 {
                     _StatusCode = datas[2];
-                    this._OnlineCallback((byte)_FuncCode, _StatusCode, _CommSerial.PortName);
+                    this._OnlineCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                     return false;
                 }
                 _StatusCode = 0;
@@ -361,11 +361,11 @@ namespace Modbus_Gateway_Tools.Models
                     if (!HandleRqtOnlineDatas(content))
                     {
                         // Status 8 reports a reply whose protocol type is unknown or unreadable.
-                        this._OnlineCallback((byte)_FuncCode, 8, _CommSerial.PortName);
+                        this._OnlineCallback(_FuncCode, 8, _CommSerial.PortName);
                         return false;
                     }
                 }
-                this._OnlineCallback((byte)_FuncCode, _StatusCode, _CommSerial.PortName);
+                this._OnlineCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
             }
             catch (Exception ex)
             {
