@@ -204,7 +204,7 @@ namespace Modbus_Gateway_Tools.Views
                 int inputRealLen = 0;
                 for (int i = 0; i < vModel.CMDCountSelectedID; i++)
                 {
-                    DP_LoopModbus loopModbus = (DP_LoopModbus)modbuses[i];
+                    DP_LoopModbus loopModbus = modbuses[i];
                     // Codes 1, 2, 5 and 15 add the count as it is, and codes 3, 4, 6 and 16 add
                     // 16 bits per register. Any other code adds nothing.
                     switch (loopModbus.SelectFunCodeID)

@@ -927,16 +927,16 @@ namespace Modbus_Gateway_Tools.Views
 
                             if (_LISVValue > sv.VerticalOffset)  //说明是下拉
                             {
-                                disFloat = (float)(disInt * 32);
+                                disFloat = disInt * 32;
                             }
                             else    //说明是上拉
                             {
-                                disFloat = (float)((disInt + 1) * 32);
+                                disFloat = (disInt + 1) * 32;
                             }
                         }
                         else
                         {
-                            disFloat = (float)(disInt * 32);
+                            disFloat = disInt * 32;
                         }
                         sv.ScrollToVerticalOffset(disFloat);
                         // Each row covers 8 address units. For example, row 3 gives start 1024.
@@ -986,16 +986,16 @@ namespace Modbus_Gateway_Tools.Views
                                 // _LOSVValue as the previous offset.
                                 if (_LOSVValue > sv.VerticalOffset)  //说明是下拉
                                 {
-                                    disFloat = (float)(disInt * 32);
+                                    disFloat = disInt * 32;
                                 }
                                 else    //说明是上拉
                                 {
-                                    disFloat = (float)((disInt + 1) * 32);
+                                    disFloat = (disInt + 1) * 32;
                                 }
                             }
                             else
                             {
-                                disFloat = (float)(disInt * 32);
+                                disFloat = disInt * 32;
                             }
 
                             sv.ScrollToVerticalOffset(disFloat);
