@@ -49,7 +49,7 @@ namespace Modbus_Gateway_Tools
                 }
 
                 // A leaf is a device under a port, so its parent's header gives the port name.
-                if (item.HasItems == false)
+                if (!item.HasItems)
                 {
                     item = item.Parent as TreeViewItem;
                 }

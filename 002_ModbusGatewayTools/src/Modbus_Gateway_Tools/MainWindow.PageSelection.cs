@@ -53,7 +53,7 @@ namespace Modbus_Gateway_Tools
                 {
                     // A leaf page node is replaced by its parent so that the header names the
                     // channel. A node with children is taken as the channel itself.
-                    if (tmpItem.HasItems == false)
+                    if (!tmpItem.HasItems)
                     {
                         tmpItem = tmpItem.Parent as TreeViewItem;
                     }

@@ -63,7 +63,7 @@ namespace Modbus_Gateway_Tools
 
         private void Print_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Cancelled == true)
+            if (e.Cancelled)
             {
                 // HelpInfo is bound to the LangText key through LanguageSource instead of being
                 // given a fixed string. The message box, by contrast, gets the text resolved once.

@@ -226,7 +226,7 @@ namespace Modbus_Gateway_Tools
                 // device; a child that has children is used as the device itself.
                 if (SelDev.Parent is TreeViewItem)
                 {
-                    if (SelDev.HasItems == false)
+                    if (!SelDev.HasItems)
                     {
                         SelDev = (SelDev.Parent as TreeViewItem);
                     }
@@ -274,7 +274,7 @@ namespace Modbus_Gateway_Tools
                 }
                 if (SelDev.Parent is TreeViewItem)
                 {
-                    if (SelDev.HasItems == false)
+                    if (!SelDev.HasItems)
                     {
                         SelDev = (SelDev.Parent as TreeViewItem);
                     }
@@ -322,7 +322,7 @@ namespace Modbus_Gateway_Tools
                 }
                 if (SelDev.Parent is TreeViewItem)
                 {
-                    if (SelDev.HasItems == false)
+                    if (!SelDev.HasItems)
                     {
                         SelDev = (SelDev.Parent as TreeViewItem);
                     }
