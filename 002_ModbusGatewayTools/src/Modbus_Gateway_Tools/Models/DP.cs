@@ -520,7 +520,7 @@ namespace Modbus_Gateway_Tools.Models
         /// </summary>
         private void ReadAllDoWork()
         {
-            while (m_ReadAllThreadPause.WaitOne() == true)
+            while (m_ReadAllThreadPause.WaitOne())
             {
                 try
                 {
@@ -561,7 +561,7 @@ namespace Modbus_Gateway_Tools.Models
         /// </summary>
         private void WriteAllDoWork()
         {
-            while (m_WriteAllThreadPause.WaitOne() == true)
+            while (m_WriteAllThreadPause.WaitOne())
             {
                 try
                 {
