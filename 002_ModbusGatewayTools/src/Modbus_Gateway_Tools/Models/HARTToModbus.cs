@@ -679,7 +679,7 @@ namespace Modbus_Gateway_Tools.Models
                             // or exception reply. Those failure paths also raise the finish flag,
                             // which stops the loop after this frame.
                             SetCustomCMDControl.WaitOne();
-                            if (_SetCustomCMDFinish == true)
+                            if (_SetCustomCMDFinish)
                             {
                                 _SetCustomCMDFinish = false;
                                 ReportStatusFlag = true;
@@ -924,14 +924,14 @@ namespace Modbus_Gateway_Tools.Models
                         {
                             _GetAllInputDatasFinish = true;
                         }
-                        if (_GetAllInputDatasFinish == true)
+                        if (_GetAllInputDatasFinish)
                         {
                             _GetAllInputDatasFinish = false;
                             _GetAllInputDatasFlagStart = false;
                             ReportStatusFlag = true;
                             // The display is refreshed only for a pass that was neither stopped
                             // nor ended by an error.
-                            if (_UpdateDatasDispCallback != null && StopReadDataFlag == false && _StatusCode == (byte)ErrorCode.NoError)
+                            if (_UpdateDatasDispCallback != null && !StopReadDataFlag && _StatusCode == (byte)ErrorCode.NoError)
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtInputDatas, _CommSerial.PortName);
                             }                           
@@ -1010,11 +1010,11 @@ namespace Modbus_Gateway_Tools.Models
                         {
                             _GetAllOutputDatasFinish = true;
                         }
-                        if (_GetAllOutputDatasFinish == true)
+                        if (_GetAllOutputDatasFinish)
                         {
                             _GetAllOutputDatasFinish = false;
                             ReportStatusFlag = true;
-                            if (_UpdateDatasDispCallback!=null&&StopReadDataFlag ==false&&_StatusCode == (byte)ErrorCode.NoError)
+                            if (_UpdateDatasDispCallback!=null&&!StopReadDataFlag&&_StatusCode == (byte)ErrorCode.NoError)
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtOutputDatas, _CommSerial.PortName);
                             }
@@ -1101,7 +1101,7 @@ namespace Modbus_Gateway_Tools.Models
                         {
                             _SetAllOutputDatasFinish = true;
                         }
-                        if (_SetAllOutputDatasFinish == true)
+                        if (_SetAllOutputDatasFinish)
                         {
                             _SetAllOutputDatasFinish = false;
                             _SetAllOutputDatasFlagStart = false;
@@ -1313,7 +1313,7 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     return false;
                 }
-                if (CRCCheckResult(datas) == false)
+                if (!CRCCheckResult(datas))
                 {
                     m_LogToFile.Writelog("CRC错误！！！！！！！！！！！！！！！！！！！！！");
                     _StatusCode = (byte)ErrorCode.Error;
@@ -1464,7 +1464,7 @@ namespace Modbus_Gateway_Tools.Models
                         // release, as the released worker clears it.
                         bool setCustomCMDFinish = _SetCustomCMDFinish;
                         SetCustomCMDControl.Set();
-                        if (setCustomCMDFinish == true)
+                        if (setCustomCMDFinish)
                         {
                             _StateInfoleCallback(funcCode, _StatusCode, _CommSerial.PortName);
                             if (_WriteAllFlagStart)
@@ -1612,7 +1612,7 @@ namespace Modbus_Gateway_Tools.Models
                         _GetCustomCMDFinish = true;
                     }
                     GetCustomCMDControl.WaitOne();
-                    if (_GetCustomCMDFinish == true)
+                    if (_GetCustomCMDFinish)
                     {
                         _GetCustomCMDFinish = false;
                         if (_ReadAllFlagStart)
@@ -1746,7 +1746,7 @@ namespace Modbus_Gateway_Tools.Models
                             _SetCustomCMDFinish = true;
                         }
                         SetCustomCMDControl.WaitOne();
-                        if (_SetCustomCMDFinish == true)
+                        if (_SetCustomCMDFinish)
                         {
                             _SetCustomCMDFinish = false;
                             SetCustomCMD = false;
