@@ -436,7 +436,7 @@ namespace Modbus_Gateway_Tools.Views
         {
             // The address controls are editable only while the box is checked and IsEnableSet is
             // true.
-            if (((CheckBox)sender).IsChecked == true && _PAParamsViewModel.IsEnableSet == true)
+            if (((CheckBox)sender).IsChecked == true && _PAParamsViewModel.IsEnableSet)
             {
                 cbFunCode.IsEnabled = true;
                 cbDataType.IsEnabled = true;
@@ -477,7 +477,7 @@ namespace Modbus_Gateway_Tools.Views
         {
             bool tmp = (bool)values[0];
             bool tmp1 = (bool)values[1];
-            if (tmp != true || tmp1 != true)
+            if (!tmp || !tmp1)
             {
                 return false;
             }
