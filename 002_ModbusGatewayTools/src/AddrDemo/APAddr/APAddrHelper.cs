@@ -287,7 +287,6 @@ namespace AddrDemo.APAddr
             }
             catch (SystemException ex)
             {
-                string s = ex.Message;
             }
             return r;
         }

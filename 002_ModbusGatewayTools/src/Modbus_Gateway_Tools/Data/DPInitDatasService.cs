@@ -42,7 +42,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
             return _PublicInfoData;
         }
@@ -76,7 +75,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
             return _ExclusiveParametersData;
         }

@@ -52,7 +52,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string s = ex.Message;
             }
             // This returns null if the first call fails, because the catch above does not assign
             // the field.
@@ -82,7 +81,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch(SystemException ex)
             {
-                string s = ex.Message;
             }
             return _ModbusCfgInfoData;
         }
@@ -106,7 +104,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string s = ex.Message;
             }
             return _CMDDataGridDatas;
         }

@@ -113,7 +113,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -157,7 +156,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return AnalogInputInitDatas;
         }
@@ -198,7 +196,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -242,7 +239,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return AnalogOutputInitDatas;
         }
@@ -267,7 +263,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -308,7 +303,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _DigitalInputInitDatas;
         }
@@ -333,7 +327,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -375,7 +368,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _DigitalOutputInitDatas;
         }
@@ -398,7 +390,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -441,7 +432,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _FloatInitDatas;
         }
@@ -466,7 +456,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -507,7 +496,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _UNSIGN32InitDatas;
         }
@@ -531,7 +519,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -572,7 +559,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _UNSIGN16InitDatas;
         }
@@ -595,7 +581,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -637,7 +622,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _UNSIGN8InitDatas;
         }
@@ -660,7 +644,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
       
@@ -703,7 +686,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _OctetStrInitDatas;
         }
@@ -727,7 +709,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
 

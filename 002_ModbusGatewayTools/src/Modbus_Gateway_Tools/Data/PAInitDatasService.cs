@@ -67,7 +67,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
             return _PublicInfoData;
         }
@@ -104,7 +103,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return AnalogInputInitDatas;
@@ -139,7 +137,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return AnalogOutputInitDatas;
@@ -173,7 +170,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return _DigitalInputInitDatas;
@@ -206,7 +202,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return _DigitalOutputInitDatas;
@@ -241,7 +236,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return _FloatInitDatas;
@@ -274,7 +268,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return _UNSIGN32InitDatas;
@@ -307,7 +300,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return _UNSIGN16InitDatas;
@@ -341,7 +333,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return _UNSIGN8InitDatas;
@@ -375,7 +366,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                string str = ex.Message;
             }
 
             return _OctetStrInitDatas;
