@@ -668,7 +668,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string errmessage = ex.Message;
                 // Binding to the LangText indexer, rather than setting the text once, lets the
                 // message follow a later language switch.
                 Binding text = new Binding("LangText[Msg_DLDGFail]");
@@ -751,7 +750,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string errmessage = ex.Message;
                 Binding text = new Binding("LangText[Msg_DLDGFail]");
                 text.Source = LanguageSource;
                 HelpInfo.SetBinding(TextBlock.TextProperty, text);
@@ -773,7 +771,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string errmessage = ex.Message;
                 Binding text = new Binding("LangText[Msg_DLDGFail]");
                 text.Source = LanguageSource;
                 HelpInfo.SetBinding(TextBlock.TextProperty, text);
@@ -794,7 +791,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string errmessage = ex.Message;
                 Binding text = new Binding("LangText[Msg_DLDGFail]");
                 text.Source = LanguageSource;
                 HelpInfo.SetBinding(TextBlock.TextProperty, text);
@@ -816,7 +812,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string errmessage = ex.Message;
                 Binding text = new Binding("LangText[Msg_DLDGFail]");
                 text.Source = LanguageSource;
                 HelpInfo.SetBinding(TextBlock.TextProperty, text);

@@ -63,7 +63,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string errMsg = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_DLDGFail]") { Source = LanguageSource });
                 this.WriteExceptionLog(ex);
             }

@@ -615,7 +615,6 @@ namespace Modbus_Gateway_Tools
             }
             catch(Exception e)
             {
-                string a = e.Message;
                 // This is a binding path, not display text. It indexes the LangText property of
                 // LanguageSource with the key Msg_CreateFileFail, so the key must match an entry
                 // in that table exactly, including case.

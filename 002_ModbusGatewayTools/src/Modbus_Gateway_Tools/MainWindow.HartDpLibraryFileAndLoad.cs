@@ -93,7 +93,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (System.Exception ex)
             {
-                string s = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_CreateFileFail]") { Source = LanguageSource });
                 //写日志//
                 WriteExceptionLog(ex);//ModbusGWcfg
@@ -256,7 +255,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (System.Exception ex)
             {
-                string s = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_CreateFileFail]") { Source = LanguageSource });
                 //写日志//
                 WriteExceptionLog(ex);//ModbusGWcfg
@@ -367,7 +365,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_LoadFileFail]") { Source = LanguageSource });
                 //写日志//
                 WriteExceptionLog(ex);//ModbusGWcfg

@@ -1004,7 +1004,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                var _s = ex.Message;
                 // Only SystemException is caught. This covers the parse, index, key and null
                 // errors possible above. Whatever ran before the failure, such as refreshed menus
                 // or a cleared GrdContent, stays in place, and the error is only logged.
