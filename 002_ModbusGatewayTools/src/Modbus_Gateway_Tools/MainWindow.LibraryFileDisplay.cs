@@ -301,7 +301,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
 
@@ -385,7 +384,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
 
@@ -431,7 +429,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -473,7 +470,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -514,7 +510,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -556,7 +551,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -587,7 +581,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -617,7 +610,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -646,7 +638,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -675,7 +666,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException e)
             {
-                var str = e.Message;
                 WriteExceptionLog(e);
             }
         }

@@ -334,7 +334,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string strError = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_AllSearchFail]") { Source = LanguageSource });
                 WriteExceptionLog(ex);
             }
@@ -418,7 +417,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string strError = ex.Message;
                 _SearchAutoReset.Set();
                 WriteExceptionLog(ex);
             }
@@ -531,7 +529,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string strErr = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_BulkDownloadFail]") { Source = LanguageSource });
                 WriteExceptionLog(ex);
             }
@@ -815,7 +812,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string er = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PrintFail]") { Source = LanguageSource });
                 WriteExceptionLog(ex);
             }

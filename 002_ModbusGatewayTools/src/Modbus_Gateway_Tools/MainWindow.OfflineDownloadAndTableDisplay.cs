@@ -172,7 +172,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                var vv = ex.Message;
                 // Any system exception during setup shows the download-failed text and is logged.
                 // No message box is shown.
                 HelpInfo.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("LangText[Msg_DLOfflineFail]") { Source = LanguageSource});
@@ -573,7 +572,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException sysex)
             {
-                var vv = sysex.Message;
                 WriteExceptionLog(sysex);
             }
         }

@@ -549,7 +549,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string ex_info = ex.Message;
                 string bindinDescript = "LangText[Msg_DLDGFail]";
                 // The message is a binding into LanguageSource rather than a fixed string, so the
                 // text is resolved through its LangText indexer. The exception itself is only
@@ -672,7 +671,6 @@ namespace Modbus_Gateway_Tools
             {
                 // Only SystemException is caught here. The failure is shown through the bound
                 // Msg_SaveFileFail text and then logged.
-                string ex_info = ex.Message;
                 string bindinDescript = "LangText[Msg_SaveFileFail]";
                 this.HelpInfo.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding(bindinDescript) { Source = LanguageSource });
                 WriteExceptionLog(ex);

@@ -44,7 +44,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
                 WriteExceptionLog(ex);
             }
         }
@@ -73,7 +72,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
                 WriteExceptionLog(ex);
             }
             finally
@@ -142,7 +140,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
                 WriteExceptionLog(ex);
             }
             finally
@@ -211,7 +208,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
                 WriteExceptionLog(ex);
             }
             finally
@@ -259,7 +255,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
                 {
-                    string aa = ex.Message;
 
                     //这里实际是搜索设备失败
                     string htmlSerialName = "LangText[Msg_SearchDevFail]";
@@ -332,7 +327,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
 
                 //这里实际是删除设备失败
                 string htmlSerialName = "LangText[Msg_DeleteDevFail]";
@@ -407,7 +401,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
 
                 //打开串口失败
                 string htmlSerialName = "LangText[Msg_OpenFail]";
@@ -471,7 +464,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
 
                 //这里实际是关闭串口失败
                 string htmlSerialName = "LangText[Msg_DisconnectedDevFail]";
@@ -596,7 +588,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
 
                 //上传参数失败
                 string htmlSerialName = "LangText[Msg_UploadingDatasFail]";
@@ -726,7 +717,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string aa = ex.Message;
 
                 //下载在线数据失败
                 string htmlSerialName = "LangText[Msg_DownloadOLDataFail]";
