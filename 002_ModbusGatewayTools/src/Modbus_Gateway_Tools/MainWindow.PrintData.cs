@@ -48,7 +48,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException er)
             {
-                string message = er.Message;
                 WriteExceptionLog(er);
             }
         }
@@ -101,7 +100,6 @@ namespace Modbus_Gateway_Tools
             {
                 // Exceptions from the dialog or the rendering come back out of Dispatcher.Invoke
                 // and end up in this handler.
-                string info = er.Message;
                 this.Dispatcher.Invoke(new Action(() => { this.HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_ErrorPrint]") { Source = LanguageSource }); }));
                 WriteExceptionLog(er);
             }
@@ -140,7 +138,6 @@ namespace Modbus_Gateway_Tools
             {
                 // On failure the status shows the print error text and 0 is returned to the
                 // caller, which uses it as a list index.
-                string info = er.Message;
                 this.HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_ErrorPrint]") { Source = LanguageSource });
                 WriteExceptionLog(er);
                 return 0;
@@ -572,7 +569,6 @@ namespace Modbus_Gateway_Tools
                 // A failure stops the refresh where it happened. Sections already done hold new
                 // rows, the failing section holds rows up to that channel, and sections not yet
                 // reached keep whatever they held before. The error is only logged.
-                string info = er.Message;
                 WriteExceptionLog(er);
 
             }

@@ -446,7 +446,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string res = ex.Message;
                 WriteExceptionLog(ex);
 
             }
@@ -481,7 +480,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string res = ex.Message;
                 WriteExceptionLog(ex);
 
             }
@@ -524,7 +522,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string res = ex.Message;
                 WriteExceptionLog(ex);
 
             }
@@ -582,7 +579,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string res = ex.Message;
                 WriteExceptionLog(ex);
             }
             return tvi;
@@ -608,7 +604,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string res = ex.Message;
                 WriteExceptionLog(ex);
 
             }

@@ -49,7 +49,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string err = ex.Message;
 
                 WriteExceptionLog(ex);
             }
@@ -134,7 +133,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string err = ex.Message;
 
                 WriteExceptionLog(ex);
             }
@@ -180,7 +178,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string err = ex.Message;
 
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_ImportFileFail]") { Source = LanguageSource });
 
@@ -251,7 +248,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string errMsg = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_DLDGFail]") { Source = LanguageSource });
                 WriteExceptionLog(ex);
             }
@@ -297,7 +293,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (Exception ex)
             {
-                string errMsg = ex.Message;
                 HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_DLDGFail]") { Source = LanguageSource });
                 WriteExceptionLog(ex);
             }

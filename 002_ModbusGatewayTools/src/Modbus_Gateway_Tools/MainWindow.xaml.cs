@@ -302,7 +302,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException se)
             {
-                var labelContent = se.Message;
                 WriteExceptionLog(se);
             }
         }

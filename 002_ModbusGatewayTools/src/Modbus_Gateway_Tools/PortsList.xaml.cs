@@ -111,7 +111,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string exmessage = ex.Message;
             }
             finally
             {
@@ -137,7 +136,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string exmessage = ex.Message;
             }
             finally
             {
@@ -160,7 +158,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string exmessage = ex.Message;
             }
             finally
             {
@@ -265,7 +262,6 @@ namespace Modbus_Gateway_Tools
             }
             catch (SystemException ex)
             {
-                string exmessage = ex.Message;
             }
             finally
             {
