@@ -44,7 +44,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (System.SystemException ex)
             {
-                string ErrorString = ex.Message;
             }
 
             return ret;
@@ -113,7 +112,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (System.SystemException ex)
             {
-                string ErrorString = ex.Message;
             }
 
             return false;

@@ -608,7 +608,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (System.SystemException ex)
             {
-                string msg = ex.Message;
                 WriteExceptionLog(ex);
                 return false;
             }
@@ -852,7 +851,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (System.SystemException ex)
             {
-                string msg = ex.Message;
                 WriteExceptionLog(ex);
             }
         }

@@ -111,7 +111,6 @@ namespace Modbus_Gateway_Tools.Models
                 }
                 catch (SystemException ex)
                 {
-                    var err = ex.Message;
                     MessageBox.Show(App.Source.LangText["Msg_DP_AddrOverRange"]);
                 }
             }

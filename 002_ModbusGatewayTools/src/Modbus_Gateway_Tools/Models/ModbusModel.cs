@@ -277,7 +277,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string err = ex.Message;
                 WriteExceptionLog(ex);
                 return false;
             }
@@ -418,7 +417,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception ex)
             {
-                string err = ex.Message;
                 WriteExceptionLog(ex);
                 return false;
             }
@@ -475,7 +473,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string err = ex.Message;
                 WriteExceptionLog(ex);
                 return false;
             }
@@ -505,7 +502,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string err = ex.Message;
 
                 MessageBox.Show("启动发送线程异常！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！！");
                 WriteExceptionLog(ex);

@@ -529,7 +529,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException se)
             {
-                string message = se.Message;
                 WriteExceptionLog(se);
                 return false;
             }
@@ -558,7 +557,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException se)
             {
-                string message = se.Message;
                 WriteExceptionLog(se);
             }
         }
@@ -810,7 +808,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException se)
             {
-                string message = se.Message;
                 WriteExceptionLog(se);
             }
         }
@@ -834,7 +831,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException se)
             {
-                string message = se.Message;
                 WriteExceptionLog(se);
             }
         }
