@@ -320,7 +320,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string excption = e.Message;
                 //记录错误日志失败则不作任何处理,避免产生新错误；
             }
         }
@@ -612,7 +611,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (System.Exception e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -784,7 +782,6 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     // When the delegate itself threw, _ReadIndex was not advanced, so the Set
                     // below makes the loop run the same step again.
-                    string excptionMessage = e.Message;
                     MessageBox.Show(App.Source.LangText["Msg_GetAllDataError"]);
                     m_ReadAllThreadPause.Set();
                     WriteExceptionLog(e);
@@ -1105,7 +1102,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string excptionMessage = ex.Message;
                 WriteExceptionLog(ex);
             }
         }
@@ -1186,7 +1182,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1213,7 +1208,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1238,7 +1232,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1262,7 +1255,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1285,7 +1277,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1311,7 +1302,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1335,7 +1325,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1359,7 +1348,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1383,7 +1371,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1408,7 +1395,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -1431,7 +1417,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
                 return false;
             }
@@ -1459,7 +1444,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 WriteExceptionLog(e);
                 return false;
             }
@@ -1556,7 +1540,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadPublicDataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1630,7 +1613,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadAIDataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1673,7 +1655,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadAODataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1715,7 +1696,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadDIDataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1757,7 +1737,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadDODataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1800,7 +1779,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadFloatDataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1841,7 +1819,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadUNSIGN32DataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1884,7 +1861,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadUNSIGN16DataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1927,7 +1903,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadUNSIGN8DataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -1970,7 +1945,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string ExceptionMessage = e.Message;
                 MessageBox.Show(App.Source.LangText["Msg_ReadOctetDataError"]);
                 WriteExceptionLog(e);
                 return false;
@@ -2065,7 +2039,6 @@ namespace Modbus_Gateway_Tools.Models
             catch (SystemException e)
             {
                 WriteExceptionLog(e);
-                string ExceptionMessage = e.Message;
                 return;
             }
          }
@@ -3088,7 +3061,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException e)
             {
-                string excptionMessage = e.Message;
                 WriteExceptionLog(e);
                 return dataPack;
             }

@@ -372,7 +372,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception e)
             {
-                string strLog = e.Message;
                 WriteExceptionLog(e);
             }
         }
@@ -536,7 +535,6 @@ namespace Modbus_Gateway_Tools.Models
                 }
                 catch (SystemException ex) //该异常未考虑
                 {
-                    string strLog = ex.Message;
                     System.Windows.Forms.MessageBox.Show(App.Source.LangText["Msg_GetAllDataError"]);
                     // Re-signals the loop so it carries on from the current _ReadIndex.
                     m_ReadAllThreadPause.Set();
@@ -1293,7 +1291,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string strLog = ex.Message;
                 WriteExceptionLog(ex);
             }
         }
@@ -1527,7 +1524,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string strLog = ex.Message;
                 WriteExceptionLog(ex);
             }
         }
@@ -1545,7 +1541,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string strLog = ex.Message;
                 WriteExceptionLog(ex);
             }
         }
@@ -1647,7 +1642,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string strLog = ex.Message;
                 WriteExceptionLog(ex);
             }
         }
@@ -1876,7 +1870,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string strLog = ex.Message;
                 WriteExceptionLog(ex);
                 return datasframe;
             }
@@ -1908,7 +1901,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (SystemException ex)
             {
-                string strLog = ex.Message;
                 WriteExceptionLog(ex);
                 return datasframe;
             }
@@ -2002,7 +1994,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception ex)
             {
-                string strLog = ex.Message;
                 System.Windows.Forms.MessageBox.Show(App.Source.LangText["Msg_ReadAIDataError"]);
                 WriteExceptionLog(ex);
                 return false;
@@ -2054,7 +2045,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception ex)
             {
-                string strLog = ex.Message;
                 System.Windows.Forms.MessageBox.Show(App.Source.LangText["Msg_ReadAIDataError"]);
                 WriteExceptionLog(ex);
                 return false;
@@ -2099,7 +2089,6 @@ namespace Modbus_Gateway_Tools.Models
             }
             catch (Exception ex)
             {
-                string strLog = ex.Message;
                 System.Windows.Forms.MessageBox.Show(App.Source.LangText["Msg_ReadAIDataError"]);
                 WriteExceptionLog(ex);
                 if (_ReadAllFlagStart)
