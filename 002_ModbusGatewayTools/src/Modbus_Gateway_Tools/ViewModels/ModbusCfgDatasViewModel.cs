@@ -50,7 +50,6 @@ namespace Modbus_Gateway_Tools.ViewModels
             }
             catch (System.SystemException se)
             {
-                var msg = se.Message;
 
             }
            

@@ -48,7 +48,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                string msg = ex.Message;
             }
             finally
             {
@@ -101,7 +100,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                string msg = ex.Message;
             }
             finally
             {

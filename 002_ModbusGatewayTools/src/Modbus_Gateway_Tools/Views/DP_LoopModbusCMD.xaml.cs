@@ -456,7 +456,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
 
         }
@@ -521,7 +520,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
 
@@ -689,7 +687,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
             finally
             {
@@ -763,7 +760,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
         }
 
@@ -813,7 +809,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
         }
 
@@ -950,7 +945,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
             finally
             {
@@ -1027,7 +1021,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
         }
 
@@ -1078,7 +1071,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
         }
 
@@ -1286,7 +1278,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
 
         }
@@ -1336,7 +1327,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
         }
 
@@ -1470,7 +1460,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                var strInfo = ex.Message;
             }
             finally
             {

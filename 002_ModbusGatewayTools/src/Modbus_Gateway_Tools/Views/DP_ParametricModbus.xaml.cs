@@ -390,7 +390,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException s)
             {
-                var stre = s.Message;
             }
             finally
             {
@@ -436,7 +435,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException s)
             {
-                var stre = s.Message;
             }
         }
 
