@@ -42,7 +42,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                string msg = ex.Message;
             }
         }
 
@@ -62,7 +61,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                string msg = ex.Message;
             }
         }
 
@@ -82,7 +80,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                string msg = ex.Message;
             }
         }
 
@@ -108,7 +105,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                string msg = ex.Message;
             }
         }
 

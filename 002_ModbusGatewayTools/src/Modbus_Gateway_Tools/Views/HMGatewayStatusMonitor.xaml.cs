@@ -64,7 +64,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (SystemException ex)
             {
-                string errMsg = ex.Message;
             }
         }
         public void GetGWSDatasCallBackFunc(_GWSGetDatasDelegate func)

@@ -90,7 +90,6 @@ namespace Modbus_Gateway_Tools.Views
             }
             catch (Exception e)
             {
-                string tmp = e.Message;
             }
         }
 
