@@ -113,7 +113,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -157,7 +156,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return AnalogInputInitDatas;
         }
@@ -197,7 +195,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -241,7 +238,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return AnalogOutputInitDatas;
         }
@@ -266,7 +262,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -307,7 +302,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _DigitalInputInitDatas;
         }
@@ -332,7 +326,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -374,7 +367,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _DigitalOutputInitDatas;
         }
@@ -397,7 +389,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -440,7 +431,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _FloatInitDatas;
         }
@@ -465,7 +455,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -506,7 +495,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _UNSIGN32InitDatas;
         }
@@ -530,7 +518,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -571,7 +558,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _UNSIGN16InitDatas;
         }
@@ -594,7 +580,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
         /// <summary>
@@ -636,7 +621,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _UNSIGN8InitDatas;
         }
@@ -659,7 +643,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
       
@@ -702,7 +685,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
             return _OctetStrInitDatas;
         }
@@ -726,7 +708,6 @@ namespace Modbus_Gateway_Tools.Data
             }
             catch (SystemException ex)
             {
-                var str = ex.Message;
             }
         }
 
