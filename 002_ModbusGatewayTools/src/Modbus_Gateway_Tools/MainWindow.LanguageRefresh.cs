@@ -126,11 +126,11 @@ namespace Modbus_Gateway_Tools
                         // ItemsSource is set to null first so the ComboBox drops its old items and
                         // reads the list again. Assigning the same list instance that was just
                         // refilled in place would otherwise not refresh the shown texts.
-                        case 787: CbSelectModel.ItemsSource = null; CbSelectModel.ItemsSource = _FFH1ToModbusCbList; break;
+                        case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF: CbSelectModel.ItemsSource = null; CbSelectModel.ItemsSource = _FFH1ToModbusCbList; break;
 
-                        case 775: CbSelectModel.ItemsSource = null; CbSelectModel.ItemsSource = _PAToModbusCbList; break;
-                        case 4099: CbSelectModel.ItemsSource = null; CbSelectModel.ItemsSource = _HARTToModbusCbList; break;
-                        case 774: CbSelectModel.ItemsSource = null; CbSelectModel.ItemsSource = _DPToModbusCbList; break;
+                        case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA: CbSelectModel.ItemsSource = null; CbSelectModel.ItemsSource = _PAToModbusCbList; break;
+                        case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.HART_TO_Modbus: CbSelectModel.ItemsSource = null; CbSelectModel.ItemsSource = _HARTToModbusCbList; break;
+                        case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus: CbSelectModel.ItemsSource = null; CbSelectModel.ItemsSource = _DPToModbusCbList; break;
                     }
                 }
                 else
@@ -183,19 +183,19 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
                                     // When _WorkMode is 1, the table already held in the property
                                     // is shown as is. In any other mode it is first reloaded from
                                     // the port's data handle. The same rule applies in every case
                                     // below.
-                                    if (_WorkMode != 1)
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         PublicDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetPublicInfoList();
                                     }
                                     GrdContent.Children.Add(new Dg1() { DataContext = PublicDataSource });
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         PublicDataSource = _SerialPortManageDic[portName]._PADataHandle.GetPublicInfoList();
                                     }
@@ -205,8 +205,8 @@ namespace Modbus_Gateway_Tools
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_PublicTipInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add(new Dg1() { DataContext = PublicDataSource });
                                     break;
-                                case 4099:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.HART_TO_Modbus:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         HT_ModbusCfgDatasSource = _SerialPortManageDic[portName]._HARTToModbusDataHandle.GetModbusCfgInfoList();
                                     }
@@ -222,8 +222,8 @@ namespace Modbus_Gateway_Tools
                                         protocolType.Text = App.Source.LangText["HT_HTToMD"];
                                     }));
                                     break;
-                                case 774:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         DP_PublicDataSource = _SerialPortManageDic[portName]._DPDataHandle.GetPublicInfoList();
                                     }
@@ -273,8 +273,8 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         AnalogInputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetAnalogInputInfoList();
                                     }
@@ -288,16 +288,16 @@ namespace Modbus_Gateway_Tools
                                     // method.
                                     GrdContent.Children.Add((UIElement)CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "", AnalogInputDataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         AnalogInputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetAnalogInputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AITipInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(AnalogInputDataSource.Take(PublicDataSource[2].SelectedID).ToList(), "Msg_PA_AITipInfo", AnalogInputDataSource[0].IsChecked));
                                     break;
-                                case 4099:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.HART_TO_Modbus:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         HT_HARTCfgDatasSource = _SerialPortManageDic[portName]._HARTToModbusDataHandle.GetHARTCfgInfoList();
                                     }
@@ -308,8 +308,8 @@ namespace Modbus_Gateway_Tools
                                         protocolType.Text = App.Source.LangText["HT_HTToMD"];
                                     }));
                                     break;
-                                case 774:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         DP_LoopModbusVMDataSource = _SerialPortManageDic[portName]._DPDataHandle.GetLoopModbusCMDVMSource();
                                     }
@@ -355,23 +355,23 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         AnalogOutputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetAnalogOutputInfoList();
                                     }
                                     GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "", AnalogOutputDataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         AnalogOutputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetAnalogOutputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_AOTableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(AnalogOutputDataSource.Take(PublicDataSource[3].SelectedID).ToList(), "Msg_PA_AOTipInfo", AnalogOutputDataSource[0].IsChecked));
                                     break;
-                                case 4099:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.HART_TO_Modbus:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         HMCustomCMDSource = _SerialPortManageDic[portName]._HARTToModbusDataHandle.GetCustomCMDCfgInfoList();
                                     }
@@ -382,8 +382,8 @@ namespace Modbus_Gateway_Tools
                                         protocolType.Text = App.Source.LangText["HT_HTToMD"];
                                     }));
                                     break;
-                                case 774:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         DP_ParametricModbusDataSource = _SerialPortManageDic[portName]._DPDataHandle.GetParametricModbusInfoList();
                                     }
@@ -434,23 +434,23 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         DigitalInputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetDigitalInputInfoList();
                                     }
                                     GrdContent.Children.Add((UIElement)CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "", DigitalInputDataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         DigitalInputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetDigitalInputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_DITableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(DigitalInputDataSource.Take(PublicDataSource[4].SelectedID).ToList(), "Msg_PA_DITipInfo", DigitalInputDataSource[0].IsChecked));
                                     break;
-                                case 774:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         DP_LoopModbusVMDataSource = _SerialPortManageDic[portName]._DPDataHandle.GetLoopModbusCMDVMSource();
                                     }
@@ -647,26 +647,26 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         DigitalOutputDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetDigitalOutputInfoList();
                                     }
                                     GrdContent.Children.Add((UIElement)CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "", DigitalOutputDataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         DigitalOutputDataSource = _SerialPortManageDic[portName]._PADataHandle.GetDigitalOutputInfoList();
                                     }
                                     HelpInfo.SetBinding(TextBlock.TextProperty, new Binding("LangText[Msg_PA_DOTableInfo]") { Source = LanguageSource });
                                     GrdContent.Children.Add((UIElement)CreateD2(DigitalOutputDataSource.Take(PublicDataSource[5].SelectedID).ToList(), "Msg_PA_DOTipInfo", DigitalOutputDataSource[0].IsChecked));
                                     break;
-                                case 774:
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus:
                                     // Under DigitalOutput only the parametric source is reloaded.
                                     // Ident number, lengths and modules come from the
                                     // DP_LoopModbusVMDataSource last loaded.
-                                    if (_WorkMode != 1)
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     { DP_ParametricModbusDataSource = _SerialPortManageDic[portName]._DPDataHandle.GetParametricModbusInfoList(); }
 
                                     DP_GSDFileModel dp_gsdFileModel0 = new DP_GSDFileModel()
@@ -819,15 +819,15 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         FloatDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetFloatDatasInfoList();
                                     }
                                     GrdContent.Children.Add((UIElement)CreateD2(FloatDataSource.Take(PublicDataSource[6].SelectedID).ToList(), "", FloatDataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         FloatDataSource = _SerialPortManageDic[portName]._PADataHandle.GetFloatDatasInfoList();
                                     }
@@ -856,15 +856,15 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         UNSIGN32DataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetUNSIGN32DatasInfoList();
                                     }
                                     GrdContent.Children.Add((UIElement)CreateD2(UNSIGN32DataSource.Take(PublicDataSource[7].SelectedID).ToList(), "", UNSIGN32DataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         UNSIGN32DataSource = _SerialPortManageDic[portName]._PADataHandle.GetUNSIGN32DatasInfoList();
                                     }
@@ -893,15 +893,15 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         UNSIGN16DataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetUNSIGN16DatasInfoList();
                                     }
                                     GrdContent.Children.Add((UIElement)CreateD2(UNSIGN16DataSource.Take(PublicDataSource[8].SelectedID).ToList(), "", UNSIGN16DataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         UNSIGN16DataSource = _SerialPortManageDic[portName]._PADataHandle.GetUNSIGN16DatasInfoList();
                                     }
@@ -930,15 +930,15 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         UNSIGN8DataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetUNSIGN8DatasInfoList();
                                     }
                                     GrdContent.Children.Add((UIElement)CreateD2(UNSIGN8DataSource.Take(PublicDataSource[9].SelectedID).ToList(), "", UNSIGN8DataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         UNSIGN8DataSource = _SerialPortManageDic[portName]._PADataHandle.GetUNSIGN8DatasInfoList();
                                     }
@@ -967,15 +967,15 @@ namespace Modbus_Gateway_Tools
                         {
                             switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                             {
-                                case 787:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         OctetStrDataSource = _SerialPortManageDic[portName]._FFH1DataHandle.GetOctetDatasInfoList();
                                     }
                                     GrdContent.Children.Add((UIElement)CreateD2(OctetStrDataSource.Take(PublicDataSource[10].SelectedID).ToList(), "", OctetStrDataSource[0].IsChecked));
                                     break;
-                                case 775:
-                                    if (_WorkMode != 1)
+                                case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA:
+                                    if (_WorkMode != (int) WorkModeEnum.UI)
                                     {
                                         OctetStrDataSource = _SerialPortManageDic[portName]._PADataHandle.GetOctetDatasInfoList();
                                     }
