@@ -70,7 +70,7 @@ namespace Modbus_Gateway_Tools
                     switch (SelectedIndex)
                     {
                         case 0://Public Data
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -85,7 +85,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -97,14 +97,14 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 4099)
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.HART_TO_Modbus)
                             {
                                 // Unlike the other codes, 4099 assigns without comparing
                                 // protocolType.Text, so this handle receives the list whatever
                                 // protocol the panel shows.
                                 this._SerialPortManageDic[SerialPortKey]._HARTToModbusDataHandle._ModbusCfgList = HT_ModbusCfgDatasSource;
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 774)
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus)
                             {
                                 if (this.protocolType.Text == "DP")
                                 {
@@ -136,7 +136,7 @@ namespace Modbus_Gateway_Tools
                             _SerialPortManageDic[SerialPortKey].SetCurrentPageDatas(SelectedIndex);
                             break;
                         case 1://AI
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -148,7 +148,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -160,13 +160,13 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 4099)
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.HART_TO_Modbus)
                             {
                                 // For code 4099 this page carries the HART configuration list
                                 // rather than analog input data.
                                 this._SerialPortManageDic[SerialPortKey]._HARTToModbusDataHandle._HARTCfgList = HT_HARTCfgDatasSource;
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 774)
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus)
                             {
                                 if (this.protocolType.Text == "DP")
                                 {
@@ -194,7 +194,7 @@ namespace Modbus_Gateway_Tools
                             // or 4099, the overlay is neither reset nor made visible, yet
                             // _ProgressStart is still set and SetCurrentPageDatas is still called.
                             bool IsSupportedDevType = true;
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -206,7 +206,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 774)
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus)
                             {
                                 if (this.protocolType.Text == "DP")
                                 {
@@ -220,7 +220,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -232,7 +232,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 4099)
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.HART_TO_Modbus)
                             {
                                 // For code 4099 this page carries the custom command
                                 // configuration.
@@ -258,7 +258,7 @@ namespace Modbus_Gateway_Tools
                             _SerialPortManageDic[SerialPortKey].SetCurrentPageDatas(SelectedIndex);
                             break;
                         case 3://DigIn
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -270,7 +270,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -282,7 +282,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 774)
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus)
                             {
                                 if (this.protocolType.Text == "DP")
                                 {
@@ -307,7 +307,7 @@ namespace Modbus_Gateway_Tools
                         case 4://DigOut
                             // Pages 4 to 9 assign data only for codes 775 and 787. Other codes
                             // still reach the write below with nothing assigned.
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -319,7 +319,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -342,7 +342,7 @@ namespace Modbus_Gateway_Tools
                             _SerialPortManageDic[SerialPortKey].SetCurrentPageDatas(SelectedIndex);
                             break;
                         case 5://Float
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -354,7 +354,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -377,7 +377,7 @@ namespace Modbus_Gateway_Tools
                             _SerialPortManageDic[SerialPortKey].SetCurrentPageDatas(SelectedIndex);
                             break;
                         case 6://UNSIGN32
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -389,7 +389,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -412,7 +412,7 @@ namespace Modbus_Gateway_Tools
                             _SerialPortManageDic[SerialPortKey].SetCurrentPageDatas(SelectedIndex);
                             break;
                         case 7://UNSIGN16
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -424,7 +424,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -446,7 +446,7 @@ namespace Modbus_Gateway_Tools
                             _SerialPortManageDic[SerialPortKey].SetCurrentPageDatas(SelectedIndex);
                             break;
                         case 8://UNSIGN8
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -458,7 +458,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -480,7 +480,7 @@ namespace Modbus_Gateway_Tools
                             _SerialPortManageDic[SerialPortKey].SetCurrentPageDatas(SelectedIndex);
                             break;
                         case 9://OCTET
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
@@ -492,7 +492,7 @@ namespace Modbus_Gateway_Tools
                                     return;
                                 }
                             }
-                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 787)//FF
+                            else if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF)//FF
                             {
                                 if (this.protocolType.Text == "FF")
                                 {
@@ -517,7 +517,7 @@ namespace Modbus_Gateway_Tools
                         case 10://Exclusive
                             // The exclusive page assigns data only for code 775. Other codes still
                             // reach the write below.
-                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == 775)//PA
+                            if (_SerialPortManageDic[SerialPortKey]._ProtocolTypeCode == (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA)//PA
                             {
                                 if (this.protocolType.Text == "PA")
                                 {
