@@ -216,7 +216,7 @@ namespace Modbus_Gateway_Tools
                                     // already on the UI thread, so it runs directly.
                                     switch ((_SerialPortManageDic[portName])._ProtocolTypeCode)
                                     {
-                                        case 775://PA
+                                        case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA://PA
                                             Dispatcher.Invoke(new Action(() =>
                                             {
                                                 mftID.Text = _SerialPortManageDic[portName]._PADataHandle._DevInfo.MfgID;
@@ -224,7 +224,7 @@ namespace Modbus_Gateway_Tools
                                                 protocolType.Text = ((Protocol)(_SerialPortManageDic[portName])._ProtocolTypeCode).ToString();
                                             }));
                                             break;
-                                        case 787://FF H1
+                                        case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF://FF H1
                                             Dispatcher.Invoke(new Action(() =>
                                             {
                                                 mftID.Text = _SerialPortManageDic[portName]._FFH1DataHandle._DevInfo.MfgID;
@@ -370,7 +370,7 @@ namespace Modbus_Gateway_Tools
                     {
                         switch (_SerialPortManageDic[port.ToString()]._ProtocolTypeCode) //设备类型转换
                         {
-                            case 787: //ffh转modbus
+                            case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.FF: //ffh转modbus
                                 // Clearing ItemsSource first makes the combo box rebuild even when
                                 // the same list is assigned again.
                                 CbSelectModel.ItemsSource = null;
@@ -386,7 +386,7 @@ namespace Modbus_Gateway_Tools
                                 btnRestoreFactory.Visibility = Visibility.Hidden;
                                 break;
 
-                            case 775: //pa转modbus
+                            case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.PA: //pa转modbus
                                 CbSelectModel.ItemsSource = null;
                                 CbSelectModel.ItemsSource = _PAToModbusCbList;
                                 EnableHMButtonVisible(false);
@@ -397,7 +397,7 @@ namespace Modbus_Gateway_Tools
                                 btnRestoreFactory.Visibility = Visibility.Hidden;
                                 break;
 
-                            case 4099: //hart转modbus
+                            case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.HART_TO_Modbus: //hart转modbus
                                 CbSelectModel.ItemsSource = null;
                                 CbSelectModel.ItemsSource = _HARTToModbusCbList;
 
@@ -407,7 +407,7 @@ namespace Modbus_Gateway_Tools
                                 btnRestoreFactory.Visibility = Visibility.Hidden;
                                 break;
 
-                            case 774://dp转modbus
+                            case (int)Modbus_Gateway_Tools.Controllers.SerialPortManage.MgrCode.DP_TO_Modbus://dp转modbus
                                 CbSelectModel.ItemsSource = null;
                                 CbSelectModel.ItemsSource = _DPToModbusCbList;
                                 EnableHMButtonVisible(false);
@@ -428,7 +428,7 @@ namespace Modbus_Gateway_Tools
                         _ProgressStart = true;
                         _SerialPortManageDic[port.ToString()].GetAllDeviceDatas();
                         _loading.Visibility = Visibility.Visible;
-                        _WorkMode = 0;
+                        _WorkMode = (ushort)WorkMode.Online;
                         String txt = "LangText[Info_StartUploadDatas]";
                         HelpInfo.SetBinding(TextBlock.TextProperty, new Binding(txt) { Source = LanguageSource });
                     }
