@@ -58,16 +58,16 @@ namespace Modbus_Gateway_Tools
                         switch (protocolType.Text.ToString())
                         {
                             case "FF":
-                                protocolTypeCode = 0x0313;
+                                protocolTypeCode = (ushort)ProtocolVersion.ProtocolType.FF_H1;
                                 break;
                             case "PA":
-                                protocolTypeCode = 0x0307;
+                                protocolTypeCode = (ushort)ProtocolVersion.ProtocolType.PA;
                                 break;
                             case "HART To Modbus":
-                                protocolTypeCode = 0x1003;
+                                protocolTypeCode = (ushort)ProtocolVersion.ProtocolType.HART;
                                 break;
                             case "DP":
-                                protocolTypeCode = 0x0306;
+                                protocolTypeCode = (ushort)ProtocolVersion.ProtocolType.DP;
                                 break;
                             default:
                                 break;
@@ -86,7 +86,7 @@ namespace Modbus_Gateway_Tools
                             }
                             // Any work mode other than 1 shows the load-file message and sends
                             // nothing.
-                            if (_WorkMode == 1)
+                            if (_WorkMode == (int) WorkModeEnum.UI)
                             {
                                 switch (_SerialPortManageDic[portName]._ProtocolTypeCode)
                                 {
