@@ -272,7 +272,7 @@ namespace Modbus_Gateway_Tools
             {
                 // This is set before anything can fail, so the mode stays "load file" even when
                 // the load throws.
-                _WorkMode = 1;//加载文件
+                _WorkMode = (ushort)WorkModeEnum.UI;//加载文件
                 // The library name is the folder that holds the chosen file. For
                 // "C:\Libs\DP\Dev.xml", pos points at the last backslash, pathDisp becomes
                 // "C:\Libs\DP" and loadLibName becomes "DP".
