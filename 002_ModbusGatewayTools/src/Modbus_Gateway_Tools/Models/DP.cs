@@ -690,7 +690,7 @@ namespace Modbus_Gateway_Tools.Models
                     if (_TimeOutCount >= 3)//通讯失败，停止通讯
                     {
                         _TimeOutCount = 0;
-                        _StatusCode = 6;
+                        _StatusCode = (byte)EnumStatusCode.TIMEOUT_STATUS;
 
                         //状态回调
                         _StateInfoleCallback(_FuncCode, (byte)EnumStatusCode.TIMEOUT_STATUS, this._CommSerial.PortName);
@@ -894,7 +894,7 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     _mFunCodeDataLenDic.Add(0x03, (ushort)(ExclusiveParametersRegCount * 2));
                 }
-                _FuncCode = 0x15;
+                _FuncCode = (byte)EnumFunCode.READEXCLUSIVE;
                 byte[] datas = EncodingModbusReadDatas(ExclusiveParametersStartAddr, ExclusiveParametersRegCount);
                 Thread.Sleep(100);
 
@@ -973,7 +973,7 @@ namespace Modbus_Gateway_Tools.Models
                         ReadCount = 64;
                     }
 
-                    _FuncCode = 0x16;
+                    _FuncCode = (byte)EnumFunCode.READLOOPCMD;
 
                     RequestAddr = (ushort)(LoopModbusCMDStartAddr + CollectCount);
 
@@ -1070,7 +1070,7 @@ namespace Modbus_Gateway_Tools.Models
                     _mFunCodeDataLenDic.Add(0x03, (ushort)(LoopModbusCMDRegCount * 2));
                 }
 
-                _FuncCode = 0x16;
+                _FuncCode = (byte)EnumFunCode.READLOOPCMD;
                 byte[] datas = EncodingModbusReadDatas(LoopModbusCMDStartAddr, LoopModbusCMDRegCount);
                 Thread.Sleep(100);
 
@@ -1097,7 +1097,7 @@ namespace Modbus_Gateway_Tools.Models
                 {
                     _mFunCodeDataLenDic.Add(0x03, (ushort)(ParametricModbusRegCount * 2));
                 }
-                _FuncCode = 0x17;
+                _FuncCode = (byte)EnumFunCode.READPARAMETRIC;
                 byte[] datas = EncodingModbusReadDatas(ParametricModbusStartAddr, ParametricModbusRegCount);
                 Thread.Sleep(100);                
 
