@@ -144,8 +144,6 @@ namespace Modbus_Gateway_Tools.Views
                         wt.WriteLine(strwt);
                     }
                     wt.Flush();
-                    wt.Close();
-                    rd.Close();
                     }
                     }
                 }

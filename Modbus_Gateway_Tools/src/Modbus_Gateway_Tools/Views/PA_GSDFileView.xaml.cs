@@ -143,9 +143,6 @@ namespace Modbus_Gateway_Tools.Views
                     Ln++;
                     sw1.WriteLine(newText);
                 }
-                // Closing the writer flushes its buffered output to the file.
-                sw1.Close();
-                file.Close();
                 }
             }
         }
