@@ -9,7 +9,6 @@ using System.Windows.Documents;
 using LogToFile;
 using System.Data.SqlClient;
 using System.Windows.Media.Animation;
-using System.Threading;
 using System.Media;
 using Modbus_Gateway_Tools;
 using Modbus_Gateway_Tools.Data;
