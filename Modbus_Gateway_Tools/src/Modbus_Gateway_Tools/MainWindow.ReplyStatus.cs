@@ -39,6 +39,9 @@ namespace Modbus_Gateway_Tools
                         }
                         break;
                     case 103://设置输出数据
+                        // Kept for the SetAllOutputValue display case, which ends the pass with
+                        // this status.
+                        _StatusCode = code;
                         if (_UpdateSetOutputDatasStatusCallback != null)
                             _UpdateSetOutputDatasStatusCallback(code);
                         break;

@@ -578,7 +578,7 @@ namespace Modbus_Gateway_Tools.Views
                     }
                     else //帧受限流控制，需要更新的帧清理
                     {
-
+                        UpdateSetOutputDataCount = 0;
                         //更新输出数据进度条
                         _loading.SetValue(0, 25);
                         // Any nonzero status ends the send early. Progress is hidden and reads
