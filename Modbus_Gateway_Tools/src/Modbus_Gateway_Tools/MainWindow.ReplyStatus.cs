@@ -599,9 +599,11 @@ namespace Modbus_Gateway_Tools
                 {
                     _RtlFlag = false;
                     TreeViewItem tvi = FindTreeViewItem(TvLeftMenu);
+                    // The port node, whether it or its protocol child is selected.
+                    tvi = (tvi?.Parent as TreeViewItem) ?? tvi;
                     //转到线程操作
                     if (tvi != null && _SerialPortManageDic.ContainsKey(tvi.Header.ToString()))
-                        _SerialPortManageDic[(tvi.Parent as TreeViewItem).Header.ToString()].GetAllDeviceDatas();
+                        _SerialPortManageDic[tvi.Header.ToString()].GetAllDeviceDatas();
 
                 }));
             }
