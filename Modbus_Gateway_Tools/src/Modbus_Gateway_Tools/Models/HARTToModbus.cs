@@ -145,6 +145,7 @@ namespace Modbus_Gateway_Tools.Models
         Thread SetCustomCMDWorkerThread;
         private bool _GetAllInputDatasFlagStart;
         private bool _GetAllInputDatasFinish;
+        private bool _GetAllOutputDatasFlagStart;
         private bool _GetAllOutputDatasFinish;
         private bool _SetAllOutputDatasFlagStart;
         private bool _SetAllOutputDatasFinish;
@@ -955,6 +956,7 @@ namespace Modbus_Gateway_Tools.Models
                     GetAllOutputDatasWorkerThread.Start();
                 }
                 m_GetAllOutputDatasThreadRun.Set();
+                _GetAllOutputDatasFlagStart = true;
                 ReportStatusFlag = false;
                 StopReadDataFlag = false;
             }
@@ -1011,6 +1013,7 @@ namespace Modbus_Gateway_Tools.Models
                         if (_GetAllOutputDatasFinish)
                         {
                             _GetAllOutputDatasFinish = false;
+                            _GetAllOutputDatasFlagStart = false;
                             ReportStatusFlag = true;
                             if (_UpdateDatasDispCallback!=null&&!StopReadDataFlag&&_StatusCode == (byte)ErrorCode.NoError)
                             {
@@ -1338,7 +1341,7 @@ namespace Modbus_Gateway_Tools.Models
                     else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
                     {
                         // A read with a bad CRC still updates the display, with two zero bytes per
-                        // requested register.
+                        // requested register; in a bulk pass they are appended for this frame.
                         byte[] data = new byte[CurrentInputDatasRegCount * 2];
                         for (int i = 0; i < CurrentInputDatasRegCount * 2; i++)
                         {
@@ -2106,10 +2109,15 @@ namespace Modbus_Gateway_Tools.Models
 
         /// <summary>
         /// Replaces _InputDataList with the bytes of this one reply. The display is refreshed in
-        /// finally, also after a failure.
+        /// finally, also after a failure. During a GetAllInputDatas pass the bytes are appended
+        /// by HandleInputDatasControlEvent instead, which releases the worker.
         /// </summary>
         private bool HandleInputDatas(byte[] datas)
         {
+            if (_GetAllInputDatasFlagStart)
+            {
+                return HandleInputDatasControlEvent(datas);
+            }
             try
             {
                 _InputDataList.Clear();
@@ -2137,6 +2145,10 @@ namespace Modbus_Gateway_Tools.Models
         }
         private bool HandleOutputDatas(byte[] datas)
         {
+            if (_GetAllOutputDatasFlagStart)
+            {
+                return HandleOutputDatasControlEvent(datas);
+            }
             try
             {
                 _OutputDataList.Clear();
