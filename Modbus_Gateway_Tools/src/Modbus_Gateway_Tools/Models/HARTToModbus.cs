@@ -1213,12 +1213,22 @@ namespace Modbus_Gateway_Tools.Models
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtInputDatas, _CommSerial.PortName);
                             }
+                            if (_GetAllInputDatasFlagStart)
+                            {
+                                _GetAllInputDatasFinish = true;
+                                GetInputDatasControlEvent.Set();
+                            }
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.RqtOutputDatas)
                         {
                             if (_UpdateDatasDispCallback != null)
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtOutputDatas, _CommSerial.PortName);
+                            }
+                            if (_GetAllOutputDatasFlagStart)
+                            {
+                                _GetAllOutputDatasFinish = true;
+                                GetOutputDatasControlEvent.Set();
                             }
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.SetOutputDatas)
