@@ -447,11 +447,21 @@ namespace Modbus_Gateway_Tools.Models
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtInputDatas, _CommSerial.PortName);
                             }
+                            if (_GetAllInputDatasFlagStart)
+                            {
+                                _GetAllInputDatasFinish = true;
+                                GetInputDatasControlEvent.Set();
+                            }
                             break;
                         case (byte)ModbusFunCode.RqtOutputDatas:
                             if (_UpdateDatasDispCallback != null)
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtOutputDatas, _CommSerial.PortName);
+                            }
+                            if (_GetAllOutputDatasFlagStart)
+                            {
+                                _GetAllOutputDatasFinish = true;
+                                GetOutputDatasControlEvent.Set();
                             }
                             break;
                         case (byte)ModbusFunCode.SetCustomCMD:
