@@ -81,8 +81,8 @@ namespace Modbus_Gateway_Tools.Models
         public ReadAllDatasDelegate[] _ReadFunctionsDelegate;
         public WriteAllDatasDelegate[] _WriteAllDatasDelegate;
         /// <summary>
-        /// Every reply, error and final timeout overwrites this, so the read-all and write-all
-        /// reports carry the outcome of the last step that ran.
+        /// Every reply, error, failed send and final timeout overwrites this, so the read-all and
+        /// write-all reports carry the outcome of the last step that ran.
         /// </summary>
         private byte _StatusCode;
         public DeviceInfo _DevInfo { get; set; }
@@ -418,6 +418,7 @@ namespace Modbus_Gateway_Tools.Models
                 if (rcvDatas == null)
                 {
                     m_LogToFile.Writelog("接收数组为空\t\n");
+                    _StatusCode = (byte)ErrorCode.Error;
                     switch (funccode)
                     {
                         case (byte)ModbusFunCode.GetModbusCfgDatas:
