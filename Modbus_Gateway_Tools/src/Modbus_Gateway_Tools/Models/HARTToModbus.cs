@@ -473,7 +473,7 @@ namespace Modbus_Gateway_Tools.Models
                         // Even without a reply to the count write, the command frames are still
                         // sent.
                         case (byte)ModbusFunCode.SetCustomCMDCount:
-                            _SetAllOutputDatasFinish = true;
+                            _SetCustomCMDFinish = true;
                             SetCustomCMDDatas();
                             break;
                         case (byte)ModbusFunCode.SetOutputDatas:
