@@ -612,8 +612,8 @@ namespace Modbus_Gateway_Tools.Models
         }
         /// <summary>
         /// Sends the command table in frames of up to 10 commands (50 registers) and waits for each
-        /// reply before building the next frame. Any exception ends this loop, for example a buffer
-        /// address that is not a number in 0..65535.
+        /// reply before building the next frame. An exception, for example a buffer address that is
+        /// not a number in 0..65535, ends this write as failed, and the thread waits for the next.
         /// </summary>
         private void SetCustomCMDDoWork()
         {
@@ -701,7 +701,14 @@ namespace Modbus_Gateway_Tools.Models
                 catch (SystemException ex)
                 {
                     WriteExceptionLog(ex);
-                    break;
+                    _StatusCode = (byte)ErrorCode.Error;
+                    SetCustomCMD = false;
+                    _StateInfoleCallback((byte)ModbusFunCode.SetCustomCMD, _StatusCode, _CommSerial.PortName);
+                    if (_WriteAllFlagStart)
+                    {
+                        _WriteIndex = 3;
+                        m_WriteAllThreadPause.Set();
+                    }
                 }
                 Thread.Sleep(10);
             }
