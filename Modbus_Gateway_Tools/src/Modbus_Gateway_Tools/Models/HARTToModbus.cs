@@ -694,6 +694,7 @@ namespace Modbus_Gateway_Tools.Models
                                 _SetCustomCMDFinish = false;
                                 ReportStatusFlag = true;
                                 SetCustomCMD = false;
+                                break;
                             }
                         }                        
                     }
@@ -1216,13 +1217,13 @@ namespace Modbus_Gateway_Tools.Models
                         _StatusCode = (byte)ErrorCode.TimeOut;
                         if (_FuncCode == (byte)ModbusFunCode.GetCustomCMD)
                         {
-                            GetCustomCMDControl.Set();
                             _GetCustomCMDFinish = true;
+                            GetCustomCMDControl.Set();
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.SetCustomCMD)
                         {
-                            SetCustomCMDControl.Set();
                             _SetCustomCMDFinish = true;
+                            SetCustomCMDControl.Set();
                             SetCustomCMD = false;
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
@@ -1251,8 +1252,8 @@ namespace Modbus_Gateway_Tools.Models
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.SetOutputDatas)
                         {
-                            SetOutputDatasControlEvent.Set();
                             _SetAllOutputDatasFinish = true;
+                            SetOutputDatasControlEvent.Set();
                         }
                         _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                         if (_ReadAllFlagStart)
@@ -1357,13 +1358,13 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     if (_FuncCode == (byte)ModbusFunCode.GetCustomCMD)
                     {
-                        GetCustomCMDControl.Set();
                         _GetCustomCMDFinish = true;
+                        GetCustomCMDControl.Set();
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.SetCustomCMD)
                     {
-                        SetCustomCMDControl.Set();
                         _SetCustomCMDFinish = true;
+                        SetCustomCMDControl.Set();
                         SetCustomCMD = false;
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
@@ -1388,8 +1389,8 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.SetOutputDatas)
                     {
-                        SetOutputDatasControlEvent.Set();
                         _SetAllOutputDatasFinish = true;
+                        SetOutputDatasControlEvent.Set();
                     }
                     _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                     return false;
@@ -1413,33 +1414,33 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     if (_FuncCode == (byte)ModbusFunCode.GetCustomCMD)
                     {
-                        GetCustomCMDControl.Set();
                         _GetCustomCMDFinish = true;
+                        GetCustomCMDControl.Set();
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.SetCustomCMD)
                     {
-                        SetCustomCMDControl.Set();
                         _SetCustomCMDFinish = true;
+                        SetCustomCMDControl.Set();
                         SetCustomCMD = false;
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
                     {
-                        GetInputDatasControlEvent.Set();
                         _GetAllInputDatasFinish = true;
+                        GetInputDatasControlEvent.Set();
                         // Marks the bulk read as stopped, so its worker skips the final display
                         // refresh.
                         StopReadDataFlag = true;
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtOutputDatas)
                     {
-                        GetOutputDatasControlEvent.Set();
                         _GetAllOutputDatasFinish = true;
+                        GetOutputDatasControlEvent.Set();
                         StopReadDataFlag = true;
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.SetOutputDatas)
                     {
-                        SetOutputDatasControlEvent.Set();
                         _SetAllOutputDatasFinish = true;
+                        SetOutputDatasControlEvent.Set();
                     }
 
                     _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
