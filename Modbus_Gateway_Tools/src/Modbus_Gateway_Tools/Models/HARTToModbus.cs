@@ -81,8 +81,8 @@ namespace Modbus_Gateway_Tools.Models
         public ReadAllDatasDelegate[] _ReadFunctionsDelegate;
         public WriteAllDatasDelegate[] _WriteAllDatasDelegate;
         /// <summary>
-        /// Every reply, error and final timeout overwrites this, so the read-all and write-all
-        /// reports carry the outcome of the last step that ran.
+        /// Every reply, error, failed send and final timeout overwrites this, so the read-all and
+        /// write-all reports carry the outcome of the last step that ran.
         /// </summary>
         private byte _StatusCode;
         public DeviceInfo _DevInfo { get; set; }
@@ -145,6 +145,7 @@ namespace Modbus_Gateway_Tools.Models
         Thread SetCustomCMDWorkerThread;
         private bool _GetAllInputDatasFlagStart;
         private bool _GetAllInputDatasFinish;
+        private bool _GetAllOutputDatasFlagStart;
         private bool _GetAllOutputDatasFinish;
         private bool _SetAllOutputDatasFlagStart;
         private bool _SetAllOutputDatasFinish;
@@ -417,6 +418,7 @@ namespace Modbus_Gateway_Tools.Models
                 if (rcvDatas == null)
                 {
                     m_LogToFile.Writelog("接收数组为空\t\n");
+                    _StatusCode = (byte)ErrorCode.Error;
                     switch (funccode)
                     {
                         case (byte)ModbusFunCode.GetModbusCfgDatas:
@@ -446,11 +448,21 @@ namespace Modbus_Gateway_Tools.Models
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtInputDatas, _CommSerial.PortName);
                             }
+                            if (_GetAllInputDatasFlagStart)
+                            {
+                                _GetAllInputDatasFinish = true;
+                                GetInputDatasControlEvent.Set();
+                            }
                             break;
                         case (byte)ModbusFunCode.RqtOutputDatas:
                             if (_UpdateDatasDispCallback != null)
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtOutputDatas, _CommSerial.PortName);
+                            }
+                            if (_GetAllOutputDatasFlagStart)
+                            {
+                                _GetAllOutputDatasFinish = true;
+                                GetOutputDatasControlEvent.Set();
                             }
                             break;
                         case (byte)ModbusFunCode.SetCustomCMD:
@@ -461,7 +473,7 @@ namespace Modbus_Gateway_Tools.Models
                         // Even without a reply to the count write, the command frames are still
                         // sent.
                         case (byte)ModbusFunCode.SetCustomCMDCount:
-                            _SetAllOutputDatasFinish = true;
+                            _SetCustomCMDFinish = true;
                             SetCustomCMDDatas();
                             break;
                         case (byte)ModbusFunCode.SetOutputDatas:
@@ -600,8 +612,8 @@ namespace Modbus_Gateway_Tools.Models
         }
         /// <summary>
         /// Sends the command table in frames of up to 10 commands (50 registers) and waits for each
-        /// reply before building the next frame. Any exception ends this loop, for example a buffer
-        /// address that is not a number in 0..65535.
+        /// reply before building the next frame. An exception, for example a buffer address that is
+        /// not a number in 0..65535, ends this write as failed, and the thread waits for the next.
         /// </summary>
         private void SetCustomCMDDoWork()
         {
@@ -682,6 +694,7 @@ namespace Modbus_Gateway_Tools.Models
                                 _SetCustomCMDFinish = false;
                                 ReportStatusFlag = true;
                                 SetCustomCMD = false;
+                                break;
                             }
                         }                        
                     }
@@ -689,7 +702,14 @@ namespace Modbus_Gateway_Tools.Models
                 catch (SystemException ex)
                 {
                     WriteExceptionLog(ex);
-                    break;
+                    _StatusCode = (byte)ErrorCode.Error;
+                    SetCustomCMD = false;
+                    _StateInfoleCallback((byte)ModbusFunCode.SetCustomCMD, _StatusCode, _CommSerial.PortName);
+                    if (_WriteAllFlagStart)
+                    {
+                        _WriteIndex = 3;
+                        m_WriteAllThreadPause.Set();
+                    }
                 }
                 Thread.Sleep(10);
             }
@@ -955,6 +975,7 @@ namespace Modbus_Gateway_Tools.Models
                     GetAllOutputDatasWorkerThread.Start();
                 }
                 m_GetAllOutputDatasThreadRun.Set();
+                _GetAllOutputDatasFlagStart = true;
                 ReportStatusFlag = false;
                 StopReadDataFlag = false;
             }
@@ -1011,6 +1032,7 @@ namespace Modbus_Gateway_Tools.Models
                         if (_GetAllOutputDatasFinish)
                         {
                             _GetAllOutputDatasFinish = false;
+                            _GetAllOutputDatasFlagStart = false;
                             ReportStatusFlag = true;
                             if (_UpdateDatasDispCallback!=null&&!StopReadDataFlag&&_StatusCode == (byte)ErrorCode.NoError)
                             {
@@ -1195,13 +1217,13 @@ namespace Modbus_Gateway_Tools.Models
                         _StatusCode = (byte)ErrorCode.TimeOut;
                         if (_FuncCode == (byte)ModbusFunCode.GetCustomCMD)
                         {
-                            GetCustomCMDControl.Set();
                             _GetCustomCMDFinish = true;
+                            GetCustomCMDControl.Set();
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.SetCustomCMD)
                         {
-                            SetCustomCMDControl.Set();
                             _SetCustomCMDFinish = true;
+                            SetCustomCMDControl.Set();
                             SetCustomCMD = false;
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
@@ -1210,6 +1232,11 @@ namespace Modbus_Gateway_Tools.Models
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtInputDatas, _CommSerial.PortName);
                             }
+                            if (_GetAllInputDatasFlagStart)
+                            {
+                                _GetAllInputDatasFinish = true;
+                                GetInputDatasControlEvent.Set();
+                            }
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.RqtOutputDatas)
                         {
@@ -1217,11 +1244,16 @@ namespace Modbus_Gateway_Tools.Models
                             {
                                 _UpdateDatasDispCallback((byte)ModbusFunCode.RqtOutputDatas, _CommSerial.PortName);
                             }
+                            if (_GetAllOutputDatasFlagStart)
+                            {
+                                _GetAllOutputDatasFinish = true;
+                                GetOutputDatasControlEvent.Set();
+                            }
                         }
                         else if (_FuncCode == (byte)ModbusFunCode.SetOutputDatas)
                         {
-                            SetOutputDatasControlEvent.Set();
                             _SetAllOutputDatasFinish = true;
+                            SetOutputDatasControlEvent.Set();
                         }
                         _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                         if (_ReadAllFlagStart)
@@ -1326,19 +1358,19 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     if (_FuncCode == (byte)ModbusFunCode.GetCustomCMD)
                     {
-                        GetCustomCMDControl.Set();
                         _GetCustomCMDFinish = true;
+                        GetCustomCMDControl.Set();
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.SetCustomCMD)
                     {
-                        SetCustomCMDControl.Set();
                         _SetCustomCMDFinish = true;
+                        SetCustomCMDControl.Set();
                         SetCustomCMD = false;
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
                     {
                         // A read with a bad CRC still updates the display, with two zero bytes per
-                        // requested register.
+                        // requested register; in a bulk pass they are appended for this frame.
                         byte[] data = new byte[CurrentInputDatasRegCount * 2];
                         for (int i = 0; i < CurrentInputDatasRegCount * 2; i++)
                         {
@@ -1357,8 +1389,8 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.SetOutputDatas)
                     {
-                        SetOutputDatasControlEvent.Set();
                         _SetAllOutputDatasFinish = true;
+                        SetOutputDatasControlEvent.Set();
                     }
                     _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
                     return false;
@@ -1382,33 +1414,33 @@ namespace Modbus_Gateway_Tools.Models
                     }
                     if (_FuncCode == (byte)ModbusFunCode.GetCustomCMD)
                     {
-                        GetCustomCMDControl.Set();
                         _GetCustomCMDFinish = true;
+                        GetCustomCMDControl.Set();
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.SetCustomCMD)
                     {
-                        SetCustomCMDControl.Set();
                         _SetCustomCMDFinish = true;
+                        SetCustomCMDControl.Set();
                         SetCustomCMD = false;
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtInputDatas)
                     {
-                        GetInputDatasControlEvent.Set();
                         _GetAllInputDatasFinish = true;
+                        GetInputDatasControlEvent.Set();
                         // Marks the bulk read as stopped, so its worker skips the final display
                         // refresh.
                         StopReadDataFlag = true;
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.RqtOutputDatas)
                     {
-                        GetOutputDatasControlEvent.Set();
                         _GetAllOutputDatasFinish = true;
+                        GetOutputDatasControlEvent.Set();
                         StopReadDataFlag = true;
                     }
                     else if (_FuncCode == (byte)ModbusFunCode.SetOutputDatas)
                     {
-                        SetOutputDatasControlEvent.Set();
                         _SetAllOutputDatasFinish = true;
+                        SetOutputDatasControlEvent.Set();
                     }
 
                     _StateInfoleCallback(_FuncCode, _StatusCode, _CommSerial.PortName);
@@ -2106,10 +2138,15 @@ namespace Modbus_Gateway_Tools.Models
 
         /// <summary>
         /// Replaces _InputDataList with the bytes of this one reply. The display is refreshed in
-        /// finally, also after a failure.
+        /// finally, also after a failure. During a GetAllInputDatas pass the bytes are appended
+        /// by HandleInputDatasControlEvent instead, which releases the worker.
         /// </summary>
         private bool HandleInputDatas(byte[] datas)
         {
+            if (_GetAllInputDatasFlagStart)
+            {
+                return HandleInputDatasControlEvent(datas);
+            }
             try
             {
                 _InputDataList.Clear();
@@ -2137,6 +2174,10 @@ namespace Modbus_Gateway_Tools.Models
         }
         private bool HandleOutputDatas(byte[] datas)
         {
+            if (_GetAllOutputDatasFlagStart)
+            {
+                return HandleOutputDatasControlEvent(datas);
+            }
             try
             {
                 _OutputDataList.Clear();
