@@ -2008,12 +2008,13 @@ namespace Modbus_Gateway_Tools.Models
                 // With more than 21 entries, the copy would pass the end of datain and throw.
                 for (int i = 2; i < (_PublicInfoList.Count - 1); i++)
                 {
-                    byte[] _Src = new byte[1];
+                    byte[] _Src = new byte[2];
                     int count = 8 + 2 * i - 2;
                     j++;
 
                     // Tb entries send their text parsed as a decimal register value. Cb and CbR
-                    // entries send the selected index.
+                    // entries send the selected index. An empty text, or another data type, sends
+                    // 0.
                     if (_PublicInfoList[i].DataType == "Tb")
                     {
                         if (!string.IsNullOrEmpty(_PublicInfoList[i].Values))

@@ -2068,14 +2068,14 @@ namespace Modbus_Gateway_Tools.Models
                 int byteIndex = 0;
                 for (int i = 2; i < _PublicInfoList.Count; i++)
                 {
-                    byte[] temp = new byte[1];
+                    byte[] temp = new byte[2];
                     // Entry i lands at byte 8 + 2i − 2, so entry 2 goes to byte 10 and entry 19 to
                     // byte 44. The list may therefore hold at most 20 entries for the 46-byte
                     // buffer.
                     int index = 8 + (2 * i) - 2;
                     byteIndex++;
                     // "Tb" entries send their text as a decimal number. "Cb" and "CbR" entries
-                    // send the selected index.
+                    // send the selected index. An empty text, or another data type, sends 0.
                     if (_PublicInfoList[i].DataType == "Tb")
                     {
                         if (!string.IsNullOrEmpty(_PublicInfoList[i].Values))
