@@ -158,6 +158,11 @@ namespace ModbusGatewayTools.Tests
                 Assert.True(_replies.Wait(5000));
             }
 
+            public void WaitForReport()
+            {
+                Assert.True(_replies.Wait(5000));
+            }
+
             public void ReplyWithBadCrc(PAFunctionCodeList code, params byte[] frame)
             {
                 byte[] bad = CRC16.addCrc16(frame);
@@ -278,6 +283,22 @@ namespace ModbusGatewayTools.Tests
             pa.Handle.RcvDatasHandleFunc((byte)PAFunctionCodeList.ReadDevMftFunode, null, false);
 
             Assert.Equal(7, pa.Status.Last().Item2);
+        }
+
+        #endregion
+
+        #region PA general-settings write
+
+        [Fact]
+        public void PaWriteAllWithUnfilledGeneralSettings_EndsWithAFailure()
+        {
+            var pa = new PaReplies();   // no serial number, no selections: nothing can be sent
+
+            pa.Handle.SetAllDeviceDatas();
+
+            pa.WaitForReport();
+            pa.WaitForReport();
+            Assert.Equal(Tuple.Create((byte)PAFunctionCodeList.WriteDevAllFunode, (byte)8), pa.Status.Last());
         }
 
         #endregion

@@ -204,8 +204,9 @@ namespace Modbus_Gateway_Tools.Models
         //以下两个参数控制全部写参数的次数
         private int _WriteIndex = 0;
         /// <summary>
-        /// Tells the write replies and the zero-count shortcuts to wake the write-all worker. It is
-        /// true from SetAllDeviceDatas until the worker's finish branch.
+        /// Tells the write replies, the zero-count shortcuts and the writes that fail before sending
+        /// to wake the write-all worker. It is true from SetAllDeviceDatas until the worker's
+        /// finish branch.
         /// </summary>
         private bool _WriteAllFlagStart = false;
         #endregion
@@ -2040,6 +2041,15 @@ namespace Modbus_Gateway_Tools.Models
             catch (SystemException e)
             {
                 WriteExceptionLog(e);
+                // Nothing was sent, so no reply will report the failure or wake a running
+                // write-all.
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
+                _StateInfoleCallback(FUNCCODE.PUBLIC_INFO_WRITE, _StatusCode, _CommSerial.PortName);
                 return;
             }
          }
@@ -2195,6 +2205,14 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteAIDataError"]);
                 WriteExceptionLog(e);
+                // Nothing was sent, so no reply will wake a running write-all: the failure status
+                // ends it here, and the flag reply that called this method reports that status.
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
         }
@@ -2264,6 +2282,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteAODataError"]);
                 WriteExceptionLog(e);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
         }
@@ -2327,6 +2351,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteDIDataError"]);
                 WriteExceptionLog(e);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
         }
@@ -2388,6 +2418,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteDODataError"]);
                 WriteExceptionLog(e);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
         }
@@ -2456,6 +2492,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteFloatDataError"]);
                 WriteExceptionLog(e);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
         }
@@ -2525,6 +2567,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN32DataError"]);
                 WriteExceptionLog(e);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
         }
@@ -2596,6 +2644,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN16DataError"]);
                 WriteExceptionLog(e);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
 
@@ -2665,6 +2719,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN8DataError"]);
                 WriteExceptionLog(e);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
 
@@ -2729,6 +2789,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteOctetDataError"]);
                 WriteExceptionLog(e);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = 10;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
         }
@@ -3338,7 +3404,8 @@ namespace Modbus_Gateway_Tools.Models
 
                 }
                 
-                // Every reply that got this far is reported with status 0 under its own code. For
+                // Every reply that got this far is reported with status 0 under its own code, or
+                // with the failure status of a chained table write that could not be built. For
                 // a chained write, this report comes after the next frame of the chain has already
                 // been sent.
                 _StateInfoleCallback(funcCode, _StatusCode, _CommSerial.PortName);

@@ -1144,7 +1144,8 @@ namespace Modbus_Gateway_Tools.Models
                         }
                     }  
                     // Reached for every accepted reply, including the intermediate checked-flag
-                    // acknowledgements, and each one reports _HandleSuccessCode.
+                    // acknowledgements, and each one reports _HandleSuccessCode, unless the table
+                    // write it chained to could not be built.
                     _StateInfoleCallback(funcCode, _StatusCode, _CommSerial.PortName);
                 }
             }
@@ -1927,8 +1928,10 @@ namespace Modbus_Gateway_Tools.Models
                     WriteAllWorkerThread.IsBackground = true;
                     WriteAllWorkerThread.Start();
                 }
-                m_WriteAllThreadPause.Set();
+                // The flag goes up before the Set, since a step that fails before sending checks
+                // it at once.
                 _WriteAllFlagStart = true;
+                m_WriteAllThreadPause.Set();
             }
             catch (SystemException se)
             {
@@ -2100,6 +2103,15 @@ namespace Modbus_Gateway_Tools.Models
             catch (SystemException se)
             {
                 WriteExceptionLog(se);
+                // Nothing was sent, so no reply will report the failure or wake a running
+                // write-all.
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
+                _StateInfoleCallback((byte)PAFunctionCodeList.WriteDevPublicInfoFunode, _StatusCode, _CommSerial.PortName);
             }
         }
 
@@ -2485,6 +2497,13 @@ namespace Modbus_Gateway_Tools.Models
             catch (SystemException se)
             {
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
+                _StateInfoleCallback((byte)PAFunctionCodeList.WriteDevExclusiveFunode, _StatusCode, _CommSerial.PortName);
             }
         }
 
@@ -2620,6 +2639,14 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteAIDataError"]);
 
                 WriteExceptionLog(se);
+                // Nothing was sent, so no reply will wake a running write-all: the failure status
+                // ends it here, and the flag reply that called this method reports that status.
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
@@ -2695,6 +2722,12 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteAODataError"]);
 
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
@@ -2764,6 +2797,12 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteDIDataError"]);
 
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
@@ -2830,6 +2869,12 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteDODataError"]);
 
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
@@ -2906,6 +2951,12 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteFloatDataError"]);
 
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
@@ -2979,6 +3030,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN32DataError"]);
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
@@ -3053,6 +3110,12 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN16DataError"]);
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
@@ -3127,6 +3190,12 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN8DataError"]);
 
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
@@ -3196,6 +3265,12 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteOctetDataError"]);
 
                 WriteExceptionLog(se);
+                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+                if (_WriteAllFlagStart)
+                {
+                    _WriteIndex = _WriteAllDatasDelegate.Length;
+                    m_WriteAllThreadPause.Set();
+                }
                 return;
             }
             return;
