@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Collections.Concurrent;
 using Modbus_Gateway_Tools.Models;
 using Modbus_Gateway_Tools.Utils;
 using Modbus_Gateway_Tools.ViewModels;
@@ -85,6 +86,40 @@ namespace ModbusGatewayTools.Tests
 
             Assert.Equal(expected, Identifiers(len, cfg));
         }
+
+        #region Handler failures
+
+        static DP WithReports(BlockingCollection<Tuple<byte, byte>> reports)
+        {
+            var dp = new DP(new SerialPortModel());
+            dp.StateInfoleCallbackFunc((code, status, port) => reports.Add(Tuple.Create(code, status)));
+            return dp;
+        }
+
+        static byte ReportOf(BlockingCollection<Tuple<byte, byte>> reports, EnumFunCode code)
+        {
+            Tuple<byte, byte> report;
+            do
+            {
+                Assert.True(reports.TryTake(out report, 5000));
+            } while (report.Item1 != (byte)code);
+            return report.Item2;
+        }
+
+        [Fact]
+        public void NullBufferDuringReadAll_EndsTheRunWithTheCommunicationError()
+        {
+            var reports = new BlockingCollection<Tuple<byte, byte>>();
+            DP dp = WithReports(reports);
+
+            dp.GetAllDeviceDatas();
+            // The serial layer's signal for a send that failed.
+            dp.RcvDatasHandleFunc((byte)EnumFunCode.READEXCLUSIVE, null, false);
+
+            Assert.Equal((byte)EnumStatusCode.BAD_STATUS, ReportOf(reports, EnumFunCode.READALL));
+        }
+
+        #endregion
 
         // DP_GSDFileModel reads the template that ships beside the program. It builds the path
         // with a backslash (the Windows convention); elsewhere the template is put at that name.

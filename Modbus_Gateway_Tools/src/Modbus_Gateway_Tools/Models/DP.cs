@@ -46,7 +46,8 @@ namespace Modbus_Gateway_Tools.Models
         public int _ProtocolTypeCode = 774;
         /// <summary>
         /// Last result: 0 after a good reply, otherwise the Modbus exception code, 5 after a CRC
-        /// failure or 6 after three timeouts. Reported when read-all or write-all completes.
+        /// failure, 6 after three timeouts or 7 after a null buffer (a failed send). Reported when
+        /// read-all or write-all completes.
         /// </summary>
         private byte _StatusCode = 0;
 
@@ -422,11 +423,13 @@ namespace Modbus_Gateway_Tools.Models
         {
             try
             {
-                // A null buffer counts as a failed exchange. Any read-all or write-all run jumps
-                // to its completion step, and a waiting loop-command transfer is released with its
-                // finish flag set. Only then is BAD_STATUS reported.
+                // A null buffer counts as a failed exchange. BAD_STATUS is stored, any read-all or
+                // write-all run jumps to its completion step, which reports it, and a waiting
+                // loop-command transfer is released with its finish flag set. Only then is
+                // BAD_STATUS reported.
                 if (null == rcvDatas)
                 {
+                    _StatusCode = (byte)EnumStatusCode.BAD_STATUS;
                     if (_ReadAllFlagStart)
                     {
                         this._ReadIndex = 6;
