@@ -872,9 +872,11 @@ namespace Modbus_Gateway_Tools.Models
                 }
                 byte[] datas = EncodingModbusReadDatas(PublicInfoStartAddr, PublicInfoRegCount);
                 Thread.Sleep(100);
-                _CommSerial.SendSerialDatas(datas, (byte)EnumFunCode.RQTPUBLICDATAS);
                 _FuncCode = (byte)EnumFunCode.RQTPUBLICDATAS;
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(datas, (byte)EnumFunCode.RQTPUBLICDATAS))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
@@ -1827,8 +1829,10 @@ namespace Modbus_Gateway_Tools.Models
                 byte[] sendDatas = EncodingModbusWriteDatas(PublicInfoStartAddr, WritePublicInfoRegCount, datas);
                 _FuncCode = 0x78;
                 Thread.Sleep(100);
-                _CommSerial.SendSerialDatas(sendDatas, 0x78);
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(sendDatas, 0x78))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
@@ -1948,9 +1952,10 @@ namespace Modbus_Gateway_Tools.Models
 
                 Thread.Sleep(100);
 
-                _CommSerial.SendSerialDatas(Writedatas, 0x79);
-
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(Writedatas, 0x79))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
@@ -2060,9 +2065,10 @@ namespace Modbus_Gateway_Tools.Models
                 Thread.Sleep(100);
                 _FuncCode = 0x7E;
 
-                _CommSerial.SendSerialDatas(datas, 0x7E);
-
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(datas, 0x7E))
+                {
+                    StartTimer();
+                }
 
             }
             catch (System.SystemException ex)
@@ -2203,8 +2209,10 @@ namespace Modbus_Gateway_Tools.Models
                             }
 
                             Thread.Sleep(100);
-                            _CommSerial.SendSerialDatas(datas, 0x7A);
-                            StartTimer();
+                            if(_CommSerial.SendSerialDatas(datas, 0x7A))
+                            {
+                                StartTimer();
+                            }
 
                             // Released by the 0x7A acknowledgement in DecodingModbusDatas, or by a
                             // timeout, CRC, exception or null-buffer path.
@@ -2332,9 +2340,10 @@ namespace Modbus_Gateway_Tools.Models
                 Thread.Sleep(100);
                 _FuncCode = 0x7B;
 
-                _CommSerial.SendSerialDatas(Writedatas, 0x7B);
-
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(Writedatas, 0x7B))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
@@ -2452,8 +2461,10 @@ namespace Modbus_Gateway_Tools.Models
                 }
                 WriteData = EncodingModbusWriteDatasByByte(GSDValueStartAddr, totallen, s);
                 Thread.Sleep(100);
-                _CommSerial.SendSerialDatas(WriteData, 0x7F);
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(WriteData, 0x7F))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
