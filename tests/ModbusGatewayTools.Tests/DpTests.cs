@@ -119,6 +119,24 @@ namespace ModbusGatewayTools.Tests
             Assert.Equal((byte)EnumStatusCode.BAD_STATUS, ReportOf(reports, EnumFunCode.READALL));
         }
 
+        [Fact]
+        public void PublicSettingsWithEmptyTexts_AreWrittenUpToTheSend()
+        {
+            var reports = new BlockingCollection<Tuple<byte, byte>>();
+            DP dp = WithReports(reports);
+            foreach (DPPublicInfo row in dp._PublicInfoList)
+            {
+                row.SelectedID = 0;
+            }
+            // The address and timeout rows (text) stay empty, as before a read.
+
+            dp.SetCurrentPageDatas(0);
+
+            // With no port here, the send fails and is reported under the write's tag.
+            Assert.True(reports.TryTake(out Tuple<byte, byte> report, 5000));
+            Assert.Equal(0x78, report.Item1);
+        }
+
         #endregion
 
         // DP_GSDFileModel reads the template that ships beside the program. It builds the path

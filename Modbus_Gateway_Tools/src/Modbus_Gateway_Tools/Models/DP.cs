@@ -1774,6 +1774,7 @@ namespace Modbus_Gateway_Tools.Models
             // Builds the same 11-register image the read side parses. Row i goes to byte 2 + 2 *
             // i, so row 1 lands at byte 4 and row 9 at byte 20, and the list may hold at most 10
             // rows. "Tb" rows are written from their text, "Cb" and "CbR" rows from SelectedID.
+            // An empty text, or another data type, writes 0.
             try
             {
                 byte[] datas = new byte[WritePublicInfoRegCount * 2];
@@ -1798,7 +1799,7 @@ namespace Modbus_Gateway_Tools.Models
 
                 for (int i = 1; i < _PublicInfoList.Count; i++)
                 {
-                    byte[] valueBytes = new byte[1];
+                    byte[] valueBytes = new byte[2];
 
                     int offset = 2 + 2 * i;
                     _arrIndex++;
