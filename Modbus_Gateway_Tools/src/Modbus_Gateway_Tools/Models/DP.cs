@@ -2233,7 +2233,20 @@ namespace Modbus_Gateway_Tools.Models
                 catch (System.SystemException ex)
                 {
                     WriteExceptionLog(ex);
-                    break;
+
+                    // A row that cannot be built fails this write as the other writes fail; the
+                    // thread stays for the next one.
+                    _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
+                    if (_WriteAllFlagStart)
+                    {
+                        this._WriteIndex = 3;
+                        m_WriteAllThreadPause.Set();
+                    }
+                    else
+                    {
+                        //状态回调
+                        _StateInfoleCallback(0x7A, _StatusCode, this._CommSerial.PortName);
+                    }
                 }
 
                 Thread.Sleep(10);
