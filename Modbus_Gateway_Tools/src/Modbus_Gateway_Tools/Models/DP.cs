@@ -2216,16 +2216,19 @@ namespace Modbus_Gateway_Tools.Models
                             }
 
                             // Released by the 0x7A acknowledgement in DecodingModbusDatas, or by a
-                            // timeout, CRC, exception or null-buffer path.
+                            // timeout, CRC, exception or null-buffer path. Those set the finish flag
+                            // and a failing status and have already ended write-all, so the write
+                            // stops here and write-all is signalled only after a good last chunk.
                             SetLoopCMDControl.WaitOne();
 
                             if (_SettLoopCMDFinish)
                             {
                                 _SettLoopCMDFinish = false;
-                                if (_WriteAllFlagStart)
+                                if (_WriteAllFlagStart && _StatusCode == 0)
                                 {
                                     m_WriteAllThreadPause.Set();
                                 }
+                                break;
                             }
                         }
                     }
