@@ -94,9 +94,12 @@ namespace Modbus_Gateway_Tools.Models
 
         private ushort LoopModbusCMDStartAddr = 3003;       //环组态命令起始地址
         /// <summary>
-        /// 4 * 32 + 3 = 131 registers.
+        /// Start and register count of the loop command chunk in flight (the first chunk until one
+        /// is sent). ReadLoopModbusCMDCfgDatas sets them for each chunk, and ReadLoopModbusCMDInfo,
+        /// the timeout's retry, reads that chunk again.
         /// </summary>
-        private ushort LoopModbusCMDRegCount = 4 * 32 + 3;  //环组态命令数量
+        private ushort LoopModbusCMDRequestAddr = 3003;
+        private ushort LoopModbusCMDRegCount = 64;          //环组态命令数量
 
         private ushort ExclusiveParametersStartAddr = 3131; //独特参数起始地址
         private ushort ExclusiveParametersRegCount = 13 * 2; //独特参数数量
@@ -740,8 +743,7 @@ namespace Modbus_Gateway_Tools.Models
                         case 0x15:
                             ReadExclusiveParametersInfo();
                             break;
-                        // The retry is one full 131-register read at 3003, not the chunk that
-                        // timed out.
+                        // The retry reads the chunk that timed out again.
                         case 0x16:
                             ReadLoopModbusCMDInfo();
                             break;
@@ -979,6 +981,8 @@ namespace Modbus_Gateway_Tools.Models
                     _FuncCode = (byte)EnumFunCode.READLOOPCMD;
 
                     RequestAddr = (ushort)(LoopModbusCMDStartAddr + CollectCount);
+                    LoopModbusCMDRequestAddr = RequestAddr;
+                    LoopModbusCMDRegCount = ReadCount;
 
                     if (_mFunCodeDataLenDic.ContainsKey(0x03))
                     {
@@ -1074,7 +1078,7 @@ namespace Modbus_Gateway_Tools.Models
                 }
 
                 _FuncCode = (byte)EnumFunCode.READLOOPCMD;
-                byte[] datas = EncodingModbusReadDatas(LoopModbusCMDStartAddr, LoopModbusCMDRegCount);
+                byte[] datas = EncodingModbusReadDatas(LoopModbusCMDRequestAddr, LoopModbusCMDRegCount);
                 Thread.Sleep(100);
 
                 if(_CommSerial.SendSerialDatas(datas, (byte)EnumFunCode.READLOOPCMD))
