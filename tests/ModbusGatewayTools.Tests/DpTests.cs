@@ -137,6 +137,19 @@ namespace ModbusGatewayTools.Tests
             Assert.Equal(0x78, report.Item1);
         }
 
+        [Fact]
+        public void PublicSettingsThatCannotBeBuilt_ReportAFailure()
+        {
+            var reports = new BlockingCollection<Tuple<byte, byte>>();
+            DP dp = WithReports(reports);
+
+            // The list rows have no selection (-1) until a read fills them.
+            dp.SetCurrentPageDatas(0);
+
+            Assert.True(reports.TryTake(out Tuple<byte, byte> report, 5000));
+            Assert.Equal((byte)EnumStatusCode.CHECK_DATAS_ERROR, report.Item2);
+        }
+
         #endregion
 
         // DP_GSDFileModel reads the template that ships beside the program. It builds the path

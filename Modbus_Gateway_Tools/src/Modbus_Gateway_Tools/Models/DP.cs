@@ -1843,8 +1843,9 @@ namespace Modbus_Gateway_Tools.Models
             {
                 WriteExceptionLog(ex);
 
-                // When building fails, a write-all run jumps to completion; otherwise the current
-                // _StatusCode goes straight to the status callback.
+                // When building fails, CHECK_DATAS_ERROR is stored. A write-all run jumps to
+                // completion, which reports it; otherwise it goes straight to the status callback.
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
@@ -1966,6 +1967,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 WriteExceptionLog(ex);
 
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
@@ -2080,6 +2082,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 WriteExceptionLog(ex);
 
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
@@ -2318,10 +2321,11 @@ namespace Modbus_Gateway_Tools.Models
                 }
                 else
                 {
-                    // A size mismatch ends the step without sending; write-all advances and
-                    // CHECK_DATAS_ERROR is reported.
+                    // A size mismatch ends the step without sending; CHECK_DATAS_ERROR is stored
+                    // and reported, and write-all advances to its end, which reports it too.
                     if(!CheckParametricDatasTotalCount())
                     {
+                        _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                         if (_WriteAllFlagStart)
                         {
                             m_WriteAllThreadPause.Set();
@@ -2370,6 +2374,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 WriteExceptionLog(ex);
 
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
@@ -2491,6 +2496,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 WriteExceptionLog(ex);
 
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
