@@ -46,7 +46,8 @@ namespace Modbus_Gateway_Tools.Models
         public int _ProtocolTypeCode = 774;
         /// <summary>
         /// Last result: 0 after a good reply, otherwise the Modbus exception code, 5 after a CRC
-        /// failure or 6 after three timeouts. Reported when read-all or write-all completes.
+        /// failure, 6 after three timeouts or 7 after a null buffer (a failed send). Reported when
+        /// read-all or write-all completes.
         /// </summary>
         private byte _StatusCode = 0;
 
@@ -93,9 +94,12 @@ namespace Modbus_Gateway_Tools.Models
 
         private ushort LoopModbusCMDStartAddr = 3003;       //环组态命令起始地址
         /// <summary>
-        /// 4 * 32 + 3 = 131 registers.
+        /// Start and register count of the loop command chunk in flight (the first chunk until one
+        /// is sent). ReadLoopModbusCMDCfgDatas sets them for each chunk, and ReadLoopModbusCMDInfo,
+        /// the timeout's retry, reads that chunk again.
         /// </summary>
-        private ushort LoopModbusCMDRegCount = 4 * 32 + 3;  //环组态命令数量
+        private ushort LoopModbusCMDRequestAddr = 3003;
+        private ushort LoopModbusCMDRegCount = 64;          //环组态命令数量
 
         private ushort ExclusiveParametersStartAddr = 3131; //独特参数起始地址
         private ushort ExclusiveParametersRegCount = 13 * 2; //独特参数数量
@@ -422,11 +426,13 @@ namespace Modbus_Gateway_Tools.Models
         {
             try
             {
-                // A null buffer counts as a failed exchange. Any read-all or write-all run jumps
-                // to its completion step, and a waiting loop-command transfer is released with its
-                // finish flag set. Only then is BAD_STATUS reported.
+                // A null buffer counts as a failed exchange. BAD_STATUS is stored, any read-all or
+                // write-all run jumps to its completion step, which reports it, and a waiting
+                // loop-command transfer is released with its finish flag set. Only then is
+                // BAD_STATUS reported.
                 if (null == rcvDatas)
                 {
+                    _StatusCode = (byte)EnumStatusCode.BAD_STATUS;
                     if (_ReadAllFlagStart)
                     {
                         this._ReadIndex = 6;
@@ -737,8 +743,7 @@ namespace Modbus_Gateway_Tools.Models
                         case 0x15:
                             ReadExclusiveParametersInfo();
                             break;
-                        // The retry is one full 131-register read at 3003, not the chunk that
-                        // timed out.
+                        // The retry reads the chunk that timed out again.
                         case 0x16:
                             ReadLoopModbusCMDInfo();
                             break;
@@ -869,9 +874,11 @@ namespace Modbus_Gateway_Tools.Models
                 }
                 byte[] datas = EncodingModbusReadDatas(PublicInfoStartAddr, PublicInfoRegCount);
                 Thread.Sleep(100);
-                _CommSerial.SendSerialDatas(datas, (byte)EnumFunCode.RQTPUBLICDATAS);
                 _FuncCode = (byte)EnumFunCode.RQTPUBLICDATAS;
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(datas, (byte)EnumFunCode.RQTPUBLICDATAS))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
@@ -974,6 +981,8 @@ namespace Modbus_Gateway_Tools.Models
                     _FuncCode = (byte)EnumFunCode.READLOOPCMD;
 
                     RequestAddr = (ushort)(LoopModbusCMDStartAddr + CollectCount);
+                    LoopModbusCMDRequestAddr = RequestAddr;
+                    LoopModbusCMDRegCount = ReadCount;
 
                     if (_mFunCodeDataLenDic.ContainsKey(0x03))
                     {
@@ -1069,7 +1078,7 @@ namespace Modbus_Gateway_Tools.Models
                 }
 
                 _FuncCode = (byte)EnumFunCode.READLOOPCMD;
-                byte[] datas = EncodingModbusReadDatas(LoopModbusCMDStartAddr, LoopModbusCMDRegCount);
+                byte[] datas = EncodingModbusReadDatas(LoopModbusCMDRequestAddr, LoopModbusCMDRegCount);
                 Thread.Sleep(100);
 
                 if(_CommSerial.SendSerialDatas(datas, (byte)EnumFunCode.READLOOPCMD))
@@ -1769,6 +1778,7 @@ namespace Modbus_Gateway_Tools.Models
             // Builds the same 11-register image the read side parses. Row i goes to byte 2 + 2 *
             // i, so row 1 lands at byte 4 and row 9 at byte 20, and the list may hold at most 10
             // rows. "Tb" rows are written from their text, "Cb" and "CbR" rows from SelectedID.
+            // An empty text, or another data type, writes 0.
             try
             {
                 byte[] datas = new byte[WritePublicInfoRegCount * 2];
@@ -1793,7 +1803,7 @@ namespace Modbus_Gateway_Tools.Models
 
                 for (int i = 1; i < _PublicInfoList.Count; i++)
                 {
-                    byte[] valueBytes = new byte[1];
+                    byte[] valueBytes = new byte[2];
 
                     int offset = 2 + 2 * i;
                     _arrIndex++;
@@ -1824,15 +1834,18 @@ namespace Modbus_Gateway_Tools.Models
                 byte[] sendDatas = EncodingModbusWriteDatas(PublicInfoStartAddr, WritePublicInfoRegCount, datas);
                 _FuncCode = 0x78;
                 Thread.Sleep(100);
-                _CommSerial.SendSerialDatas(sendDatas, 0x78);
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(sendDatas, 0x78))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
                 WriteExceptionLog(ex);
 
-                // When building fails, a write-all run jumps to completion; otherwise the current
-                // _StatusCode goes straight to the status callback.
+                // When building fails, CHECK_DATAS_ERROR is stored. A write-all run jumps to
+                // completion, which reports it; otherwise it goes straight to the status callback.
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
@@ -1945,14 +1958,16 @@ namespace Modbus_Gateway_Tools.Models
 
                 Thread.Sleep(100);
 
-                _CommSerial.SendSerialDatas(Writedatas, 0x79);
-
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(Writedatas, 0x79))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
                 WriteExceptionLog(ex);
 
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
@@ -2057,15 +2072,17 @@ namespace Modbus_Gateway_Tools.Models
                 Thread.Sleep(100);
                 _FuncCode = 0x7E;
 
-                _CommSerial.SendSerialDatas(datas, 0x7E);
-
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(datas, 0x7E))
+                {
+                    StartTimer();
+                }
 
             }
             catch (System.SystemException ex)
             {
                 WriteExceptionLog(ex);
 
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
@@ -2200,20 +2217,25 @@ namespace Modbus_Gateway_Tools.Models
                             }
 
                             Thread.Sleep(100);
-                            _CommSerial.SendSerialDatas(datas, 0x7A);
-                            StartTimer();
+                            if(_CommSerial.SendSerialDatas(datas, 0x7A))
+                            {
+                                StartTimer();
+                            }
 
                             // Released by the 0x7A acknowledgement in DecodingModbusDatas, or by a
-                            // timeout, CRC, exception or null-buffer path.
+                            // timeout, CRC, exception or null-buffer path. Those set the finish flag
+                            // and a failing status and have already ended write-all, so the write
+                            // stops here and write-all is signalled only after a good last chunk.
                             SetLoopCMDControl.WaitOne();
 
                             if (_SettLoopCMDFinish)
                             {
                                 _SettLoopCMDFinish = false;
-                                if (_WriteAllFlagStart)
+                                if (_WriteAllFlagStart && _StatusCode == 0)
                                 {
                                     m_WriteAllThreadPause.Set();
                                 }
+                                break;
                             }
                         }
                     }
@@ -2221,7 +2243,20 @@ namespace Modbus_Gateway_Tools.Models
                 catch (System.SystemException ex)
                 {
                     WriteExceptionLog(ex);
-                    break;
+
+                    // A row that cannot be built fails this write as the other writes fail; the
+                    // thread stays for the next one.
+                    _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
+                    if (_WriteAllFlagStart)
+                    {
+                        this._WriteIndex = 3;
+                        m_WriteAllThreadPause.Set();
+                    }
+                    else
+                    {
+                        //状态回调
+                        _StateInfoleCallback(0x7A, _StatusCode, this._CommSerial.PortName);
+                    }
                 }
 
                 Thread.Sleep(10);
@@ -2286,10 +2321,11 @@ namespace Modbus_Gateway_Tools.Models
                 }
                 else
                 {
-                    // A size mismatch ends the step without sending; write-all advances and
-                    // CHECK_DATAS_ERROR is reported.
+                    // A size mismatch ends the step without sending; CHECK_DATAS_ERROR is stored
+                    // and reported, and write-all advances to its end, which reports it too.
                     if(!CheckParametricDatasTotalCount())
                     {
+                        _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                         if (_WriteAllFlagStart)
                         {
                             m_WriteAllThreadPause.Set();
@@ -2329,14 +2365,16 @@ namespace Modbus_Gateway_Tools.Models
                 Thread.Sleep(100);
                 _FuncCode = 0x7B;
 
-                _CommSerial.SendSerialDatas(Writedatas, 0x7B);
-
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(Writedatas, 0x7B))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
                 WriteExceptionLog(ex);
 
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
@@ -2449,13 +2487,16 @@ namespace Modbus_Gateway_Tools.Models
                 }
                 WriteData = EncodingModbusWriteDatasByByte(GSDValueStartAddr, totallen, s);
                 Thread.Sleep(100);
-                _CommSerial.SendSerialDatas(WriteData, 0x7F);
-                StartTimer();
+                if(_CommSerial.SendSerialDatas(WriteData, 0x7F))
+                {
+                    StartTimer();
+                }
             }
             catch (System.SystemException ex)
             {
                 WriteExceptionLog(ex);
 
+                _StatusCode = (byte)EnumStatusCode.CHECK_DATAS_ERROR;
                 if (_WriteAllFlagStart)
                 {
                     this._WriteIndex = 3;
