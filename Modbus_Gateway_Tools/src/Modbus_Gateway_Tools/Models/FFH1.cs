@@ -829,6 +829,20 @@ namespace Modbus_Gateway_Tools.Models
             }
         }
 
+        /// <summary>
+        /// A write that fails before sending gets no reply, so it stores the failure here and ends
+        /// a running write-all itself.
+        /// </summary>
+        private void EndWriteAllBeforeSend()
+        {
+            _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+            if (_WriteAllFlagStart)
+            {
+                _WriteIndex = 10;
+                m_WriteAllThreadPause.Set();
+            }
+        }
+
         #region 获取和设置Modbus设备信息、标签信息函数
 
         /// <summary>
@@ -2043,12 +2057,7 @@ namespace Modbus_Gateway_Tools.Models
                 WriteExceptionLog(e);
                 // Nothing was sent, so no reply will report the failure or wake a running
                 // write-all.
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 _StateInfoleCallback(FUNCCODE.PUBLIC_INFO_WRITE, _StatusCode, _CommSerial.PortName);
                 return;
             }
@@ -2207,12 +2216,7 @@ namespace Modbus_Gateway_Tools.Models
                 WriteExceptionLog(e);
                 // Nothing was sent, so no reply will wake a running write-all: the failure status
                 // ends it here, and the flag reply that called this method reports that status.
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
         }
@@ -2282,12 +2286,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteAODataError"]);
                 WriteExceptionLog(e);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
         }
@@ -2351,12 +2350,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteDIDataError"]);
                 WriteExceptionLog(e);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
         }
@@ -2418,12 +2412,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteDODataError"]);
                 WriteExceptionLog(e);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
         }
@@ -2492,12 +2481,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteFloatDataError"]);
                 WriteExceptionLog(e);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
         }
@@ -2567,12 +2551,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN32DataError"]);
                 WriteExceptionLog(e);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
         }
@@ -2644,12 +2623,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN16DataError"]);
                 WriteExceptionLog(e);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
 
@@ -2719,12 +2693,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN8DataError"]);
                 WriteExceptionLog(e);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
 
@@ -2789,12 +2758,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteOctetDataError"]);
                 WriteExceptionLog(e);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = 10;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
         }

@@ -1974,6 +1974,20 @@ namespace Modbus_Gateway_Tools.Models
         }
 
         /// <summary>
+        /// A write that fails before sending gets no reply, so it stores the failure here and ends
+        /// a running write-all itself.
+        /// </summary>
+        private void EndWriteAllBeforeSend()
+        {
+            _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
+            if (_WriteAllFlagStart)
+            {
+                _WriteIndex = _WriteAllDatasDelegate.Length;
+                m_WriteAllThreadPause.Set();
+            }
+        }
+
+        /// <summary>
         /// 设置页面数据
         /// </summary>
         /// <param name="pageIndex">页面索引</param> 
@@ -2105,12 +2119,7 @@ namespace Modbus_Gateway_Tools.Models
                 WriteExceptionLog(se);
                 // Nothing was sent, so no reply will report the failure or wake a running
                 // write-all.
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 _StateInfoleCallback((byte)PAFunctionCodeList.WriteDevPublicInfoFunode, _StatusCode, _CommSerial.PortName);
             }
         }
@@ -2497,12 +2506,7 @@ namespace Modbus_Gateway_Tools.Models
             catch (SystemException se)
             {
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 _StateInfoleCallback((byte)PAFunctionCodeList.WriteDevExclusiveFunode, _StatusCode, _CommSerial.PortName);
             }
         }
@@ -2641,12 +2645,7 @@ namespace Modbus_Gateway_Tools.Models
                 WriteExceptionLog(se);
                 // Nothing was sent, so no reply will wake a running write-all: the failure status
                 // ends it here, and the flag reply that called this method reports that status.
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
@@ -2722,12 +2721,7 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteAODataError"]);
 
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
@@ -2797,12 +2791,7 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteDIDataError"]);
 
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
@@ -2869,12 +2858,7 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteDODataError"]);
 
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
@@ -2951,12 +2935,7 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteFloatDataError"]);
 
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
@@ -3030,12 +3009,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN32DataError"]);
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
@@ -3110,12 +3084,7 @@ namespace Modbus_Gateway_Tools.Models
             {
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN16DataError"]);
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
@@ -3190,12 +3159,7 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteUNSIGN8DataError"]);
 
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
@@ -3265,12 +3229,7 @@ namespace Modbus_Gateway_Tools.Models
                 MessageBox.Show(App.Source.LangText["Msg_WriteOctetDataError"]);
 
                 WriteExceptionLog(se);
-                _StatusCode = (byte)SerialPortOper.StatusCode.E_UNKNOWN;
-                if (_WriteAllFlagStart)
-                {
-                    _WriteIndex = _WriteAllDatasDelegate.Length;
-                    m_WriteAllThreadPause.Set();
-                }
+                EndWriteAllBeforeSend();
                 return;
             }
             return;
